@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class LoginModel : MonoBehaviour {
+	
+	void Start () {
+	}
+	
+	void Update () {
+	}
+}

@@ -1,0 +1,67 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace selnoLio
+{
+    //倒计时回调
+    public delegate void Time1sCallback(float time);	//1s一次的回调
+    public delegate void TimeUpCallback(float time);
+
+    public class CountDownTimer
+    {
+        private float s_timeInterval = 1;
+        private float m_allIntervalCounter;
+        private Time1sCallback m_cb;
+        private TimeUpCallback m_timeupCB;
+        public bool m_forceStop;
+
+        public void Start(int interval, Time1sCallback cb, TimeUpCallback timeupCB)
+        {
+            s_timeInterval = interval;
+            m_cb = cb;
+            m_timeupCB = timeupCB;
+            m_forceStop = false;
+            StopTimer();
+            StartTimer();
+        }
+
+        public void Stop()
+        {
+            m_forceStop = true;
+            StopTimer();
+        }
+
+        public void AddExtraTime(int t)
+        {
+            m_allIntervalCounter += t;
+        }
+
+        private void StartTimer()
+        {
+            m_allIntervalCounter = s_timeInterval;
+            m_cb(m_allIntervalCounter);
+            GameDoor.Instance.StartCoroutine(timerCounter());
+        }
+
+        private void StopTimer()
+        {
+            GameDoor.Instance.StopCoroutine(timerCounter());
+        }
+
+        IEnumerator timerCounter()
+        {
+            while (!m_forceStop)
+            {
+                yield return new WaitForSeconds(1);
+                m_allIntervalCounter -= 1;
+                m_cb(m_allIntervalCounter);
+                if (m_allIntervalCounter <= 0.0f)
+                {
+                    m_timeupCB(0);
+                    yield return null;
+                }
+            }
+        }
+    }
+}

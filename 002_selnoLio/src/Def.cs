@@ -536,6 +536,14 @@ public class Def
     /// These are bit flags, one bit per right, so a member's power can combine them with bitwise
     /// OR. For example, KICK | NOTICE = 8 | 32 = 40.
     /// </summary>
+    /// <summary>The power value the socket sends for each guild role.</summary>
+    public enum GuildPower
+    {
+        Member = 1,
+        DeputyCEO = 190,
+        CEO = 254,
+    }
+
     public enum GUILD_POWER
     {
         GUILD_POWER_NORMAL = 1 << 0, // 普通成员

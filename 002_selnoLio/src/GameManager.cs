@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
 using System.IO;
-using Packet;
+using static Packet;
 using UnityEngine.SceneManagement;
 
 /// <summary>

@@ -1,4 +1,4 @@
-using Def;
+using static Def;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

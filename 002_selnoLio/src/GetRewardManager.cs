@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using LitJson;
-using Packet;
+using static Packet;
 
 public class GetRewardManager
 {

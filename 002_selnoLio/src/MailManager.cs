@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Def;
+using static Def;
 
 public class MailManager
 {

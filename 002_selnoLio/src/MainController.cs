@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 using DG.Tweening;
 using LitJson;
-using Packet;
+using static Packet;
 
 public class MainController : MonoBehaviour {
 

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 using LitJson;
 
-using Def;
-using Packet;
+using static Def;
+using static Packet;
 
 /// <summary>
 /// Holds study-group (guild) data rebuilt from server replies; the lookup tables are keyed by group

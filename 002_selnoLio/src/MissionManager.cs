@@ -66,7 +66,8 @@ public class MissionManager {
 	public class MissionReward {
 		public enum RewardType {
 			BiBiuReward,
-			OfflineReward
+			OfflineReward,
+			Item = BiBiuReward
 		}
 
 		public int MissionID;

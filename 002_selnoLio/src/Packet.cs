@@ -514,6 +514,24 @@ public class Packet
     [Serializable]
     public class PacketSyncPlayer
     {
+        /// <summary>Attribute slots, numbered as DBdef.PLAYER_ATTR; role and id are not among the 23.</summary>
+        public enum Attrs
+        {
+            ATTR_LEVEL = (int)DBdef.PLAYER_ATTR.PLAYER_ATTR_LEVEL,
+            ATTR_EXP = (int)DBdef.PLAYER_ATTR.PLAYER_ATTR_EXP,
+            ATTR_VIGOR = (int)DBdef.PLAYER_ATTR.PLAYER_ATTR_VIGOR,
+            ATTR_HORNOR = (int)DBdef.PLAYER_ATTR.PLAYER_ATTR_HONOR,
+            ATTR_GOLD = (int)DBdef.PLAYER_ATTR.PLAYER_ATTR_GOLD,
+            ATTR_BOMB = (int)DBdef.PLAYER_ATTR.PLAYER_ATTR_ITEM_1,
+            ATTR_HINT = (int)DBdef.PLAYER_ATTR.PLAYER_ATTR_ITEM_2,
+            ATTR_HPJAR = (int)DBdef.PLAYER_ATTR.PLAYER_ATTR_ITEM_3,
+            ATTR_ITEM1 = (int)DBdef.PLAYER_ATTR.PLAYER_ATTR_ITEM_4,
+            ATTR_ITEM2 = (int)DBdef.PLAYER_ATTR.PLAYER_ATTR_ITEM_5,
+            ATTR_UNDERGUILDID = (int)DBdef.PLAYER_ATTR.PLAYER_ATTR_GUILD,
+            ATTR_ROLE = (int)DBdef.PLAYER_ATTR.PLAYER_ATTR_COUNT,
+            ATTR_ID,
+        }
+
         public int ID = (int)PACKET.PACKET_SYNC_PLAYER_ATTR;
         private int[] attrs = new int[23];
         private System.Collections.BitArray flags = new System.Collections.BitArray(Flag_Size * 8);
@@ -805,6 +823,12 @@ public class Packet
     [Serializable]
     public class PacketSyncMoney
     {
+        public enum MoneyType
+        {
+            MoneyType_Diamond = (int)DBdef.MONEY_TYPE.MONEY_TYPE_DIAMOND,
+            MoneyType_Count = (int)DBdef.MONEY_TYPE.MONEY_TYPE_COUNT,
+        }
+
         public int ID = (int)PACKET.PACKET_SYNC_MONEY;
         /// <summary>
         /// One int64 attribute, so one mask byte in which only bit 0 is used. It is static so the

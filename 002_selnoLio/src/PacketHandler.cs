@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Def;
+using static Def;
 
 /// <summary>
 /// Routes each server message to a handler keyed by its packet type. Every handler takes the raw

@@ -4,10 +4,6 @@ using UnityEngine;
 
 namespace selnoLio
 {
-    //倒计时回调
-    public delegate void Time1sCallback(float time);	//1s一次的回调
-    public delegate void TimeUpCallback(float time);
-
     public class CountDownTimer
     {
         private float s_timeInterval = 1;

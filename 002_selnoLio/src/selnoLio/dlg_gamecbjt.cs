@@ -66,13 +66,13 @@ namespace selnoLio
             if (show)
             {
                 m_dlg.anchoredPosition = Helper.CENTER_POS;
-                selnoLio.SoundManager.Instance.PlayBGSound(selnoLio.BG_TYPE.THEME);
+                SoundManager.Instance.PlayBGSound(BG_TYPE.THEME);
                 RandRoleEmot();
             }
             else
             {
                 m_dlg.anchoredPosition = Helper.INVALID_POS;
-                selnoLio.SoundManager.Instance.PlayBGSound(selnoLio.BG_TYPE.MAIN);
+                SoundManager.Instance.PlayBGSound(BG_TYPE.MAIN);
             }
         }
         private void RandRoleEmot()

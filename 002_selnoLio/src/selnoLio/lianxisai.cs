@@ -548,7 +548,7 @@ namespace selnoLio
 
         public void QueryStart1()
         {
-            QuestionManager.Instance.GetQuestions(this.m_config.question_bank);
+            QuestionManager.Instance.GetQuestions(this.m_config.question_bank, false);
 
             MsgManager.EmitMsg(MSG_TYPE0.START_LIANXISAI);
         }

@@ -31,10 +31,10 @@ namespace Player
                     case "pause": Engine.Broadcast("OnApplicationPause", true); return "";
                     case "resume": Engine.Broadcast("OnApplicationPause", false); return "";
                     case "quit": Application.Quit(); return "";
-                    default: return "unknown command: " + words[0];
+                    default: return "unknown command: " + words[0] + "\n";
                 }
             }
-            catch (Exception e) { return "error: " + (e.InnerException ?? e).Message; }
+            catch (Exception e) { return "error: " + (e.InnerException ?? e).Message + "\n"; }
         }
 
         static T Held<T>(GameObject go) where T : Component
@@ -53,7 +53,7 @@ namespace Player
         static string Click(string path)
         {
             Button b = Held<Button>(Visible(path)) ?? throw new Exception(path + " is no button");
-            if (!b.interactable || !b.enabled) return path + " is not interactable";
+            if (!b.interactable || !b.enabled) return path + " is not interactable\n";
             b.onClick.Invoke();
             return "";
         }
@@ -82,8 +82,7 @@ namespace Player
             string[] parts = rest.Split(' ', 2);
             string text = parts.Length > 1 ? parts[1] : "";
             InputField field;
-            GameObject go = Engine.Lookup(parts[0]);
-            if (go != null) field = Held<InputField>(go);
+            if (parts[0].Contains('/')) field = GameObject.Find(parts[0])?.GetComponent<InputField>();
             else
             {
                 string[] target = parts[0].Split('.');

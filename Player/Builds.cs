@@ -45,6 +45,13 @@ namespace Player
                     Root<GameController>("GameController");
                 }));
                 Engine.Scenes.Add(("LoadingScene", () => Root<LoadingController>("LoadingController")));
+                Engine.Prefabs["Character/Berserker/Berserker"] = new[] { typeof(Berserker) };
+                Engine.Prefabs["Character/Slime/Slime"] = new[] { typeof(Slime) };
+                Engine.Prefabs["Mission/RewardItemInMissionList"] = new[] { typeof(RewardItemInMissionList) };
+                Engine.Prefabs["Mission/DailyMissionItem"] = new[] { typeof(DailyMissionItem) };
+                Engine.ListCounts["GameView.BtnAnswers"] = 3;
+                Engine.ListCounts["GameView.BtnItems"] = 3;
+                Engine.ListCounts["Combo.Combos"] = 5;
             }
             else throw new ArgumentException("unknown program " + program + "; one of " + string.Join(", ", Programs));
         }

@@ -126,7 +126,7 @@ namespace UnityEngine
         /// <summary>Without a type, a prefab path gives the prefab, a data file its text, else a texture.</summary>
         public static Object Load(string path)
         {
-            Type t = Engine.PrefabPaths.Contains(path) ? typeof(GameObject) : DataFile(path) != null ? typeof(TextAsset) : typeof(Texture2D);
+            Type t = Engine.Prefabs.ContainsKey(path) ? typeof(GameObject) : DataFile(path) != null ? typeof(TextAsset) : typeof(Texture2D);
             return Load(path, t);
         }
 
@@ -142,12 +142,18 @@ namespace UnityEngine
                     string file = DataFile(path);
                     made = file == null ? null : new TextAsset { text = File.ReadAllText(file) };
                 }
-                else if (type == typeof(GameObject)) made = new GameObject(Path.GetFileName(path), true);
+                else if (type == typeof(GameObject))
+                {
+                    var prefab = new GameObject(Path.GetFileName(path), true);
+                    if (Engine.Prefabs.TryGetValue(path, out Type[] components))
+                        foreach (Type c in components) prefab.AddComponent(c);
+                    made = prefab;
+                }
                 else if (type == typeof(Sprite)) made = Sprite.Create(new Texture2D(), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f));
                 else if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && !typeof(Component).IsAssignableFrom(type))
                     made = (Object)Activator.CreateInstance(type);
                 else made = null;
-                if (made != null) made.name = path;
+                if (made != null && !(made is GameObject)) made.name = path;
                 cache[key] = made;
                 return made;
             }

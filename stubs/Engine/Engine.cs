@@ -34,7 +34,10 @@ namespace UnityEngine
         public static Action<string> Log = Console.WriteLine;
 
         public static readonly List<(string name, Action build)> Scenes = new List<(string, Action)>();
-        public static readonly HashSet<string> PrefabPaths = new HashSet<string>();
+        /// <summary>The build's prefabs that hold components: path → the components the prefab holds.</summary>
+        public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>();
+        /// <summary>How many objects a scene holds in a list field the code cannot name: "Type.field" → count.</summary>
+        public static readonly Dictionary<string, int> ListCounts = new Dictionary<string, int>();
         public static readonly List<string> OpenedUrls = new List<string>();
         public static int ActiveScene = -1;
         public static bool QuitRequested;
@@ -47,7 +50,7 @@ namespace UnityEngine
             {
                 foreach (GameObject go in roots.ToArray()) DestroyObject(go);
                 roots.Clear(); coroutines.Clear(); invokes.Clear(); tickers.Clear(); posted.Clear();
-                Scenes.Clear(); PrefabPaths.Clear(); OpenedUrls.Clear();
+                Scenes.Clear(); Prefabs.Clear(); ListCounts.Clear(); OpenedUrls.Clear();
             }
             ActiveScene = pendingScene = -1; QuitRequested = false; time = 0; frameCount = 0;
             Time.timeScale = 1;
@@ -223,6 +226,8 @@ namespace UnityEngine
                     made = Activator.CreateInstance(ft, true);
                     ((Object)made).name = f.Name;
                 }
+                else if (ListCounts.TryGetValue(c.GetType().Name + "." + f.Name, out int count) && (value == null || ((ICollection)value).Count == 0))
+                    made = MakeList(c, f, count);
                 if (made != null) f.SetValue(c, made);
             }
             chain.Remove(c.GetType());
@@ -290,6 +295,21 @@ namespace UnityEngine
                 return copy;
             }
             return value;
+        }
+
+        static object MakeList(Component c, FieldInfo f, int count)
+        {
+            Type item = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
+            var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(item));
+            for (int i = 0; i < count; i++)
+            {
+                Transform child = Child(c, f.Name + i);
+                list.Add(item == typeof(GameObject) ? child.gameObject : (object)child.gameObject.AddComponent(item));
+            }
+            if (!f.FieldType.IsArray) return list;
+            Array array = Array.CreateInstance(item, count);
+            list.CopyTo(array, 0);
+            return array;
         }
 
         static Transform Child(Component c, string name)

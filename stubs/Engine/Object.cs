@@ -137,8 +137,8 @@ namespace UnityEngine
             path = path.TrimStart('/');
             if (!path.Contains("/"))
             {
-                foreach (GameObject go in Engine.AllObjects())
-                    if (go.name == path && go.activeInHierarchy) return go;
+                GameObject[] named = Engine.AllObjects().Where(g => g.name == path).ToArray();
+                if (named.Length > 0) return named.FirstOrDefault(g => g.activeInHierarchy);
             }
             string[] parts = path.Split('/');
             GameObject root = Engine.Roots().FirstOrDefault(r => r.name == parts[0]) ?? new GameObject(parts[0]);

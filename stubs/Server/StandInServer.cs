@@ -92,7 +92,8 @@ namespace StandIn
             var server = new StandInServer();
             server.Start(http, tcp);
             Console.WriteLine("stand-in server: http " + server.BaseUrl + ", tcp 127.0.0.1:" + server.TcpPort);
-            Thread.Sleep(Timeout.Infinite);
+            server.app.WaitForShutdown();
+            server.StopSocket();
         }
     }
 }

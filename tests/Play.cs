@@ -24,6 +24,8 @@ public static class Play
         Engine.ServerUrl = withServer ? Server.BaseUrl : null;
         Engine.PersistentDataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "selnoLio-tests", Guid.NewGuid().ToString("N"));
         Engine.Speed = 0;
+        // A new start is a new process: the player's data kept in statics starts empty.
+        selnoLio.GameDataPool.s_ud = new selnoLio.UserData();
         Builds.Load(program);
         Engine.Log = _ => { };
         Engine.LoadScene(0);

@@ -49,6 +49,16 @@ namespace Player
                 Engine.Prefabs["Character/Slime/Slime"] = new[] { typeof(Slime) };
                 Engine.Prefabs["Mission/RewardItemInMissionList"] = new[] { typeof(RewardItemInMissionList) };
                 Engine.Prefabs["Mission/DailyMissionItem"] = new[] { typeof(DailyMissionItem) };
+                foreach (string f in new[] { "Register", "Avatar", "Tip", "PopupNetworkError" })
+                    Engine.InactiveAtStart.Add("LoginView." + f);
+                foreach (string f in new[] { "Settings", "MatchListView", "MatchDetailView", "ArenaMatchMatingView", "AnnouncementView",
+                    "Guild", "PopupBeforeEnterGuild", "PopupConfirmEnterGuild", "PopupConfirmLeaveGuild", "PopupCreateGuild",
+                    "PopupGuildCode", "PopupEditGuild", "PopupGuildIcon", "PopupMemberOperation", "PopupUnOpen", "PopupExit",
+                    "PopupBeforeCreateGuild", "PopupLackOfDiamond", "PopupBeforeLeaveGuild", "PopupBeforeDissmissGuild",
+                    "PopupBeforeEditGuildName", "PopupNetworkError", "PopupPurchaseVigor", "EducationSetting", "WareHouseView",
+                    "WebView", "PopupItemDetailView", "PopupNoticeView", "MailView", "UserInfoView", "AreaSetting", "GradeSetting",
+                    "NickNameSetting", "MissionView", "EntryCodeView", "TotalRank", "EnterMatch", "EntryMatch", "RankTitle" })
+                    Engine.InactiveAtStart.Add("MainView." + f);
                 Engine.ListCounts["GameView.BtnAnswers"] = 3;
                 Engine.ListCounts["GameView.BtnItems"] = 3;
                 Engine.ListCounts["Combo.Combos"] = 5;

@@ -38,6 +38,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>();
         /// <summary>How many objects a scene holds in a list field the code cannot name: "Type.field" → count.</summary>
         public static readonly Dictionary<string, int> ListCounts = new Dictionary<string, int>();
+        /// <summary>Fields whose object the scene holds inactive until the code shows it: "Type.field".</summary>
+        public static readonly HashSet<string> InactiveAtStart = new HashSet<string>();
         public static readonly List<string> OpenedUrls = new List<string>();
         public static int ActiveScene = -1;
         public static bool QuitRequested;
@@ -50,7 +52,7 @@ namespace UnityEngine
             {
                 foreach (GameObject go in roots.ToArray()) DestroyObject(go);
                 roots.Clear(); coroutines.Clear(); invokes.Clear(); tickers.Clear(); posted.Clear();
-                Scenes.Clear(); Prefabs.Clear(); ListCounts.Clear(); OpenedUrls.Clear();
+                Scenes.Clear(); Prefabs.Clear(); ListCounts.Clear(); InactiveAtStart.Clear(); OpenedUrls.Clear();
             }
             ActiveScene = pendingScene = -1; QuitRequested = false; time = 0; frameCount = 0;
             Time.timeScale = 1;
@@ -209,14 +211,15 @@ namespace UnityEngine
                 if (value is Object o ? (bool)o : value != null) continue;
                 Type ft = f.FieldType;
                 object made = null;
-                if (ft == typeof(GameObject)) made = Child(c, f.Name).gameObject;
+                bool inactive = InactiveAtStart.Contains(c.GetType().Name + "." + f.Name);
+                if (ft == typeof(GameObject)) made = Child(c, f.Name, inactive).gameObject;
                 else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
                 {
                     bool project = ft.Assembly != typeof(Engine).Assembly;
                     if (project) made = FindObjectOfType(ft);
                     if (made == null && !chain.Contains(ft))
                     {
-                        Transform child = Child(c, f.Name);
+                        Transform child = Child(c, f.Name, inactive);
                         made = typeof(Transform).IsAssignableFrom(ft) ? child : child.gameObject.AddComponent(ft);
                         if (project && loading == null) Wire((Component)made, chain);
                     }
@@ -312,9 +315,10 @@ namespace UnityEngine
             return array;
         }
 
-        static Transform Child(Component c, string name)
+        static Transform Child(Component c, string name, bool inactive = false)
         {
             var go = new GameObject(name);
+            go.activeSelfValue = !inactive;
             go.transform.SetParent(c.transform, false);
             return go.transform;
         }

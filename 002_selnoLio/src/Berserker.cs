@@ -75,7 +75,7 @@ public class Berserker : Actor
 	/// <param name="state">State.</param>
 	/// <param name="trackIndex">Track index.</param>
 	/// <param name="e">E.</param>
-	private void handleFrameEvent(AnimationState state, int trackIndex, Spine.Event e)
+	private void handleFrameEvent(Spine.AnimationState state, int trackIndex, Spine.Event e)
 	{
 		// Damage is applied at this frame event, not when the attack starts, so the hit matches
 		// the animation.

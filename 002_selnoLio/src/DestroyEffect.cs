@@ -11,7 +11,7 @@ public class DestroyEffect : MonoBehaviour {
 	public SkeletonAnimation Skeleton;
 
 	void Start () {
-		Skeleton.state.Event+= new AnimationState.EventDelegate (handleFrameEvent);
+		Skeleton.state.Event+= new Spine.AnimationState.EventDelegate (handleFrameEvent);
 	}
 
 	private void handleFrameEvent (Spine.AnimationState state,int trackIndex, Spine.Event e) {

@@ -56,7 +56,7 @@ public class Slime : Actor
 	/// <param name="state">State.</param>
 	/// <param name="trackIndex">Track index.</param>
 	/// <param name="e">E.</param>
-	private void handleFrameEvent(AnimationState state, int trackIndex, Spine.Event e)
+	private void handleFrameEvent(Spine.AnimationState state, int trackIndex, Spine.Event e)
 	{
 		if (e.Data.name == "FRAME_BASIC_START")
 		{

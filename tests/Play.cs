@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net.Http;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Linq;
 using Player;
 using StandIn;
@@ -24,9 +28,58 @@ public static class Play
         Engine.ServerUrl = withServer ? Server.BaseUrl : null;
         Engine.PersistentDataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "selnoLio-tests", Guid.NewGuid().ToString("N"));
         Engine.Speed = 0;
+        if (program == "GameDoor") FreshStatics();
         Builds.Load(program);
         Engine.Log = _ => { };
         Engine.LoadScene(0);
+    }
+
+    /// <summary>A start is a fresh process: the GameDoor program's static objects (singletons, the
+    /// message handlers, the user data) are made anew, twice so that each holds the other new ones.</summary>
+    static void FreshStatics()
+    {
+        var fields = typeof(GameDoor).Assembly.GetTypes()
+            .Where(t => (t.Namespace == "selnoLio" || t == typeof(GameDoor)) && !t.ContainsGenericParameters && !t.IsDefined(typeof(CompilerGeneratedAttribute)))
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            .Where(f => !f.IsLiteral && !f.IsInitOnly && f.FieldType.IsClass && f.FieldType != typeof(string) && !f.FieldType.IsArray
+                && !typeof(Delegate).IsAssignableFrom(f.FieldType) && !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)).ToList();
+        for (int pass = 0; pass < 2; pass++)
+            foreach (FieldInfo f in fields) f.SetValue(null, Activator.CreateInstance(f.FieldType, true));
+    }
+
+    /// <summary>Makes a signed-up GameDoor account (password "pw", real name "选手"+guid) if new, and lets the test change it.</summary>
+    public static GameDoorUser GameDoorAccount(string guid, Action<GameDoorUser> change = null)
+    {
+        if (Server.FindGameDoorUser(guid) == null)
+        {
+            Post("naccount.galvimex.example/signup", "guid", guid, "password", "pw", "orgid", "5", "orgname", "org");
+            Post("hi.galvimex.example/torrario/info", "guid", guid, "realname", "选手" + guid, "mobile", "13800000000", "age", "10", "sex", "1");
+        }
+        GameDoorUser user = Server.FindGameDoorUser(guid);
+        lock (Server) change?.Invoke(user);
+        return user;
+    }
+
+    /// <summary>Starts GameDoor with the account saved as the last login, so the start logs in to the main screen.</summary>
+    public static GameDoorUser StartGameDoorAs(string guid, Action<GameDoorUser> change = null)
+    {
+        GameDoorUser user = GameDoorAccount(guid, change);
+        string dir = Path.Combine(Path.GetTempPath(), "selnoLio-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        File.WriteAllText(Path.Combine(dir, "LocalUserData"), "{\"loginWay\":1,\"guid\":\"" + guid + "\",\"password\":\"pw\",\"head\":\"h\",\"overdue\":\"1\",\"showguide\":true}");
+        Start("GameDoor", dataPath: dir);
+        WaitFor("dlguimain/bg2/Group_Head/Text_Name");
+        return user;
+    }
+
+    /// <summary>A form POST to the stand-in server for the given host/path.</summary>
+    public static string Post(string hostPath, params string[] fields)
+    {
+        int slash = hostPath.IndexOf('/');
+        var req = new HttpRequestMessage(HttpMethod.Post, Server.BaseUrl + hostPath.Substring(slash));
+        req.Headers.Host = hostPath.Substring(0, slash);
+        req.Content = new FormUrlEncodedContent(Enumerable.Range(0, fields.Length / 2).Select(i => new KeyValuePair<string, string>(fields[2 * i], fields[2 * i + 1])));
+        return new System.Net.Http.HttpClient().Send(req).Content.ReadAsStringAsync().Result;
     }
 
     /// <summary>Runs each command as the Player would and returns what they printed.</summary>

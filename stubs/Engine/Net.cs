@@ -58,7 +58,7 @@ namespace UnityEngine
         {
             get
             {
-                if (tex == null && done) { tex = new Texture2D(8, 8); tex.LoadImage(body); }
+                if (tex == null && done) { tex = new Texture2D(8, 8) { name = System.IO.Path.GetFileName(new Uri(url).AbsolutePath) }; tex.LoadImage(body); }
                 return tex;
             }
         }

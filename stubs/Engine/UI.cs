@@ -61,7 +61,8 @@ namespace UnityEngine.UI
 
     public class Image : Graphic
     {
-        public Sprite sprite { get; set; }
+        /// <summary>The scene's images start with a placeholder sprite (the code reads its pivot).</summary>
+        public Sprite sprite { get; set; } = Sprite.Create(new Texture2D { name = "placeholder" }, new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f));
         public Sprite overrideSprite { get; set; }
         public float fillAmount { get; set; } = 1;
     }

@@ -748,6 +748,8 @@ namespace selnoLio
             dlg_wating.Instance.ShowWatingDlg(false, "等待：正在验证版本...");
             m_loginFirst.Show(false);
             m_loginSecond.Show(false);
+            m_loginThird.Show(false);
+            m_loginRegister.Show(false);
             m_mainDlg.Show(true);
 
 
@@ -768,18 +770,18 @@ namespace selnoLio
 
             // The name and head icon are written to both main menu layouts, bg and bg2, because
             // either may be active.
-            GameObject realNameObj = Helper.GetGameObject("UICanvas/dlguimain/bg/Group_Head/Text_Name");
+            GameObject realNameObj = Helper.GetGameObject("UICanvas/dlguimain").transform.Find("bg/Group_Head/Text_Name").gameObject;
             Text realNameText = realNameObj.GetComponent<Text>();
             UnityEngine.Debug.Log("OnLoginSuccess realname is "+GameDataPool.s_ud.realName);
             realNameText.text = GameDataPool.s_ud.realName;
-            Text realNameText2 = Helper.GetComponentType<Text>("UICanvas/dlguimain/bg2/Group_Head/Text_Name");
+            Text realNameText2 = Helper.GetGameObject("UICanvas/dlguimain").transform.Find("bg2/Group_Head/Text_Name").GetComponent<Text>();
             realNameText2.text = GameDataPool.s_ud.realName;
 
-            GameObject headIconObj = Helper.GetGameObject("UICanvas/dlguimain/bg/Group_Head/Icon");
+            GameObject headIconObj = Helper.GetGameObject("UICanvas/dlguimain").transform.Find("bg/Group_Head/Icon").gameObject;
             InitOnlinePicture(GameDataPool.s_ud.head, headIconObj);
             UnityEngine.Debug.Log("HeadIcon url is "+GameDataPool.s_ud.head);
 
-            GameObject headIconObj2 = Helper.GetGameObject("UICanvas/dlguimain/bg2/Group_Head/Icon");
+            GameObject headIconObj2 = Helper.GetGameObject("UICanvas/dlguimain").transform.Find("bg2/Group_Head/Icon").gameObject;
             InitOnlinePicture(GameDataPool.s_ud.head, headIconObj2);
 
             // Role 1 gets the add-stamina button. Role 2 loses it. Other roles leave it unchanged.
@@ -843,9 +845,9 @@ namespace selnoLio
             btn2.SetActive(show);
             btn2 = Helper.GetGameObject("UICanvas/dlgjiangpingbao/btn_2");
             btn2.SetActive(show);
-            btn2 = Helper.GetGameObject("UICanvas/dlguimain/bg/btn_2");
+            btn2 = Helper.GetGameObject("UICanvas/dlguimain").transform.Find("bg/btn_2").gameObject;
             btn2.SetActive(show);
-            btn2 = Helper.GetGameObject("UICanvas/dlguimain/bg2/btn_2");
+            btn2 = Helper.GetGameObject("UICanvas/dlguimain").transform.Find("bg2/btn_2").gameObject;
             btn2.SetActive(show);
             btn2 = Helper.GetGameObject("UICanvas/dlglianxisai/bg/btn_2");
             btn2.SetActive(show);

@@ -218,7 +218,7 @@ namespace selnoLio
 
                 // This path lies under bg2 even though the rest of Init uses bg, so both init
                 // paths toggle the same unlock object.
-                this.m_jiesuoceping = Helper.GetGameObject("UICanvas/dlguimain/bg2/Group_Middle/jiesuoceping");
+                this.m_jiesuoceping = m_bg_with_zhengshisai.transform.Find("Group_Middle/jiesuoceping").gameObject;
                 if(GameDataPool.s_ud.buy_book == 1)
                 {
                     this.m_jiesuoceping.SetActive(false);

@@ -103,13 +103,13 @@ namespace selnoLio
 
             m_rtMsgBox.anchoredPosition = Helper.CENTER_POS;
 
-            GameObject errortext = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ErrorText");
+            GameObject errortext = m_rtMsgBox.Find("bg/ErrorText").gameObject;
             // Error code text stays hidden unless ShowMsgErrorBox reveals it.
             errortext.gameObject.SetActive(false);
 
             if (twoOrOne)
             {
-                GameObject oO = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ButtonOK");
+                GameObject oO = m_okBtn.gameObject;
                 oO.SetActive(true);
                 Button OK = oO.GetComponent<Button>();
                 // Clear first so a previous dialog's callback does not also fire; listeners
@@ -128,7 +128,7 @@ namespace selnoLio
                     });
 
 
-                GameObject oC = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ButtonCancel");
+                GameObject oC = m_backBtn.gameObject;
                 oC.SetActive(true);
                 Button CancelB = oC.GetComponent<Button>();
                 CancelB.onClick.RemoveAllListeners();
@@ -138,18 +138,18 @@ namespace selnoLio
                     m_rtMsgBox.anchoredPosition = Helper.INVALID_POS;
                 });
 
-                GameObject oS = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ButtonSure");
+                GameObject oS = m_sureBtn.gameObject;
                 oS.SetActive(false);
             }
             else 
             {
-                GameObject oO = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ButtonOK");
+                GameObject oO = m_okBtn.gameObject;
                 oO.SetActive(false);
 
-                GameObject oC = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ButtonCancel");
+                GameObject oC = m_backBtn.gameObject;
                 oC.SetActive(false);
 
-                GameObject oS = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ButtonSure");
+                GameObject oS = m_sureBtn.gameObject;
                 oS.SetActive(true);
                 Button SureBtn = oS.GetComponent<Button>();
                 SureBtn.onClick.RemoveAllListeners();
@@ -183,12 +183,12 @@ namespace selnoLio
 
             m_rtMsgBox.anchoredPosition = Helper.CENTER_POS;
 
-            GameObject errortext = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ErrorText");
+            GameObject errortext = m_rtMsgBox.Find("bg/ErrorText").gameObject;
             errortext.gameObject.SetActive(false);
 
             if (twoOrOne)
             {
-                GameObject oO = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ButtonOK");
+                GameObject oO = m_okBtn.gameObject;
                 oO.SetActive(true);
                 Button OK = oO.GetComponent<Button>();
                 OK.onClick.RemoveAllListeners();
@@ -203,7 +203,7 @@ namespace selnoLio
                     });
 
 
-                GameObject oC = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ButtonCancel");
+                GameObject oC = m_backBtn.gameObject;
                 oC.SetActive(true);
                 Button CancelB = oC.GetComponent<Button>();
                 CancelB.onClick.RemoveAllListeners();
@@ -211,18 +211,18 @@ namespace selnoLio
                     m_rtMsgBox.anchoredPosition = Helper.INVALID_POS;
                     });
 
-                GameObject oS = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ButtonSure");
+                GameObject oS = m_sureBtn.gameObject;
                 oS.SetActive(false);
             }
             else 
             {
-                GameObject oO = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ButtonOK");
+                GameObject oO = m_okBtn.gameObject;
                 oO.SetActive(false);
 
-                GameObject oC = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ButtonCancel");
+                GameObject oC = m_backBtn.gameObject;
                 oC.SetActive(false);
 
-                GameObject oS = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ButtonSure");
+                GameObject oS = m_sureBtn.gameObject;
                 oS.SetActive(true);
                 Button SureBtn = oS.GetComponent<Button>();
                 SureBtn.onClick.RemoveAllListeners();
@@ -255,7 +255,7 @@ namespace selnoLio
 
             m_rtMsgBox.anchoredPosition = Helper.CENTER_POS;
 
-            GameObject errortext = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ErrorText");
+            GameObject errortext = m_rtMsgBox.Find("bg/ErrorText").gameObject;
             // Hidden on every open, so a code revealed in a previous error box does not stay
             // visible.
             errortext.gameObject.SetActive(false);
@@ -275,7 +275,7 @@ namespace selnoLio
 
             if (twoOrOne)
             {
-                GameObject oO = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ButtonOK");
+                GameObject oO = m_okBtn.gameObject;
                 oO.SetActive(true);
                 Button OK = oO.GetComponent<Button>();
                 OK.onClick.RemoveAllListeners();
@@ -290,7 +290,7 @@ namespace selnoLio
                 });
 
 
-                GameObject oC = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ButtonCancel");
+                GameObject oC = m_backBtn.gameObject;
                 oC.SetActive(true);
                 Button CancelB = oC.GetComponent<Button>();
                 CancelB.onClick.RemoveAllListeners();
@@ -298,18 +298,18 @@ namespace selnoLio
                     m_rtMsgBox.anchoredPosition = Helper.INVALID_POS;
                 });
 
-                GameObject oS = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ButtonSure");
+                GameObject oS = m_sureBtn.gameObject;
                 oS.SetActive(false);
             }
             else
             {
-                GameObject oO = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ButtonOK");
+                GameObject oO = m_okBtn.gameObject;
                 oO.SetActive(false);
 
-                GameObject oC = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ButtonCancel");
+                GameObject oC = m_backBtn.gameObject;
                 oC.SetActive(false);
 
-                GameObject oS = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ButtonSure");
+                GameObject oS = m_sureBtn.gameObject;
                 oS.SetActive(true);
                 Button SureBtn = oS.GetComponent<Button>();
                 SureBtn.onClick.RemoveAllListeners();
@@ -348,7 +348,7 @@ namespace selnoLio
 
             m_rtMsgBox.anchoredPosition = Helper.CENTER_POS;
 
-            GameObject errortext = Helper.GetGameObject("UICanvas/dlgMsgBox/bg/ErrorText");
+            GameObject errortext = m_rtMsgBox.Find("bg/ErrorText").gameObject;
             errortext.gameObject.SetActive(false);
 
             m_updateBtn.onClick.RemoveAllListeners();

@@ -39,7 +39,7 @@ public static class Play
     static void FreshStatics()
     {
         var fields = typeof(GameDoor).Assembly.GetTypes()
-            .Where(t => (t.Namespace == "selnoLio" || t == typeof(GameDoor)) && !t.ContainsGenericParameters && !t.IsDefined(typeof(CompilerGeneratedAttribute)))
+            .Where(t => (t.Namespace == "selnoLio" || t == typeof(GameDoor) || t == typeof(QuestionManager)) && !t.ContainsGenericParameters && !t.IsDefined(typeof(CompilerGeneratedAttribute)))
             .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
             .Where(f => !f.IsLiteral && !f.IsInitOnly && f.FieldType.IsClass && f.FieldType != typeof(string) && !f.FieldType.IsArray
                 && !typeof(Delegate).IsAssignableFrom(f.FieldType) && !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)).ToList();
@@ -66,7 +66,7 @@ public static class Play
         GameDoorUser user = GameDoorAccount(guid, change);
         string dir = Path.Combine(Path.GetTempPath(), "selnoLio-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
-        File.WriteAllText(Path.Combine(dir, "LocalUserData"), "{\"loginWay\":1,\"guid\":\"" + guid + "\",\"password\":\"pw\",\"head\":\"h\",\"overdue\":\"1\",\"showguide\":true}");
+        File.WriteAllText(Path.Combine(dir, "LocalUserData"), "{\"loginWay\":1,\"guid\":\"" + guid + "\",\"password\":\"pw\",\"head\":\"h\",\"overdue\":\"1\",\"showguide\":false}");
         Start("GameDoor", dataPath: dir);
         WaitFor("dlguimain/bg2/Group_Head/Text_Name");
         return user;

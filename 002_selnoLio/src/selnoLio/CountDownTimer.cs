@@ -11,6 +11,7 @@ namespace selnoLio
         private Time1sCallback m_cb;
         private TimeUpCallback m_timeupCB;
         public bool m_forceStop;
+        private Coroutine m_counter;
 
         public void Start(int interval, Time1sCallback cb, TimeUpCallback timeupCB)
         {
@@ -37,12 +38,12 @@ namespace selnoLio
         {
             m_allIntervalCounter = s_timeInterval;
             m_cb(m_allIntervalCounter);
-            GameDoor.Instance.StartCoroutine(timerCounter());
+            m_counter = GameDoor.Instance.StartCoroutine(timerCounter());
         }
 
         private void StopTimer()
         {
-            GameDoor.Instance.StopCoroutine(timerCounter());
+            if (m_counter != null) GameDoor.Instance.StopCoroutine(m_counter);
         }
 
         IEnumerator timerCounter()

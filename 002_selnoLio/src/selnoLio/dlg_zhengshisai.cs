@@ -66,7 +66,7 @@ namespace selnoLio
                 m_return.onClick.AddListener(
                     () =>
                     {
-                        Show(false);
+                        m_zss.Show(false);
                     }
                     );
 

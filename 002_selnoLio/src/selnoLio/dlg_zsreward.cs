@@ -51,6 +51,7 @@ namespace selnoLio
                 m_zhongji = Helper.GetComponentType<Image>("UICanvas/dlgzsreward/zhongji");
                 m_gaoji = Helper.GetComponentType<Image>("UICanvas/dlgzsreward/gaoji");
                 m_teji = Helper.GetComponentType<Image>("UICanvas/dlgzsreward/teji");
+                m_headIcon = Helper.GetComponentType<Image>("UICanvas/dlgzsreward/icon");
 
                 m_rumen.gameObject.SetActive(false);
                 m_chuji.gameObject.SetActive(false);

@@ -105,7 +105,7 @@ namespace selnoLio
 
         void initDlgGUI(int gameIdx)
         {
-            QueryRet(NET_QUERY_FLAG.QUERY_FLAG_NULL);
+            m_queryRetFlag = NET_QUERY_FLAG.QUERY_FLAG_NULL;
 
             MatchConfig config = GameListConfig.Instance.GetMatchConfig(gameIdx);
             if (config != null)

@@ -20,7 +20,13 @@ namespace Player
                 Engine.Scenes.Add(("GameDoor", () =>
                 {
                     Root<GameDoor>("GameDoor");
-                    new GameObject("UICanvas").transform.Find("platformHelper").gameObject.AddComponent<PlatformHelper>();
+                    Transform canvas = new GameObject("UICanvas").transform;
+                    canvas.Find("platformHelper").gameObject.AddComponent<PlatformHelper>();
+                    // The prize bag's row template: a button with its icon and count.
+                    Transform row = canvas.Find("dlgjiangpingbao/frame/item1/Scroll View/Viewport/Content/item1");
+                    row.gameObject.AddComponent<UnityEngine.UI.Button>();
+                    row.Find("icon").gameObject.AddComponent<UnityEngine.UI.Image>();
+                    row.Find("Text").gameObject.AddComponent<UnityEngine.UI.Text>();
                     Root<SoundManager>("SoundManager");
                 }));
             }

@@ -106,8 +106,7 @@ namespace StandIn
 
         JsonNode GdRead(string name) { return JsonNode.Parse(File.ReadAllText(Path.Combine(DataDir, name))); }
 
-        /// <summary>Turns the day offsets of the data file into unix start/end times around now.
-        /// Practice unlocks send list index + 1 as the sale id (dlg_zhifujiesuo.cs:168), so the data keeps saleid = index + 1.</summary>
+        /// <summary>Turns the day offsets of the data file into unix start/end times around now.</summary>
         static JsonArray GdMatches(JsonArray src)
         {
             long now = GdNow();

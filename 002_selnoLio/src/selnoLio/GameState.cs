@@ -808,8 +808,8 @@ namespace selnoLio
             Helper.GetComponentType<Text>("UICanvas/dlgsaishilibiao/text_1").text = goldCount;
             Helper.GetComponentType<Text>("UICanvas/dlgjiangpingbao/text_1").text = goldCount;
             Helper.GetComponentType<Text>("UICanvas/dlglianxisai/bg/text_1").text = goldCount;
-            Helper.GetComponentType<Text>("UICanvas/dlguimain/bg/text_1").text = goldCount;
-            Helper.GetComponentType<Text>("UICanvas/dlguimain/bg2/text_1").text = goldCount;
+            Helper.GetGameObject("UICanvas/dlguimain").transform.Find("bg/text_1").GetComponent<Text>().text = goldCount;
+            Helper.GetGameObject("UICanvas/dlguimain").transform.Find("bg2/text_1").GetComponent<Text>().text = goldCount;
         }
         public void UpdateHpText()
         {
@@ -819,8 +819,8 @@ namespace selnoLio
             Helper.GetComponentType<Text>("UICanvas/dlgsaishilibiao/text_2").text = hpCount;
             Helper.GetComponentType<Text>("UICanvas/dlgjiangpingbao/text_2").text = hpCount;
             Helper.GetComponentType<Text>("UICanvas/dlglianxisai/bg/text_2").text = hpCount;
-            Helper.GetComponentType<Text>("UICanvas/dlguimain/bg/text_2").text = hpCount;
-            Helper.GetComponentType<Text>("UICanvas/dlguimain/bg2/text_2").text = hpCount;
+            Helper.GetGameObject("UICanvas/dlguimain").transform.Find("bg/text_2").GetComponent<Text>().text = hpCount;
+            Helper.GetGameObject("UICanvas/dlguimain").transform.Find("bg2/text_2").GetComponent<Text>().text = hpCount;
         }
         public void UpdateZigeText()
         {
@@ -831,8 +831,8 @@ namespace selnoLio
             Helper.GetComponentType<Text>("UICanvas/dlgsaishilibiao/text_3").text = zigeCount;
             Helper.GetComponentType<Text>("UICanvas/dlgjiangpingbao/text_3").text = zigeCount;
             Helper.GetComponentType<Text>("UICanvas/dlglianxisai/bg/text_3").text = zigeCount;
-            Helper.GetComponentType<Text>("UICanvas/dlguimain/bg/text_3").text = zigeCount;
-            Helper.GetComponentType<Text>("UICanvas/dlguimain/bg2/text_3").text = zigeCount;
+            Helper.GetGameObject("UICanvas/dlguimain").transform.Find("bg/text_3").GetComponent<Text>().text = zigeCount;
+            Helper.GetGameObject("UICanvas/dlguimain").transform.Find("bg2/text_3").GetComponent<Text>().text = zigeCount;
         }
         /// <summary>
         /// Toggles the add buttons on every dialog that has one, including both main menu layouts.

@@ -65,6 +65,7 @@ namespace selnoLio
 
                 m_content1 = Helper.GetComponentType<RectTransform>("UICanvas/dlgjiangpingbao/frame/item1/Scroll View/Viewport/Content");
                 m_item1 = Helper.GetGameObject("UICanvas/dlgjiangpingbao/frame/item1/Scroll View/Viewport/Content/item1");
+                m_item1.SetActive(false);
 
                     //右侧详情
                 m_itemName = Helper.GetComponentType<Text>("UICanvas/dlgjiangpingbao/frame/right/name");

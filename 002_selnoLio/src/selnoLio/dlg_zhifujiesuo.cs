@@ -124,7 +124,7 @@ namespace selnoLio
             m_moneyText.text = money.ToString() + "元";
             m_tiliMoneyText.text = money.ToString() + "元";
             m_zigeMoneyText.text = money.ToString() + "元";
-            Button btnsureTL = Helper.GetComponentType<Button>("UICanvas/dlgjiesuo/bg2/sure");
+            Button btnsureTL = m_tili.transform.Find("sure").GetComponent<Button>();
             btnsureTL.onClick.RemoveAllListeners();
             btnsureTL.onClick.AddListener(
               () =>
@@ -134,7 +134,7 @@ namespace selnoLio
                   // truncates, so float error can drop a unit.
                   MsgManager.EmitMsg<int>(MSG_TYPE1.TILIGOUMAI_SURE, (int)(money * 100));
               });
-            Button btnsure = Helper.GetComponentType<Button>("UICanvas/dlgjiesuo/bg/sure");
+            Button btnsure = m_jiesuo.transform.Find("sure").GetComponent<Button>();
             btnsure.onClick.RemoveAllListeners();
             btnsure.onClick.AddListener(
                () =>
@@ -144,7 +144,7 @@ namespace selnoLio
                    // later Init call changes what this button sends.
                    MsgManager.EmitMsg<int, int>(MSG_TYPE2.ZHIFUJIESUO_SURE, m_jiesuoIdx, (int)(money * 100));
                });
-            Button btnsureZige = Helper.GetComponentType<Button>("UICanvas/dlgjiesuo/bg3/sure");
+            Button btnsureZige = m_zige.transform.Find("sure").GetComponent<Button>();
             btnsureZige.onClick.RemoveAllListeners();
             btnsureZige.onClick.AddListener(
                () =>
@@ -155,7 +155,7 @@ namespace selnoLio
         }
 
         /// <summary>
-        /// The index sent is the match index plus one, and 0 means no match config was found; in
+        /// The id sent is the match config's saleid, and 0 means no match config was found; in
         /// that case the old price and buttons stay in place.
         /// </summary>
         private void InitJiesuoData(int matchIdx)
@@ -165,7 +165,7 @@ namespace selnoLio
             if (null != mfg)
             {
                 SetMoneyText(mfg.lock_money);
-                m_jiesuoIdx = matchIdx + 1;
+                m_jiesuoIdx = mfg.saleid;
             }
         }
 

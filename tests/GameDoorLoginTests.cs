@@ -209,4 +209,22 @@ public class GameDoorLoginTests
         Play.Do("click UICanvas/dlggonggao/close");
         Assert.DoesNotContain("dlggonggao", Commands());
     }
+
+    [Fact]
+    public void WithoutFormalMatchesTheMainScreenUsesTheFirstLayout()
+    {
+        Play.Server.GameDoorZhengshiceping = 0;
+        try
+        {
+            string id = Id("classic");
+            Play.StartGameDoorAs(id, u => u.Res["hp"] = 3);
+            string screen = Play.WaitFor("dlguimain/bg/Group_Head/Text_Name");
+            Assert.Contains("UICanvas/dlguimain/bg/Group_Head/Text_Name: Text \"选手" + id + "\"", screen);
+            Assert.Contains("UICanvas/dlguimain/bg/text_2: Text \"3\"", screen);
+            Assert.DoesNotContain("dlguimain/bg2", screen);
+            Play.Do("click UICanvas/dlguimain/bg/Group_Middle/lianxisai");
+            Assert.Contains("UICanvas/dlgsaishilibiao/text_2: Text \"3\"", Play.WaitFor("dlgsaishilibiao/text_2"));
+        }
+        finally { Play.Server.GameDoorZhengshiceping = 1; }
+    }
 }

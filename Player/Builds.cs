@@ -59,6 +59,8 @@ namespace Player
                     "WebView", "PopupItemDetailView", "PopupNoticeView", "MailView", "UserInfoView", "AreaSetting", "GradeSetting",
                     "NickNameSetting", "MissionView", "EntryCodeView", "TotalRank", "EnterMatch", "EntryMatch", "RankTitle" })
                     Engine.InactiveAtStart.Add("MainView." + f);
+                foreach (Type t in new[] { typeof(AnnouncementView), typeof(EntryCodeView), typeof(SpecialActivityButtons) })
+                    Engine.Holds["MainView." + t.Name] = t;
                 Engine.ListCounts["GameView.BtnAnswers"] = 3;
                 Engine.ListCounts["GameView.BtnItems"] = 3;
                 Engine.ListCounts["Combo.Combos"] = 5;

@@ -58,10 +58,12 @@ namespace Player
             return "";
         }
 
+        /// <summary>The first active object holding the component; "Component#n" the n-th (rows of a list).</summary>
         static Component Find(string typeName)
         {
+            string[] nth = typeName.Split('#');
             return Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponentsInChildren<Component>().Where(c => c.gameObject == g))
-                .FirstOrDefault(c => c.GetType().Name == typeName)
+                .Where(c => c.GetType().Name == nth[0]).Skip(nth.Length > 1 ? int.Parse(nth[1]) - 1 : 0).FirstOrDefault()
                 ?? throw new Exception("no active " + typeName);
         }
 

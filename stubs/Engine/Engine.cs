@@ -40,6 +40,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, int> ListCounts = new Dictionary<string, int>();
         /// <summary>Fields whose object the scene holds inactive until the code shows it: "Type.field".</summary>
         public static readonly HashSet<string> InactiveAtStart = new HashSet<string>();
+        /// <summary>A scene's GameObject fields whose object holds a component of the project: "Type.field" → its type.</summary>
+        public static readonly Dictionary<string, Type> Holds = new Dictionary<string, Type>();
         public static readonly List<string> OpenedUrls = new List<string>();
         public static int ActiveScene = -1;
         public static bool QuitRequested;
@@ -52,7 +54,7 @@ namespace UnityEngine
             {
                 foreach (GameObject go in roots.ToArray()) DestroyObject(go);
                 roots.Clear(); coroutines.Clear(); invokes.Clear(); tickers.Clear(); posted.Clear();
-                Scenes.Clear(); Prefabs.Clear(); ListCounts.Clear(); InactiveAtStart.Clear(); OpenedUrls.Clear();
+                Scenes.Clear(); Prefabs.Clear(); ListCounts.Clear(); InactiveAtStart.Clear(); Holds.Clear(); OpenedUrls.Clear();
             }
             ActiveScene = pendingScene = -1; QuitRequested = false; time = 0; frameCount = 0;
             Time.timeScale = 1;
@@ -200,7 +202,8 @@ namespace UnityEngine
         }
 
         /// <summary>Fills what a scene's author would have set in the Inspector: an unassigned engine
-        /// object gets a new child; a project component, the one in the scene, or a new child.</summary>
+        /// object gets a new child; a project component, the one a scene's root object holds (its
+        /// controllers and managers), or a new child: a view's own parts are its own.</summary>
         static void Wire(Component c, HashSet<Type> chain)
         {
             if (c.GetType().Assembly == typeof(Engine).Assembly) return;
@@ -212,11 +215,15 @@ namespace UnityEngine
                 Type ft = f.FieldType;
                 object made = null;
                 bool inactive = InactiveAtStart.Contains(c.GetType().Name + "." + f.Name);
-                if (ft == typeof(GameObject)) made = Child(c, f.Name, inactive).gameObject;
+                if (ft == typeof(GameObject))
+                {
+                    made = Child(c, f.Name, inactive).gameObject;
+                    if (Holds.TryGetValue(c.GetType().Name + "." + f.Name, out Type held)) ((GameObject)made).AddComponent(held);
+                }
                 else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
                 {
                     bool project = ft.Assembly != typeof(Engine).Assembly;
-                    if (project) made = FindObjectOfType(ft);
+                    if (project) made = Roots().SelectMany(ComponentsOf).FirstOrDefault(x => ft.IsInstanceOfType(x) && !x.destroyed);
                     if (made == null && !chain.Contains(ft))
                     {
                         Transform child = Child(c, f.Name, inactive);

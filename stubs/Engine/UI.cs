@@ -55,7 +55,9 @@ namespace UnityEngine.UI
 
     public class Text : Graphic
     {
-        public string text { get; set; } = "";
+        string m_Text = "";
+        /// <summary>Null is kept as empty text, as Unity's Text does.</summary>
+        public string text { get { return m_Text; } set { m_Text = value ?? ""; } }
         public int fontSize { get; set; } = 14;
     }
 

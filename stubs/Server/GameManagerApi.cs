@@ -16,6 +16,7 @@ namespace StandIn
             {
                 var v = gmVersion.DeepClone();
                 v["update"]["melmelin"]["version"] = GameManagerVersion;
+                if (!GameManagerShop) { v["config"]["2"].AsObject().Remove("shopIconUrl"); v["config"]["2"].AsObject().Remove("shopJumpUrl"); }
                 return GmOut(v);
             });
             GmMap(GmStaticHost, "/nactivityForAD.json", (c, f) => GmOut(gmActivity));

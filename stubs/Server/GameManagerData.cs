@@ -56,6 +56,8 @@ namespace StandIn
 
         /// <summary>Version the static version file announces; newer than 1.0.6 makes the client ask for an update.</summary>
         public string GameManagerVersion { get; set; } = "1.0.6";
+        /// <summary>False: the server config names no shop (no shopIconUrl / shopJumpUrl).</summary>
+        public bool GameManagerShop { get; set; } = true;
         /// <summary>Chance the battle robot answers a question right.</summary>
         public double GameManagerRobotAccuracy { get; set; } = 0.5;
         public int GameManagerMaxVigorClaimsPerDay { get; set; } = 10;   // Def.MAX_GET_VIGOR_COUNT

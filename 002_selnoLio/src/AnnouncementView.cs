@@ -133,6 +133,7 @@ public class AnnouncementView : MonoBehaviour {
 	{
 		CurActivityConfig = activityConfig;
 		AnnounceImage.InitOnlinePicture(activityConfig.InfoImageUrl);
+		AnnounceImage.gameObject.SetActive(true);
 		if (activityConfig.JumpType == ActivityConfigData.ActivityJumpType.JustShow 
 			|| (activityConfig.JumpType == ActivityConfigData.ActivityJumpType.Match && GameManager.Instance.OnlineGame.GetMatchConfigsOfOneActivity(activityConfig.ActivityId).Count == 0))
 		{

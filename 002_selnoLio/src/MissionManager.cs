@@ -211,7 +211,7 @@ public class MissionManager {
 							break;
 					}
 				else //挑战任务
-					switch ((ChallengeDailyMissionType) (missionID % 50)) {
+					switch ((ChallengeDailyMissionType) (missionID % 30)) {
 						case ChallengeDailyMissionType.ContinuousCorrectSix:
 							DescString = "连续答对6道题";
 							RequireNum = 1;
@@ -517,7 +517,7 @@ public class MissionManager {
 			reward["head"] = GameManager.Instance.Data.UserData.HeadURL;
 			reward["item_id"] = offlineRewardsStr;
 			reward["match_id"] = (300 + ad.WeekActivityID).ToString();
-			reward["match_name"] = "日常活跃度";
+			reward["match_name"] = "每周活跃度";
 			reward["server"] = GameManager.Instance.Http.HttpServerType;
 			GameManager.Instance.Http.GetOfflineRewardsInMission(reward);
 		}

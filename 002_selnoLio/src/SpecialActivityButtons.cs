@@ -20,7 +20,7 @@ public class SpecialActivityButtons : MonoBehaviour {
     public void InitSpecialActivityButtons()
     {
         // The shop button appears only when the current server type has a non-empty shop icon URL.
-        if (GameManager.Instance.ServerConfigDictionary[GameManager.Instance.Http.HttpServerType].ShopIconUrl != string.Empty)
+        if (!string.IsNullOrEmpty(GameManager.Instance.ServerConfigDictionary[GameManager.Instance.Http.HttpServerType].ShopIconUrl))
         {//显示商城入口
             GameObject newObj = (GameObject)Instantiate(Resources.Load<GameObject>("ArenaMatch/SpecialActivityButton"));
             newObj.GetComponent<SpecialActivityButton>().InitSpecialActivityButton(GameManager.Instance.ServerConfigDictionary[GameManager.Instance.Http.HttpServerType].ShopIconUrl, GameManager.Instance.ServerConfigDictionary[GameManager.Instance.Http.HttpServerType].ShopJumpUrl);

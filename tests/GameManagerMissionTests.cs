@@ -16,7 +16,7 @@ public class GameManagerMissionTests
         Play.Start("GameManager", dataPath: dataPath);
         Play.Do("wait 3", "press LoginWidget.OnShowRegister", "type RegisterWidget.Username " + name, "type RegisterWidget.Password secret01",
             "press RegisterWidget.OnRegister", "wait 5", "press AvatarWidget.OnSetNickNameAndAvatar", "wait 5");
-        Assert.Contains("MelmeLinID", Play.WaitFor("MelmeLinID"));
+        Assert.Contains("MelmeLinID", Play.WaitFor("MelmeLinID", 300));   // the socket login answers in real time
         return name;
     }
 
@@ -31,8 +31,9 @@ public class GameManagerMissionTests
         string name = Main();
         GameManager.Instance.Http.SaveDailyActivity("{\"TodayActivity\":15,\"HasGetReward\":{}}");   // earlier today
         GameManager.Instance.MissionManager.JoinUsualMatch();      // what a finished regular match calls
+        Play.Do("wait 1");                                         // (each call saves all missions)
         GameManager.Instance.MissionManager.CorrectQuestion(3);
-        string s = Play.Do("wait 2", "press MainController.onEnterMission", "wait 2", "screen");
+        string s = Play.Do("wait 1", "press MainController.onEnterMission", "wait 2", "screen");
         string[] rows = Rows(s);
         Assert.Equal(new[] { "登录游戏", "参加一次常规赛比赛", "参加一次排位赛比赛" }, rows.Take(3));
         Assert.Contains("连续答对6道题", rows);                      // a challenge mission, still to do
@@ -40,12 +41,12 @@ public class GameManagerMissionTests
         Assert.Contains("ProgressText: Text \"进度 1/6\"", s);
 
         Play.Do("press DailyMissionItem.onTouchGetRewardButton", "press GetRewardInMission.onTouchGetRewardButtonInGetRewardPanel");
-        s = Play.WaitFor("Gold: Text \"1100\"");
+        s = Play.WaitFor("Gold: Text \"1100\"", 60);
         Assert.Contains("UserActivityText: Text \"20\"", s);
         Assert.Equal("登录游戏", Rows(s).Last());
         Assert.Contains("DA20/GetRewardButton: Button\n", s);
         Play.Do("press DailyActivityRewardItem.onTouchGetRewardButton", "press GetRewardInMission.onTouchGetRewardButtonInGetRewardPanel");
-        Assert.Contains("DA20/GetRewardButton: Button (not interactable)", Play.WaitFor("Gold: Text \"1300\""));
+        Assert.Contains("DA20/GetRewardButton: Button (not interactable)", Play.WaitFor("Gold: Text \"1300\"", 60));
         var records = Play.Server.GameManagerFindAccount(name).Records;
         Assert.True(records["mission"]["0"]["HasGetReward"].GetValue<bool>());
         Assert.True(records["activeday"]["HasGetReward"]["0"].GetValue<bool>());
@@ -58,7 +59,7 @@ public class GameManagerMissionTests
         GameManager.Instance.Http.SaveWeekActivity("{\"TswkActivity\":300,\"HasGetReward\":{}}");   // earlier this week
         Play.Do("wait 2", "press MainController.onEnterMission", "wait 2", "press MissionView.ChangeToWeekActivity",
             "press WeekActivityRewardItem.onTouchGetRewardButton", "press GetRewardInMission.onTouchGetRewardButtonInGetRewardPanel");
-        Assert.Contains("WA300/GetRewardButton: Button (not interactable)", Play.WaitFor("Diamond: Text \"70\""));
+        Assert.Contains("WA300/GetRewardButton: Button (not interactable)", Play.WaitFor("Diamond: Text \"70\"", 60));
         var account = Play.Server.GameManagerFindAccount(name);
         var award = Play.Server.GmAwards.Single(w => w.Pid == account.Id);
         Assert.Equal((201, 300, "每周活跃度"), (award.ItemId, award.MatchId, award.MatchName));
@@ -122,7 +123,7 @@ public class GameManagerMissionTests
         Assert.Equal(name, Play.Server.GmUsedCodes["QZ03"]);
 
         Play.Start("GameManager", dataPath: data);      // the next start logs in by itself
-        Play.WaitFor("MelmeLinID");
+        Play.WaitFor("MelmeLinID", 300);
         string s = Play.Do("press MainController.OnEntryMatchByCode", "wait 1", "screen");
         Assert.Contains("PopupNoticeView/Content: Text \"恭喜！\\n您已经获得了参赛资格\"", s);
         Assert.DoesNotContain("EntryCodeView", s);

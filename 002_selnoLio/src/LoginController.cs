@@ -176,6 +176,8 @@ public class LoginController : MonoBehaviour {
 			return;
 		}
 
+		if (!Helper.IsIntergerOrLetter(username) || !Helper.IsIntergerOrLetter(password))
+			return;
 		GameManager.Instance.Data.UserData.UserName = username;
 		GameManager.Instance.Data.UserData.PassWord = password;
 		GameManager.Instance.Data.UserData.SaveUserData();
@@ -318,6 +320,8 @@ public class LoginController : MonoBehaviour {
 			return;
 		}
 
+		if (!Helper.IsIntergerOrLetter(username) || !Helper.IsIntergerOrLetter(password))
+			return;
 		GameManager.Instance.Data.UserData.UserName = username;
 		GameManager.Instance.Data.UserData.PassWord = password;
 		GameManager.Instance.Data.UserData.SaveUserData();

@@ -38,7 +38,7 @@ public class PreLoadingController : MonoBehaviour {
 		Messenger.AddListener ("GetVersionInfoError", onGetVersionInfoError); 
 		Messenger.AddListener ("GetActivityConfigError", onGetActivityConfigError); 
 		Messenger.AddListener ("GetMatchConfigError", onGetMatchConfigError); 
-		Messenger.AddListener ("GetSailConfigInfoError", onGetSailConfigInfoError); 
+		Messenger.AddListener ("GetSailConfigError", onGetSailConfigInfoError); 
 		Messenger.AddListener ("GetMissionConfigError", onGetMissionConfigError); 
 
 	}

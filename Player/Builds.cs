@@ -51,7 +51,7 @@ namespace Player
                 Engine.Prefabs["Mission/DailyMissionItem"] = new[] { typeof(DailyMissionItem) };
                 foreach (string f in new[] { "Register", "Avatar", "Tip", "PopupNetworkError" })
                     Engine.InactiveAtStart.Add("LoginView." + f);
-                foreach (string f in new[] { "Settings", "MatchListView", "MatchDetailView", "ArenaMatchMatingView", "AnnouncementView",
+                foreach (string f in new[] { "Sound", "Exit", "MatchListView", "MatchDetailView", "ArenaMatchMatingView", "AnnouncementView",
                     "Guild", "PopupBeforeEnterGuild", "PopupConfirmEnterGuild", "PopupConfirmLeaveGuild", "PopupCreateGuild",
                     "PopupGuildCode", "PopupEditGuild", "PopupGuildIcon", "PopupMemberOperation", "PopupUnOpen", "PopupExit",
                     "PopupBeforeCreateGuild", "PopupLackOfDiamond", "PopupBeforeLeaveGuild", "PopupBeforeDissmissGuild",
@@ -62,6 +62,10 @@ namespace Player
                 Engine.ListCounts["GameView.BtnAnswers"] = 3;
                 Engine.ListCounts["GameView.BtnItems"] = 3;
                 Engine.ListCounts["Combo.Combos"] = 5;
+                foreach (string f in new[] { "LocationButtons", "GradeButtons", "SchoolButtons" })
+                    Engine.ListCounts["EducationSetting." + f] = 0;
+                Engine.Prefabs["EducationSetting/CityAndGradeButton"] = new[] { typeof(CityAndGradeButton) };
+                Engine.Prefabs["EducationSetting/SchoolButton"] = new[] { typeof(CityAndGradeButton) };
             }
             else throw new ArgumentException("unknown program " + program + "; one of " + string.Join(", ", Programs));
         }

@@ -71,4 +71,130 @@ public class GameManagerLoginTests
         Play.Do("wait 2", "type LoginWidget.Password pass123", "press LoginWidget.OnLogin");
         Assert.Contains("MainController/View/NickName: Text \"小红\"", Play.WaitFor(Header));
     }
+
+    [Fact]
+    public void RegisterShowsTheServersRefusalThenANewAccountGoesOnToTheAvatarStep()
+    {
+        string taken = Unique();
+        Play.Server.GameManagerAddAccount(taken, "pass123");
+        Play.Start("GameManager");
+        Play.Do("wait 3", "press LoginWidget.OnShowRegister", "type RegisterWidget.Username " + taken,
+            "type RegisterWidget.Password 12345", "press RegisterWidget.OnRegister");
+        Assert.Contains("密码长度不能小于六位", Play.Do("screen"));
+        Play.Do("wait 2", "press LoginWidget.OnShowRegister", "type RegisterWidget.Password 123456", "press RegisterWidget.OnRegister");
+        Assert.Contains("Tip/TipText: Text \"该账号已被注册\"", Play.WaitFor("该账号已被注册"));
+        string name = Unique();
+        Play.Do("wait 2", "press LoginWidget.OnShowRegister", "type RegisterWidget.Username " + name, "press RegisterWidget.OnRegister");
+        Assert.Contains("LoginController/View/Avatar/Nickname", Play.WaitFor("Avatar/Nickname"));
+        Assert.Equal("123456", Play.Server.GameManagerFindAccount(name).Password);
+    }
+
+    [Fact]
+    public void TheAvatarStepRefusesAnEmptyOrInvalidNicknameThenSavesTheNameAndHead()
+    {
+        string name = Unique();
+        Play.Start("GameManager");
+        Play.Do("wait 3", "press LoginWidget.OnShowRegister", "type RegisterWidget.Username " + name,
+            "type RegisterWidget.Password pass123", "press RegisterWidget.OnRegister");
+        string screen = Play.WaitFor("Avatar/Nickname");
+        Assert.Matches("Avatar/Nickname: InputField \"(聪明的小熊|答题小能手|快乐的企鹅|勇敢的骑士|智慧猫头鹰|奔跑的小鹿|学霸小兔|机灵的松鼠)\"", screen);
+        Play.Do("type AvatarWidget.Nickname ", "press AvatarWidget.OnSetNickNameAndAvatar", "type AvatarWidget.Nickname a b",
+            "press AvatarWidget.OnSetNickNameAndAvatar", "wait 2");
+        Assert.Contains("Avatar/Nickname: InputField \"a b\"", Play.Do("screen"));
+        Play.Do("type AvatarWidget.Nickname 小明_1", "press AvatarWidget.OnSetNickNameAndAvatar");
+        Assert.Contains("MainController/View/NickName: Text \"小明_1\"", Play.WaitFor(Header));
+        var account = Play.Server.GameManagerFindAccount(name);
+        Assert.Equal("小明_1", account.Nickname);
+        Assert.Matches("^http://img.quizgame.example/head/[1-8].jpg$", account.Head);
+    }
+
+    [Fact]
+    public void QQLoginGoesThroughThePhoneAndTheSocketToTheMainScene()
+    {
+        Play.Start("GameManager");
+        Play.Do("wait 3", "press LoginQQ.StartLogin");
+        string screen = Play.WaitFor(Header);
+        Assert.Contains("MainController/View/NickName: Text \"" + Engine.SignInId + "\"", screen);
+        Assert.Equal("MainScene", Scene());
+    }
+
+    [Fact]
+    public void TheNextStartLogsInFromTheSavedUserData()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "selnoLio-tests", Guid.NewGuid().ToString("N"));
+        string id = NewPlayer(Unique(), dir).Split(Header + ": Text \"")[1].Split('"')[0];
+        Play.Start("GameManager", dataPath: dir);
+        Assert.Contains(Header + ": Text \"" + id + "\"", Play.WaitFor(Header));
+    }
+
+    [Fact]
+    public void TheHeaderShowsTheSyncedAttributesAndItsSettingsSwapTheSoundIconAndQuit()
+    {
+        string name = Unique();
+        int id = Play.Server.GameManagerAddAccount(name, "pass123", "小蓝", "http://img.quizgame.example/head/3.jpg");
+        Play.Server.GmAccounts[id].Attrs[10] = 777;
+        Play.Server.GmAccounts[id].Diamond = 33;
+        Play.Start("GameManager");
+        Play.Do("wait 3", "type LoginWidget.Username " + name, "type LoginWidget.Password pass123", "press LoginWidget.OnLogin");
+        string screen = Play.WaitFor(Header);
+        foreach (string shown in new[] { "Gold: Text \"777\"", "Diamond: Text \"33\"", "NickName: Text \"小蓝\"", "MelmeLinID: Text \"" + id + "\"" })
+            Assert.Contains("MainController/View/" + shown, screen);
+        Assert.DoesNotContain("View/Sound", screen);
+        Assert.Contains("View/Sound: Image SoundOff", Play.Do("press MainController.ClickSettings", "press MainController.ClickSound", "screen"));
+        Assert.Contains("\"Mute\":true", File.ReadAllText(Path.Combine(Engine.PersistentDataPath, "LocalUserData")));
+        Play.Do("press MainController.QuitGame", "wait 1");
+        Assert.True(Engine.Lookup("MainController/View/PopupExit").activeInHierarchy);
+        Play.Do("press MainController.ConfirmQuitGame");
+        Assert.True(Engine.QuitRequested);
+    }
+
+    [Fact]
+    public void TheNicknameChangeRefusesAnEmptyNameThenRefreshesTheHeaderAndTheUserInfo()
+    {
+        string name = Unique();
+        NewPlayer(name);
+        Play.Do("press MainController.ShowUserInfoView", "press MainController.ShowNickName", "wait 0.5",
+            "type NickNameSetting.NickNameInput ", "press NickNameSetting.ConfirmSetNickName");
+        Assert.Contains("NickNameSetting/TipText: Text \"昵称不能为空\"", Play.Do("screen"));
+        Play.Do("type NickNameSetting.NickNameInput 新名字", "press NickNameSetting.ConfirmSetNickName");
+        string screen = Play.WaitFor("UserInfoView/NickName: Text \"新名字\"");
+        Assert.Contains("MainController/View/NickName: Text \"新名字\"", screen);
+        Assert.Equal("新名字", Play.Server.GameManagerFindAccount(name).Nickname);
+    }
+
+    [Fact]
+    public void TheEducationWizardTakesTheRealNameASchoolPickedByAreaAndTheGrade()
+    {
+        string name = Unique();
+        NewPlayer(name);
+        Play.Do("press MainController.ShowEducation", "press EducationSetting.SetRealName");
+        Assert.Contains("RealNameTipText: Text \"姓名不能为空\"", Play.Do("screen"));
+        Play.Do("type EducationSetting.RealNameInput 张三", "press EducationSetting.SetRealName",
+            "type EducationSetting.SchoolInput 没有这所", "press EducationSetting.SearchSchoolByName");
+        Assert.Contains("没有您要找的学校哦~", Play.WaitFor("没有您要找的学校哦~"));
+        Play.Do("press EducationSetting.StartManualSettingSchool", "press CityAndGradeButton.SelectCityAndGradeButton",
+            "press CityAndGradeButton.SelectCityAndGradeButton");
+        Play.WaitFor("东城区");
+        Play.Do("press CityAndGradeButton.SelectCityAndGradeButton");
+        Play.WaitFor("东城区第一小学");
+        Play.Do("press CityAndGradeButton.SelectCityAndGradeButton", "wait 1", "press CityAndGradeButton.SelectCityAndGradeButton", "wait 2",
+            "press MainController.ShowUserInfoView");
+        string screen = Play.WaitFor("UserInfoView/City: Text \"北京市北京市东城区\"");
+        Assert.Contains("UserInfoView/School: Text \"东城区第一小学\"", screen);
+        Assert.Contains("UserInfoView/Grade: Text \"一年级上\"", screen);
+        var account = Play.Server.GameManagerFindAccount(name);
+        Assert.Equal(("张三", "11010101", 11), (account.RealName, account.SchoolId, account.Grade));
+    }
+
+    [Fact]
+    public void TheAreaPickerGoesFromTheProvincesToTheirCities()
+    {
+        NewPlayer(Unique());
+        Play.Do("press MainController.ShowUserInfoView", "press MainController.ShowArea", "wait 0.5");
+        Assert.Contains("AreaSetting/TipText: Text \"请先选择省份\"", Play.Do("screen"));
+        string screen = Play.Do("press CityAndGradeButton.SelectCityAndGradeButton", "wait 0.5", "screen");
+        Assert.Contains("AreaSetting/TipText: Text \"已选择：北京/请选择城市\"", screen);
+        Assert.Contains("AreaSetting/ButtonList/CityAndGradeButton(Clone)/ButtonText: Text \"北京市\"", screen);
+        Assert.Contains("UserInfoView/City: Text \"北京北京市\"", screen);
+    }
 }

@@ -116,6 +116,8 @@ public class MainController : MonoBehaviour {
         Messenger.AddListener<string, string>("ShowNoticePopup", onShowPopupNoticeView);
 
         Messenger.AddListener("SelectGrade", onSelectGrade);
+        Messenger.AddListener("SelectProvince", onSelectProvince);
+        Messenger.AddListener("SelectCity", onSelectCity);
         Messenger.AddListener<string>("SetNickName",onSetNickName);
         Messenger.AddListener<bool>("SetNickNameAndHeadUrl", onSetNickNameAndHeadUrl);
 

@@ -153,6 +153,10 @@ public class SocketClient : MonoBehaviour
             // Closed() clears the socket, so any send called after a timeout finds socket null.
             Closed();
         }
+        else if (!socket.Connected)
+        {
+            Messenger.Broadcast("ConnectFailed");
+        }
         else
         {
             UnityEngine.Debug.Log("start new thread");

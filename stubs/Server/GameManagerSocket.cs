@@ -41,7 +41,9 @@ namespace StandIn
             public int RobotHp { get { return Math.Max(0, 100 - 10 * PlayerRight); } }
         }
 
-        TcpListener gmListener;
+        TcpListener gmListener, gmQQListener;
+        /// <summary>The port the QQ path names with its host (LoginController: stest.game.example:9988; a hosts entry maps the host here).</summary>
+        public const int GmQQSocketPort = 9988;
         readonly List<GmSession> gmSessions = new List<GmSession>();
 
         partial void StartSocket(int port)
@@ -49,12 +51,16 @@ namespace StandIn
             gmListener = new TcpListener(IPAddress.Loopback, port);
             gmListener.Start();
             TcpPort = ((IPEndPoint)gmListener.LocalEndpoint).Port;
-            new Thread(GmAccept) { IsBackground = true }.Start();
+            new Thread(() => GmAccept(gmListener)) { IsBackground = true }.Start();
+            try { gmQQListener = new TcpListener(IPAddress.Loopback, GmQQSocketPort); gmQQListener.Start(); }
+            catch (SocketException) { gmQQListener = null; }     // taken by another server: the QQ path reaches that one
+            if (gmQQListener != null) new Thread(() => GmAccept(gmQQListener)) { IsBackground = true }.Start();
         }
 
         partial void StopSocket()
         {
             gmListener?.Stop();
+            gmQQListener?.Stop();
             lock (this)
             {
                 foreach (var s in gmSessions) try { s.Sock.Close(); } catch (Exception) { }
@@ -65,12 +71,12 @@ namespace StandIn
         /// <summary>Online sessions (tests may look).</summary>
         public int GameManagerOnlineCount { get { lock (this) return gmSessions.Count(s => s.UserId != 0); } }
 
-        void GmAccept()
+        void GmAccept(TcpListener listener)
         {
             while (true)
             {
                 Socket sock;
-                try { sock = gmListener.AcceptSocket(); } catch (Exception) { return; }
+                try { sock = listener.AcceptSocket(); } catch (Exception) { return; }
                 sock.NoDelay = true;
                 sock.SendTimeout = 5000;
                 var session = new GmSession { Sock = sock };

@@ -62,10 +62,10 @@ namespace Player
                 Engine.ListCounts["GameView.BtnAnswers"] = 3;
                 Engine.ListCounts["GameView.BtnItems"] = 3;
                 Engine.ListCounts["Combo.Combos"] = 5;
+                foreach (Type t in new[] { typeof(PopupCreateGuild), typeof(PopupGuildCode), typeof(PopupBeforeEditGuildName) })
+                    Engine.Prefabs["MainView." + t.Name] = new[] { t };
                 foreach (string f in new[] { "LocationButtons", "GradeButtons", "SchoolButtons" })
                     Engine.ListCounts["EducationSetting." + f] = 0;
-                Engine.Prefabs["EducationSetting/CityAndGradeButton"] = new[] { typeof(CityAndGradeButton) };
-                Engine.Prefabs["EducationSetting/SchoolButton"] = new[] { typeof(CityAndGradeButton) };
             }
             else throw new ArgumentException("unknown program " + program + "; one of " + string.Join(", ", Programs));
         }

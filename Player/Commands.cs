@@ -28,8 +28,8 @@ namespace Player
                     case "toggle": return Toggle(rest);
                     case "wait": Engine.Run(float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture)); return "";
                     case "screen": return Screen();
-                    case "pause": Engine.Broadcast("OnApplicationPause", true); return "";
-                    case "resume": Engine.Broadcast("OnApplicationPause", false); return "";
+                    case "pause": Engine.Broadcast("OnApplicationPause", true); Engine.Broadcast("OnApplicationFocus", false); return "";
+                    case "resume": Engine.Broadcast("OnApplicationPause", false); Engine.Broadcast("OnApplicationFocus", true); return "";
                     case "quit": Application.Quit(); return "";
                     default: return "unknown command: " + words[0] + "\n";
                 }

@@ -85,8 +85,8 @@ public class HttpClient : MonoBehaviour {
 				}
 				if (SceneManager.GetActiveScene ().name == "MainScene") 
 				{
-					Debug.Log ("left = " + ((long)GameManager.Instance.VigorInterval - mod));
-					Messenger.Broadcast<long>("UpdateVigorTimer", (long)GameManager.Instance.VigorInterval - mod);
+					Debug.Log ("left = " + (GameManager.Instance.VigorResumeTime - mod));
+					Messenger.Broadcast<long>("UpdateVigorTimer", GameManager.Instance.VigorResumeTime - mod);
 				}
 			}
 		}

@@ -469,6 +469,7 @@ public class MainController : MonoBehaviour {
     void onLeaveGuild(S2CLeaveGuild packet)
     {
         Debug.Log("onLeaveGuild");
+        Action = MainAction.GuildIndex;
         Model.CacheGuildID = -1;
         GuildWidget widget = View.Guild.GetComponent<GuildWidget>();
         Model.UserGuildMembers.Clear();
@@ -1313,7 +1314,7 @@ public class MainController : MonoBehaviour {
             long newtTime = GameManager.Instance.LoginTime;
             long offlineTime = newtTime - (long)GameManager.Instance.Data.UserData.LastUpdateVigorTime;
             long addVigor = offlineTime / GameManager.Instance.VigorResumeTime;
-            long passTime = offlineTime % GameManager.Instance.VigorResumeTime;
+            long passTime = GameManager.Instance.VigorResumeTime - offlineTime % GameManager.Instance.VigorResumeTime;
 
             Debug.Log("div = "+addVigor+" mod = "+passTime);
             if (vigor + addVigor >= 12)

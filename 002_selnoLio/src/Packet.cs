@@ -1233,7 +1233,7 @@ public class Packet
                         int level = r.ReadInt32();
                         int jointime = r.ReadInt32();
 
-                        Def.SGuildMemberInfo info = new Def.SGuildMemberInfo(id, nickname, headurl, power, exp, level, jointime);
+                        Def.SGuildMemberInfo info = new Def.SGuildMemberInfo(id, nickname, headurl, exp, level, power, jointime);
                         Members.Add(info);
                     }
 

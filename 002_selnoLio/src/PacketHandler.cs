@@ -153,9 +153,6 @@ public class PacketHandler {
         // code not listed here is silently ignored.
         if (packet.Code == 5)
         {
-            // Code 5 reuses the event name S2CCreateGuild with a SuccessPacket payload, while
-            // receiveCreateGuildResult broadcasts the same name with an S2CCreateGuild payload. A
-            // listener typed for one payload will not match the other.
             Messenger.Broadcast<Packet.SuccessPacket>("S2CCreateGuild", packet);
         }
         else if (packet.Code == 7)
@@ -493,10 +490,9 @@ public class PacketHandler {
     {
         Packet.S2CCreateGuild packet = new Packet.S2CCreateGuild();
         packet.Deserialize(ref data, 0);     
-        // code and guildId are read but unused. Listeners receive the whole packet instead.
+        // code and guildId are read but unused; the SUCCESS code 5 that follows drives the UI.
         byte code = packet.Info;
         int guildId = packet.ID; 
-        Messenger.Broadcast<Packet.S2CCreateGuild>("S2CCreateGuild", packet);
         return 0;
     }
 

@@ -8,12 +8,12 @@ public class PopupBeforeEditGuildName : MonoBehaviour {
 	{
 		AudioManager.Instance.PlaySfx(AudioManager.Instance.SelectSfx);
 		// 30 diamonds is only checked here; nothing is deducted in this class.
-		if(GameManager.Instance.Data.UserData.Diamond >= 30){
+		if(GameManager.Instance.Data.UserData.Diamond >= 20){
 			gameObject.SetActive(false);
 			Controller.View.PopupEditGuild.GetComponent<PopupEditGuild>().EnableEditName();
 		}
 		else{
-			Controller.View.PopupLackOfDiamond.GetComponent<PopupWidget>().Show("抱歉","您的宝石不足30无法创建学团！");
+			Controller.View.PopupLackOfDiamond.GetComponent<PopupWidget>().Show("抱歉","您的宝石不足20无法修改学团名称！");
 		}
 			
 	}

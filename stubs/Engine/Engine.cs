@@ -34,7 +34,8 @@ namespace UnityEngine
         public static Action<string> Log = Console.WriteLine;
 
         public static readonly List<(string name, Action build)> Scenes = new List<(string, Action)>();
-        /// <summary>The build's prefabs that hold components: path → the components the prefab holds.</summary>
+        /// <summary>The build's prefabs that hold components: path → the components the prefab holds; "Type.field" → those a
+        /// scene object in that GameObject field holds.</summary>
         public static readonly Dictionary<string, Type[]> Prefabs = new Dictionary<string, Type[]>();
         /// <summary>How many objects a scene holds in a list field the code cannot name: "Type.field" → count.</summary>
         public static readonly Dictionary<string, int> ListCounts = new Dictionary<string, int>();
@@ -231,6 +232,8 @@ namespace UnityEngine
                 }
                 else if (ListCounts.TryGetValue(c.GetType().Name + "." + f.Name, out int count) && (value == null || ((ICollection)value).Count == 0))
                     made = MakeList(c, f, count);
+                if (made is GameObject held && Prefabs.TryGetValue(c.GetType().Name + "." + f.Name, out Type[] holds))
+                    foreach (Type h in holds) held.AddComponent(h);
                 if (made != null) f.SetValue(c, made);
             }
             chain.Remove(c.GetType());

@@ -39,6 +39,7 @@ namespace StandIn
         public string Name, Desc = "";
         public Dictionary<int, int> Powers = new Dictionary<int, int>();   // member id -> 254 / 190 / 1
         public Dictionary<int, int> Contribution = new Dictionary<int, int>();
+        public Dictionary<int, long> Joined = new Dictionary<int, long>();     // member id -> unix join time
     }
 
     public class GmScore { public int Count, Success, WeekCount, WeekSuccess, Week; }

@@ -11,7 +11,7 @@ namespace StandIn
         const int P_ERROR = 2, P_SUCCESS = 3, P_PING = 4, P_LOGIN = 5, P_LOGINRESULT = 6, P_SYNC_ATTR = 9,
             P_SYNC_TIME = 12, P_SYNC_MONEY = 13, P_ASKPK = 20, P_ASKPKRESULT = 21, P_ANSWER = 24, P_PKSTEP = 25,
             P_PKEND = 26, P_SYNC_MAIL = 42, P_ADD_MAIL = 43, P_DEL_MAIL = 44, P_IN_NAMEBRAND = 49,
-            P_OUT_NAMEBRAND = 50, P_CREATE_GUILD = 71, P_ENTER_GUILD = 73, P_S2C_ENTER_GUILD = 74,
+            P_OUT_NAMEBRAND = 50, P_CREATE_GUILD = 71, P_S2C_CREATE_GUILD = 72, P_ENTER_GUILD = 73, P_S2C_ENTER_GUILD = 74,
             P_LEAVE_GUILD = 75, P_S2C_LEAVE_GUILD = 76, P_GUILD_DISMISS = 77, P_MEMBER_LIST = 82,
             P_MEMBER_LIST_END = 83, P_GUILD_INFO = 84, P_S2C_GUILD_INFO = 85, P_GUILD_CHANGE_INFO = 91,
             P_MEMBER_POWER = 92, P_GUILD_KICK = 96, P_DEL_MEMBER = 98, P_ACTIVITY_LIST = 100,
@@ -530,9 +530,11 @@ namespace StandIn
             if (GmGuilds.Values.Any(x => x.Name == name)) { GmError(s, P_CREATE_GUILD, 11); return; }
             var g = new GmGuild { Id = gmNextGuild++, Name = name, Head = head, Pos = pos, Creator = a.Id };
             g.Powers[a.Id] = 254;
+            g.Joined[a.Id] = GmNow();
             GmGuilds[g.Id] = g;
             a.GuildId = g.Id;
-            GmSuccess(s, P_CREATE_GUILD, 5);     // not S2C_CREATE_GUILD: MainController listens for "S2CCreateGuild" as a SuccessPacket
+            GmSend(s, P_S2C_CREATE_GUILD, w => { w.Write((byte)1); w.Write(g.Id); });
+            GmSuccess(s, P_CREATE_GUILD, 5);     // the client takes the creation's diamonds on SUCCESS code 5
             GmSendAttrs(s, a);
         }
 
@@ -543,6 +545,7 @@ namespace StandIn
             if (!GmGuilds.TryGetValue(guildId, out g)) { GmError(s, P_ENTER_GUILD, 15); return; }
             if (g.Powers.Count >= g.MaxMembers) { GmError(s, P_ENTER_GUILD, 16); return; }
             g.Powers[a.Id] = 1;
+            g.Joined[a.Id] = GmNow();
             a.GuildId = g.Id;
             GmSend(s, P_S2C_ENTER_GUILD, w => { w.Write((byte)1); w.Write(g.Id); });
             GmSendAttrs(s, a);
@@ -571,6 +574,7 @@ namespace StandIn
             }
             g.Powers.Remove(a.Id);
             g.Contribution.Remove(a.Id);
+            g.Joined.Remove(a.Id);
             a.GuildId = 0;
             GmSend(s, P_S2C_LEAVE_GUILD, w => w.Write((byte)1));
             GmSendAttrs(s, a);
@@ -596,12 +600,11 @@ namespace StandIn
                 {
                     var m = GmById(kv.Key);
                     w.Write(kv.Key); GmStr(w, m.Nickname); GmStr(w, m.Head);
-                    // Packet.S2CGuildMembers hands its four ints to SGuildMemberInfo(.., contribution, level, power, honor),
-                    // so they go out in that order.
+                    // Packet.S2CGuildMembers: power, exp (what the member gave the guild), level, join time.
+                    w.Write(kv.Value);
                     w.Write(g.Contribution.ContainsKey(kv.Key) ? g.Contribution[kv.Key] : 0);
                     w.Write(m.Attrs[0]);
-                    w.Write(kv.Value);
-                    w.Write(m.Attrs[8]);
+                    w.Write((int)(g.Joined.ContainsKey(kv.Key) ? g.Joined[kv.Key] : 0));
                 }
             });
             GmSend(s, P_MEMBER_LIST_END);
@@ -653,6 +656,7 @@ namespace StandIn
             if (!(mine == 254 || (mine == 190 && theirs == 1))) { GmError(s, P_GUILD_KICK, 19); return; }
             g.Powers.Remove(targetId);
             g.Contribution.Remove(targetId);
+            g.Joined.Remove(targetId);
             var t = GmById(targetId);
             if (t != null) { t.GuildId = 0; GmSyncIfOnline(t); }
             GmSend(s, P_DEL_MEMBER, w => w.Write(targetId));

@@ -1,0 +1,128 @@
+using System;
+using System.IO;
+using System.Linq;
+using StandIn;
+using UnityEngine;
+using Xunit;
+using static GameManagerLoginTests;
+
+/// <summary>GameManager: mail, vigor, guilds.</summary>
+public class GameManagerGuildTests
+{
+    const string Grid = "MainController/View/Guild/Index/Grid/GuildInfoPrefab(Clone)";
+    const string Members = "MainController/View/Guild/Member/Grid/GuildMemberPrefab(Clone)";
+
+    static string NewDir() { return Path.Combine(Path.GetTempPath(), "selnoLio-tests", Guid.NewGuid().ToString("N")); }
+
+    static GmAccount Account(string name) { return Play.Server.GameManagerFindAccount(name); }
+
+    /// <summary>A new player creates a guild for 30 diamonds; the screen then shows its member view.</summary>
+    static string Leader(string name, string guild, string dir = null)
+    {
+        NewPlayer(name, dir);
+        Play.Do("press MainController.OpenGuild", "wait 2", "press MainController.ShowBeforeCreateGuild", "press MainController.ShowCreateGuild",
+            "wait 1", "type PopupCreateGuild.Name " + guild, "type PopupCreateGuild.Announcement 欢迎加入", "press PopupCreateGuild.CreateGuild");
+        Play.WaitFor("View/Diamond: Text \"20\"");
+        Play.Do("press MainController.BackToMain", "press MainController.OpenGuild");
+        return Play.WaitFor("Guild/Member/Name");
+    }
+
+    /// <summary>A new player joins the guild from the recommended list.</summary>
+    static void Joins(string name)
+    {
+        NewPlayer(name);
+        Play.Do("press MainController.OpenGuild");
+        Play.WaitFor(Grid);
+        Play.Do("click " + Grid + "/BtnEnterGuild", "press MainController.EnterGuild");
+        Play.WaitFor("PopupConfirmEnterGuild");
+        for (int i = 0; i < 40 && Account(name).GuildId == 0; i++) Play.Do("wait 0.25");
+    }
+
+    /// <summary>The player has spent vigor: the server holds less and the phone saved when the countdown began, seconds ago.</summary>
+    static void Spent(string name, string dir, int vigor, int secondsAgo)
+    {
+        Account(name).Attrs[7] = vigor;
+        string file = Path.Combine(dir, "LocalUserData");
+        long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds() - secondsAgo;
+        File.WriteAllText(file, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(file), "\"LastUpdateVigorTime\":[0-9.E+]+", "\"LastUpdateVigorTime\":" + now + ".0"));
+    }
+
+    static bool Shown(string path) { return Engine.Lookup(path)?.activeInHierarchy == true; }
+
+    [Fact]
+    public void AGivenVigorMailIsListedAndClaimingItAddsVigorAndEmptiesTheMail()
+    {
+        string a = Unique(), b = Unique(), dir = NewDir();
+        Leader(a, "M" + a.Substring(1, 6), dir);
+        Joins(b);
+        Play.Do("press MainController.DonateVigor " + Account(a).Id, "wait 1");
+        Spent(a, dir, 10, 0);
+        Play.Start("GameManager", dataPath: dir);
+        Play.WaitFor(Header);
+        string screen = Play.Do("press MainController.onShowMailView", "wait 0.5", "screen");
+        Assert.Contains("MailText: Text \"" + Account(b).Nickname + " 赠予您一点体力\"", screen);
+        Play.Do("press MailItem.onGetVigor");
+        Assert.Contains("VigorText: Text \"11\"", Play.WaitFor("VigorText: Text \"11\""));
+        Assert.True(Shown("MainController/View/MailView/EmptyMail"));
+        Assert.Equal((11, 1, 0), (Account(a).Attrs[7], Account(a).VigorClaims, Account(a).Mails.Count));
+    }
+
+    [Fact]
+    public void ClaimingAtFullVigorOrPastTheDailyLimitIsRefused()
+    {
+        string a = Unique(), dir = NewDir();
+        NewPlayer(a, dir);
+        var mail = new GmMail { Id = 900000 + new System.Random().Next(99999), Type = 2, Time = 1, Text = "@小绿,1" };
+        Account(a).Mails.Add(mail);
+        Play.Start("GameManager", dataPath: dir);
+        Play.WaitFor(Header);
+        Play.Do("press MainController.onShowMailView", "press MailItem.onGetVigor");
+        Assert.Contains("PopupNoticeView/Content: Text \"体力值已满\"", Play.Do("screen"));
+        Spent(a, dir, 10, 0);
+        Account(a).Mails.Add(mail);
+        Play.Server.GameManagerMaxVigorClaimsPerDay = 0;
+        try
+        {
+            Play.Start("GameManager", dataPath: dir);
+            Play.WaitFor(Header);
+            Play.Do("press MainController.onShowMailView", "press MailItem.onGetVigor");
+            Assert.Contains("PopupNoticeView/Content: Text \"今日领取体力已达上限\"", Play.WaitFor("今日领取体力已达上限"));
+            Assert.Equal(10, Account(a).Attrs[7]);
+        }
+        finally { Play.Server.GameManagerMaxVigorClaimsPerDay = 10; }
+    }
+
+    [Fact]
+    public void VigorCountsDownTheRestOfThePeriodAddsAPointAndCatchesUpInTheForeground()
+    {
+        string a = Unique(), dir = NewDir();
+        NewPlayer(a, dir);
+        Spent(a, dir, 10, 100);
+        Play.Start("GameManager", dataPath: dir);
+        Assert.Matches("TimeText: Text \"04 : (19|20)\"", Play.WaitFor("TimeText"));
+        Assert.Matches("TimeText: Text \"04 : (1[5-9]|20)\"", Play.Do("pause", "resume", "wait 1", "screen"));
+        Spent(a, dir, 10, 358);
+        Play.Start("GameManager", dataPath: dir);
+        Engine.Speed = 1;
+        Assert.Matches("TimeText: Text \"00 : 0[12]\"", Play.WaitFor("TimeText"));
+        Assert.Contains("VigorText: Text \"11\"", Play.WaitFor("VigorText: Text \"11\"", 8));
+        Assert.Equal(11, Account(a).Attrs[7]);
+    }
+
+    [Fact]
+    public void BuyingAVigorPointCostsFiveDiamondsAndIsRefusedWithoutThem()
+    {
+        string a = Unique(), dir = NewDir();
+        NewPlayer(a, dir);
+        Spent(a, dir, 10, 0);
+        Account(a).Diamond = 7;
+        Play.Start("GameManager", dataPath: dir);
+        Play.WaitFor(Header);
+        Play.Do("press MainController.PurchaseVigor", "press MainController.ConfirmPurchaseVigor");
+        string screen = Play.WaitFor("VigorText: Text \"11\"");
+        Assert.Contains("View/Diamond: Text \"2\"", screen);
+        Assert.Equal((11, 2L), (Account(a).Attrs[7], Account(a).Diamond));
+        Play.Do("press MainController.PurchaseVigor");
+        Assert.Contains("PopupLackOfDiamond/Content: Text \"您的宝石不足5个，无法购买体力\"", Play.Do("screen"));
+    }
+}

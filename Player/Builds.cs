@@ -62,6 +62,7 @@ namespace Player
                 Engine.ListCounts["GameView.BtnAnswers"] = 3;
                 Engine.ListCounts["GameView.BtnItems"] = 3;
                 Engine.ListCounts["Combo.Combos"] = 5;
+                Engine.ListCounts["PopupGuildIcon.Btns"] = 8;
                 foreach (Type t in new[] { typeof(PopupCreateGuild), typeof(PopupGuildCode), typeof(PopupBeforeEditGuildName) })
                     Engine.Prefabs["MainView." + t.Name] = new[] { t };
                 foreach (string f in new[] { "LocationButtons", "GradeButtons", "SchoolButtons" })

@@ -125,4 +125,69 @@ public class GameManagerGuildTests
         Play.Do("press MainController.PurchaseVigor");
         Assert.Contains("PopupLackOfDiamond/Content: Text \"您的宝石不足5个，无法购买体力\"", Play.Do("screen"));
     }
+
+    /// <summary>Puts an account into a guild with a power, as the server stores it.</summary>
+    static int Member(int guild, string nick, int power)
+    {
+        int id = Play.Server.GameManagerAddAccount(Unique(), "pass123", nick, "http://img.quizgame.example/head/4.jpg");
+        Play.Server.GmAccounts[id].GuildId = guild;
+        Play.Server.GmGuilds[guild].Powers[id] = power;
+        return id;
+    }
+
+    [Fact]
+    public void CreatingAGuildTakesThirtyDiamondsAndShowsItWithItsLeader()
+    {
+        string a = Unique(), g = "C" + a.Substring(1, 6);
+        string screen = Leader(a, g);
+        Assert.Contains("Guild/Member/Name: Text \"" + g, screen);
+        Assert.Contains(Members + "/Frame: Image FrameCEO", screen);
+        var guild = Play.Server.GmGuilds[Account(a).GuildId];
+        Assert.Equal((g, "欢迎加入", 254, 20L), (guild.Name, guild.Desc, guild.Powers[Account(a).Id], Account(a).Diamond));
+    }
+
+    [Fact]
+    public void CreationNeedsThirtyDiamondsOrTheCodeAndAValidNameAndAnnouncement()
+    {
+        string a = Unique(), g = "K" + a.Substring(1, 6);
+        int id = Play.Server.GameManagerAddAccount(a, "pass123", "小紫", "http://img.quizgame.example/head/5.jpg");
+        Play.Server.GmAccounts[id].Diamond = 10;
+        Play.Start("GameManager");
+        Play.Do("wait 3", "type LoginWidget.Username " + a, "type LoginWidget.Password pass123", "press LoginWidget.OnLogin");
+        Play.WaitFor(Header);
+        Play.Do("press MainController.OpenGuild", "wait 2", "press MainController.ShowBeforeCreateGuild");
+        Assert.Contains("PopupLackOfDiamond/Content: Text \"您的宝石不足30无法创建学团！\"", Play.Do("screen"));
+        Play.Do("press MainController.ShowGuildCode", "type PopupGuildCode.Code abcd", "press PopupGuildCode.CheckCode");
+        Assert.Contains("PopupGuildCode/Info: Text \"创建码错误\"", Play.Do("screen"));
+        Play.Do("type PopupGuildCode.Code DMXT", "press PopupGuildCode.CheckCode", "type PopupCreateGuild.Name a-b",
+            "type PopupCreateGuild.Announcement 公告", "press PopupCreateGuild.CreateGuild");
+        Assert.Contains("Name/Placeholder: Text \"名字中只能包含中文，英文，数字\"", Play.Do("screen"));
+        Play.Do("type PopupCreateGuild.Name " + g, "type PopupCreateGuild.Announcement ", "press PopupCreateGuild.CreateGuild", "wait 1");
+        Assert.Equal(0, Account(a).GuildId);
+        Play.Do("type PopupCreateGuild.Announcement 公告", "press PopupCreateGuild.CreateGuild");
+        for (int i = 0; i < 40 && Account(a).GuildId == 0; i++) Play.Do("wait 0.25");
+        Assert.Equal((g, 10L), (Play.Server.GmGuilds[Account(a).GuildId].Name, Account(a).Diamond));
+    }
+
+    [Fact]
+    public void TheIndexRecommendsSearchesAndOpensAGuildWithItsMembersLeaderFirst()
+    {
+        string g = "S" + Unique().Substring(1, 6);
+        Leader(Unique(), g);
+        int gid = Play.Server.GmGuilds.Values.First(x => x.Name == g).Id;
+        Member(gid, "成员甲", 1);
+        Member(gid, "副团长乙", 190);
+        NewPlayer(Unique());
+        Play.Do("press MainController.OpenGuild");
+        Assert.Contains(Grid + "/Name: Text", Play.WaitFor(Grid));
+        Play.Do("type GuildInfoWidget.SearchField " + g, "press MainController.SearchGuild");
+        string screen = Play.WaitFor("的搜索结果");
+        Assert.Contains("Guild/Index/Title: Text \"显示\"" + g.Substring(0, 5) + "...\"的搜索结果\"", screen);
+        Assert.Contains(Grid + "/CurWithMax: Text \"3/50\"", screen);
+        Play.Do("click " + Grid);
+        screen = Play.WaitFor("Guild/Member/Name");
+        string[] rows = screen.Split('\n').Where(l => l.StartsWith(Members + "/Name") || l.StartsWith(Members + "/Frame")).ToArray();
+        Assert.Equal(new[] { "Frame: Image FrameCEO", "Name: Text \"副团长乙\"", "Frame: Image FrameManager", "Name: Text \"成员甲\"" },
+            rows.Skip(1).Select(l => l.Substring(Members.Length + 1)).ToArray());
+    }
 }

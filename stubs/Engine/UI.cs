@@ -83,7 +83,17 @@ namespace UnityEngine.UI
         public class OnChangeEvent : UnityEvent<string> { }
         string m_text = "";
         public string text { get { return m_text; } set { m_text = value ?? ""; onValueChanged.Invoke(m_text); } }
-        public Graphic placeholder { get; set; }
+        Graphic m_placeholder;
+        /// <summary>The field's placeholder text, a child as a prefab's input field holds.</summary>
+        public Graphic placeholder
+        {
+            get
+            {
+                if (m_placeholder == null) { var go = new GameObject("Placeholder"); go.transform.SetParent(transform, false); m_placeholder = go.AddComponent<Text>(); }
+                return m_placeholder;
+            }
+            set { m_placeholder = value; }
+        }
         public OnChangeEvent onValueChanged { get; } = new OnChangeEvent();
         public OnChangeEvent onEndEdit { get; } = new OnChangeEvent();
         public void OnPointerClick(PointerEventData eventData) { }

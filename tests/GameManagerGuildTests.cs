@@ -22,20 +22,21 @@ public class GameManagerGuildTests
         NewPlayer(name, dir);
         Play.Do("press MainController.OpenGuild", "wait 2", "press MainController.ShowBeforeCreateGuild", "press MainController.ShowCreateGuild",
             "wait 1", "type PopupCreateGuild.Name " + guild, "type PopupCreateGuild.Announcement 欢迎加入", "press PopupCreateGuild.CreateGuild");
-        Play.WaitFor("View/Diamond: Text \"20\"");
+        Until("View/Diamond: Text \"20\"");
         Play.Do("press MainController.BackToMain", "press MainController.OpenGuild");
-        return Play.WaitFor("Guild/Member/Name");
+        return Until("Guild/Member/Name");
     }
 
-    /// <summary>A new player joins the guild from the recommended list.</summary>
-    static void Joins(string name)
+    /// <summary>A new player finds the guild by its name and joins it.</summary>
+    static void Joins(string name, string guild)
     {
         NewPlayer(name);
         Play.Do("press MainController.OpenGuild");
-        Play.WaitFor(Grid);
+        Until("Guild/Index/SearchField");
+        Play.Do("type GuildInfoWidget.SearchField " + guild, "press MainController.SearchGuild");
+        Until("的搜索结果");
         Play.Do("click " + Grid + "/BtnEnterGuild", "press MainController.EnterGuild");
-        Play.WaitFor("PopupConfirmEnterGuild");
-        for (int i = 0; i < 40 && Account(name).GuildId == 0; i++) Play.Do("wait 0.25");
+        for (int i = 0; i < 200 && Account(name).GuildId == 0; i++) Until("\u0000", 25);
     }
 
     /// <summary>The player has spent vigor: the server holds less and the phone saved when the countdown began, seconds ago.</summary>
@@ -54,15 +55,15 @@ public class GameManagerGuildTests
     {
         string a = Unique(), b = Unique(), dir = NewDir();
         Leader(a, "M" + a.Substring(1, 6), dir);
-        Joins(b);
+        Joins(b, "M" + a.Substring(1, 6));
         Play.Do("press MainController.DonateVigor " + Account(a).Id, "wait 1");
         Spent(a, dir, 10, 0);
         Play.Start("GameManager", dataPath: dir);
-        Play.WaitFor(Header);
+        Until(Header);
         string screen = Play.Do("press MainController.onShowMailView", "wait 0.5", "screen");
         Assert.Contains("MailText: Text \"" + Account(b).Nickname + " 赠予您一点体力\"", screen);
         Play.Do("press MailItem.onGetVigor");
-        Assert.Contains("VigorText: Text \"11\"", Play.WaitFor("VigorText: Text \"11\""));
+        Assert.Contains("VigorText: Text \"11\"", Until("VigorText: Text \"11\""));
         Assert.True(Shown("MainController/View/MailView/EmptyMail"));
         Assert.Equal((11, 1, 0), (Account(a).Attrs[7], Account(a).VigorClaims, Account(a).Mails.Count));
     }
@@ -75,7 +76,7 @@ public class GameManagerGuildTests
         var mail = new GmMail { Id = 900000 + new System.Random().Next(99999), Type = 2, Time = 1, Text = "@小绿,1" };
         Account(a).Mails.Add(mail);
         Play.Start("GameManager", dataPath: dir);
-        Play.WaitFor(Header);
+        Until(Header);
         Play.Do("press MainController.onShowMailView", "press MailItem.onGetVigor");
         Assert.Contains("PopupNoticeView/Content: Text \"体力值已满\"", Play.Do("screen"));
         Spent(a, dir, 10, 0);
@@ -84,9 +85,9 @@ public class GameManagerGuildTests
         try
         {
             Play.Start("GameManager", dataPath: dir);
-            Play.WaitFor(Header);
+            Until(Header);
             Play.Do("press MainController.onShowMailView", "press MailItem.onGetVigor");
-            Assert.Contains("PopupNoticeView/Content: Text \"今日领取体力已达上限\"", Play.WaitFor("今日领取体力已达上限"));
+            Assert.Contains("PopupNoticeView/Content: Text \"今日领取体力已达上限\"", Until("今日领取体力已达上限"));
             Assert.Equal(10, Account(a).Attrs[7]);
         }
         finally { Play.Server.GameManagerMaxVigorClaimsPerDay = 10; }
@@ -99,13 +100,13 @@ public class GameManagerGuildTests
         NewPlayer(a, dir);
         Spent(a, dir, 10, 100);
         Play.Start("GameManager", dataPath: dir);
-        Assert.Matches("TimeText: Text \"04 : (19|20)\"", Play.WaitFor("TimeText"));
+        Assert.Matches("TimeText: Text \"04 : (19|20)\"", Until("TimeText"));
         Assert.Matches("TimeText: Text \"04 : (1[5-9]|20)\"", Play.Do("pause", "resume", "wait 1", "screen"));
         Spent(a, dir, 10, 358);
         Play.Start("GameManager", dataPath: dir);
         Engine.Speed = 1;
-        Assert.Matches("TimeText: Text \"00 : 0[12]\"", Play.WaitFor("TimeText"));
-        Assert.Contains("VigorText: Text \"11\"", Play.WaitFor("VigorText: Text \"11\"", 8));
+        Assert.Matches("TimeText: Text \"00 : 0[12]\"", Until("TimeText"));
+        Assert.Contains("VigorText: Text \"11\"", Until("VigorText: Text \"11\""));
         Assert.Equal(11, Account(a).Attrs[7]);
     }
 
@@ -117,10 +118,10 @@ public class GameManagerGuildTests
         Spent(a, dir, 10, 0);
         Account(a).Diamond = 7;
         Play.Start("GameManager", dataPath: dir);
-        Play.WaitFor(Header);
+        Until(Header);
         Play.Do("press MainController.PurchaseVigor", "press MainController.ConfirmPurchaseVigor");
-        string screen = Play.WaitFor("VigorText: Text \"11\"");
-        Assert.Contains("View/Diamond: Text \"2\"", screen);
+        string screen = Until("View/Diamond: Text \"2\"");
+        Assert.Contains("VigorText: Text \"11\"", screen);
         Assert.Equal((11, 2L), (Account(a).Attrs[7], Account(a).Diamond));
         Play.Do("press MainController.PurchaseVigor");
         Assert.Contains("PopupLackOfDiamond/Content: Text \"您的宝石不足5个，无法购买体力\"", Play.Do("screen"));
@@ -154,7 +155,7 @@ public class GameManagerGuildTests
         Play.Server.GmAccounts[id].Diamond = 10;
         Play.Start("GameManager");
         Play.Do("wait 3", "type LoginWidget.Username " + a, "type LoginWidget.Password pass123", "press LoginWidget.OnLogin");
-        Play.WaitFor(Header);
+        Until(Header);
         Play.Do("press MainController.OpenGuild", "wait 2", "press MainController.ShowBeforeCreateGuild");
         Assert.Contains("PopupLackOfDiamond/Content: Text \"您的宝石不足30无法创建学团！\"", Play.Do("screen"));
         Play.Do("press MainController.ShowGuildCode", "type PopupGuildCode.Code abcd", "press PopupGuildCode.CheckCode");
@@ -165,7 +166,7 @@ public class GameManagerGuildTests
         Play.Do("type PopupCreateGuild.Name " + g, "type PopupCreateGuild.Announcement ", "press PopupCreateGuild.CreateGuild", "wait 1");
         Assert.Equal(0, Account(a).GuildId);
         Play.Do("type PopupCreateGuild.Announcement 公告", "press PopupCreateGuild.CreateGuild");
-        for (int i = 0; i < 40 && Account(a).GuildId == 0; i++) Play.Do("wait 0.25");
+        for (int i = 0; i < 200 && Account(a).GuildId == 0; i++) Until("\u0000", 25);
         Assert.Equal((g, 10L), (Play.Server.GmGuilds[Account(a).GuildId].Name, Account(a).Diamond));
     }
 
@@ -179,13 +180,13 @@ public class GameManagerGuildTests
         Member(gid, "副团长乙", 190);
         NewPlayer(Unique());
         Play.Do("press MainController.OpenGuild");
-        Assert.Contains(Grid + "/Name: Text", Play.WaitFor(Grid));
+        Assert.Contains(Grid + "/Name: Text", Until(Grid));
         Play.Do("type GuildInfoWidget.SearchField " + g, "press MainController.SearchGuild");
-        string screen = Play.WaitFor("的搜索结果");
+        string screen = Until("的搜索结果");
         Assert.Contains("Guild/Index/Title: Text \"显示\"" + g.Substring(0, 5) + "...\"的搜索结果\"", screen);
         Assert.Contains(Grid + "/CurWithMax: Text \"3/50\"", screen);
         Play.Do("click " + Grid);
-        screen = Play.WaitFor("Guild/Member/Name");
+        screen = Until("Guild/Member/Name");
         string[] rows = screen.Split('\n').Where(l => l.StartsWith(Members + "/Name") || l.StartsWith(Members + "/Frame")).ToArray();
         Assert.Equal(new[] { "Frame: Image FrameCEO", "Name: Text \"副团长乙\"", "Frame: Image FrameManager", "Name: Text \"成员甲\"" },
             rows.Skip(1).Select(l => l.Substring(Members.Length + 1)).ToArray());

@@ -18,7 +18,21 @@ public class GameManagerLoginTests
         Play.Start("GameManager", dataPath: dataPath);
         Play.Do("wait 3", "press LoginWidget.OnShowRegister", "type RegisterWidget.Username " + name,
             "type RegisterWidget.Password pass123", "press RegisterWidget.OnRegister", "wait 5", "press AvatarWidget.OnSetNickNameAndAvatar");
-        return Play.WaitFor(Header);
+        return Until(Header);
+    }
+
+    /// <summary>Runs frames until the screen shows the text, in real time (socket replies take it), for at most ms.</summary>
+    internal static string Until(string text, int ms = 8000)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        string screen = Player.Commands.Screen();
+        while (!screen.Contains(text) && clock.ElapsedMilliseconds < ms)
+        {
+            Engine.Run(0.02f);
+            System.Threading.Thread.Sleep(5);
+            screen = Player.Commands.Screen();
+        }
+        return screen;
     }
 
     static string Scene() { return UnityEngine.SceneManagement.SceneManager.GetActiveScene().name; }
@@ -30,7 +44,7 @@ public class GameManagerLoginTests
         try
         {
             Play.Start("GameManager");
-            string screen = Play.WaitFor("发现新版本");
+            string screen = Until("发现新版本");
             Play.Do("press PreLoadingController.gotoUpdate", "wait 2");
             Assert.Contains("View/UpdateTipText: Text \"发现新版本", screen);
             Assert.Contains("http://www.quizgame.example/download/quizgame.apk", Engine.OpenedUrls);
@@ -54,7 +68,7 @@ public class GameManagerLoginTests
         GameObject status = Engine.Lookup("PreLoadingController/View/NetworkStatus");
         for (int i = 0; i < 400 && !seen; i++) { Engine.Run(0.05f); seen = status.activeSelf; }
         Assert.True(seen);
-        Assert.Contains("LoginController/View/Login/BtnLogin", Play.WaitFor("BtnLogin"));
+        Assert.Contains("LoginController/View/Login/BtnLogin", Until("BtnLogin"));
     }
 
     [Fact]
@@ -67,9 +81,9 @@ public class GameManagerLoginTests
         Assert.Contains("Tip/TipText: Text \"账号必须为数字和字母哦", Play.Do("screen"));
         Assert.Contains("Login/BtnLogin", Play.Do("wait 3", "screen"));
         Play.Do("type LoginWidget.Username " + name, "type LoginWidget.Password pass124", "press LoginWidget.OnLogin");
-        Assert.Contains("用户名或密码错误呢", Play.WaitFor("用户名或密码错误呢"));
+        Assert.Contains("用户名或密码错误呢", Until("用户名或密码错误呢"));
         Play.Do("wait 2", "type LoginWidget.Password pass123", "press LoginWidget.OnLogin");
-        Assert.Contains("MainController/View/NickName: Text \"小红\"", Play.WaitFor(Header));
+        Assert.Contains("MainController/View/NickName: Text \"小红\"", Until(Header));
     }
 
     [Fact]
@@ -82,10 +96,10 @@ public class GameManagerLoginTests
             "type RegisterWidget.Password 12345", "press RegisterWidget.OnRegister");
         Assert.Contains("密码长度不能小于六位", Play.Do("screen"));
         Play.Do("wait 2", "press LoginWidget.OnShowRegister", "type RegisterWidget.Password 123456", "press RegisterWidget.OnRegister");
-        Assert.Contains("Tip/TipText: Text \"该账号已被注册\"", Play.WaitFor("该账号已被注册"));
+        Assert.Contains("Tip/TipText: Text \"该账号已被注册\"", Until("该账号已被注册"));
         string name = Unique();
         Play.Do("wait 2", "press LoginWidget.OnShowRegister", "type RegisterWidget.Username " + name, "press RegisterWidget.OnRegister");
-        Assert.Contains("LoginController/View/Avatar/Nickname", Play.WaitFor("Avatar/Nickname"));
+        Assert.Contains("LoginController/View/Avatar/Nickname", Until("Avatar/Nickname"));
         Assert.Equal("123456", Play.Server.GameManagerFindAccount(name).Password);
     }
 
@@ -96,13 +110,13 @@ public class GameManagerLoginTests
         Play.Start("GameManager");
         Play.Do("wait 3", "press LoginWidget.OnShowRegister", "type RegisterWidget.Username " + name,
             "type RegisterWidget.Password pass123", "press RegisterWidget.OnRegister");
-        string screen = Play.WaitFor("Avatar/Nickname");
+        string screen = Until("Avatar/Nickname");
         Assert.Matches("Avatar/Nickname: InputField \"(聪明的小熊|答题小能手|快乐的企鹅|勇敢的骑士|智慧猫头鹰|奔跑的小鹿|学霸小兔|机灵的松鼠)\"", screen);
         Play.Do("type AvatarWidget.Nickname ", "press AvatarWidget.OnSetNickNameAndAvatar", "type AvatarWidget.Nickname a b",
             "press AvatarWidget.OnSetNickNameAndAvatar", "wait 2");
         Assert.Contains("Avatar/Nickname: InputField \"a b\"", Play.Do("screen"));
         Play.Do("type AvatarWidget.Nickname 小明_1", "press AvatarWidget.OnSetNickNameAndAvatar");
-        Assert.Contains("MainController/View/NickName: Text \"小明_1\"", Play.WaitFor(Header));
+        Assert.Contains("MainController/View/NickName: Text \"小明_1\"", Until(Header));
         var account = Play.Server.GameManagerFindAccount(name);
         Assert.Equal("小明_1", account.Nickname);
         Assert.Matches("^http://img.quizgame.example/head/[1-8].jpg$", account.Head);
@@ -113,7 +127,7 @@ public class GameManagerLoginTests
     {
         Play.Start("GameManager");
         Play.Do("wait 3", "press LoginQQ.StartLogin");
-        string screen = Play.WaitFor(Header);
+        string screen = Until(Header);
         Assert.Contains("MainController/View/NickName: Text \"" + Engine.SignInId + "\"", screen);
         Assert.Equal("MainScene", Scene());
     }
@@ -124,7 +138,7 @@ public class GameManagerLoginTests
         string dir = Path.Combine(Path.GetTempPath(), "selnoLio-tests", Guid.NewGuid().ToString("N"));
         string id = NewPlayer(Unique(), dir).Split(Header + ": Text \"")[1].Split('"')[0];
         Play.Start("GameManager", dataPath: dir);
-        Assert.Contains(Header + ": Text \"" + id + "\"", Play.WaitFor(Header));
+        Assert.Contains(Header + ": Text \"" + id + "\"", Until(Header));
     }
 
     [Fact]
@@ -136,7 +150,7 @@ public class GameManagerLoginTests
         Play.Server.GmAccounts[id].Diamond = 33;
         Play.Start("GameManager");
         Play.Do("wait 3", "type LoginWidget.Username " + name, "type LoginWidget.Password pass123", "press LoginWidget.OnLogin");
-        string screen = Play.WaitFor(Header);
+        string screen = Until(Header);
         foreach (string shown in new[] { "Gold: Text \"777\"", "Diamond: Text \"33\"", "NickName: Text \"小蓝\"", "MelmeLinID: Text \"" + id + "\"" })
             Assert.Contains("MainController/View/" + shown, screen);
         Assert.DoesNotContain("View/Sound", screen);
@@ -157,7 +171,7 @@ public class GameManagerLoginTests
             "type NickNameSetting.NickNameInput ", "press NickNameSetting.ConfirmSetNickName");
         Assert.Contains("NickNameSetting/TipText: Text \"昵称不能为空\"", Play.Do("screen"));
         Play.Do("type NickNameSetting.NickNameInput 新名字", "press NickNameSetting.ConfirmSetNickName");
-        string screen = Play.WaitFor("UserInfoView/NickName: Text \"新名字\"");
+        string screen = Until("UserInfoView/NickName: Text \"新名字\"");
         Assert.Contains("MainController/View/NickName: Text \"新名字\"", screen);
         Assert.Equal("新名字", Play.Server.GameManagerFindAccount(name).Nickname);
     }
@@ -171,15 +185,15 @@ public class GameManagerLoginTests
         Assert.Contains("RealNameTipText: Text \"姓名不能为空\"", Play.Do("screen"));
         Play.Do("type EducationSetting.RealNameInput 张三", "press EducationSetting.SetRealName",
             "type EducationSetting.SchoolInput 没有这所", "press EducationSetting.SearchSchoolByName");
-        Assert.Contains("没有您要找的学校哦~", Play.WaitFor("没有您要找的学校哦~"));
+        Assert.Contains("没有您要找的学校哦~", Until("没有您要找的学校哦~"));
         Play.Do("press EducationSetting.StartManualSettingSchool", "press CityAndGradeButton.SelectCityAndGradeButton",
             "press CityAndGradeButton.SelectCityAndGradeButton");
-        Play.WaitFor("东城区");
+        Until("东城区");
         Play.Do("press CityAndGradeButton.SelectCityAndGradeButton");
-        Play.WaitFor("东城区第一小学");
+        Until("东城区第一小学");
         Play.Do("press CityAndGradeButton.SelectCityAndGradeButton", "wait 1", "press CityAndGradeButton.SelectCityAndGradeButton", "wait 2",
             "press MainController.ShowUserInfoView");
-        string screen = Play.WaitFor("UserInfoView/City: Text \"北京市北京市东城区\"");
+        string screen = Until("UserInfoView/City: Text \"北京市北京市东城区\"");
         Assert.Contains("UserInfoView/School: Text \"东城区第一小学\"", screen);
         Assert.Contains("UserInfoView/Grade: Text \"一年级上\"", screen);
         var account = Play.Server.GameManagerFindAccount(name);

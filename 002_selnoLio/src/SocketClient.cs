@@ -240,6 +240,7 @@ public class SocketClient : MonoBehaviour
     /// receive socket data routine
     public void ReceiveSocket()
     {
+        Socket socket = this.socket;    // Closed() nulls the field while this thread still reads
         while (true)
         {
             if ( !socket.Connected )

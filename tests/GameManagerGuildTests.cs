@@ -36,7 +36,7 @@ public class GameManagerGuildTests
         Play.Do("type GuildInfoWidget.SearchField " + guild, "press MainController.SearchGuild");
         Until("的搜索结果");
         Play.Do("click " + Grid + "/BtnEnterGuild", "press MainController.EnterGuild");
-        for (int i = 0; i < 200 && Account(name).GuildId == 0; i++) Until("\u0000", 25);
+        Stored(() => Account(name).GuildId != 0);
     }
 
     /// <summary>The player has spent vigor: the server holds less and the phone saved when the countdown began, seconds ago.</summary>
@@ -166,7 +166,7 @@ public class GameManagerGuildTests
         Play.Do("type PopupCreateGuild.Name " + g, "type PopupCreateGuild.Announcement ", "press PopupCreateGuild.CreateGuild", "wait 1");
         Assert.Equal(0, Account(a).GuildId);
         Play.Do("type PopupCreateGuild.Announcement 公告", "press PopupCreateGuild.CreateGuild");
-        for (int i = 0; i < 200 && Account(a).GuildId == 0; i++) Until("\u0000", 25);
+        Stored(() => Account(a).GuildId != 0);
         Assert.Equal((g, 10L), (Play.Server.GmGuilds[Account(a).GuildId].Name, Account(a).Diamond));
     }
 
@@ -190,5 +190,81 @@ public class GameManagerGuildTests
         string[] rows = screen.Split('\n').Where(l => l.StartsWith(Members + "/Name") || l.StartsWith(Members + "/Frame")).ToArray();
         Assert.Equal(new[] { "Frame: Image FrameCEO", "Name: Text \"副团长乙\"", "Frame: Image FrameManager", "Name: Text \"成员甲\"" },
             rows.Skip(1).Select(l => l.Substring(Members.Length + 1)).ToArray());
+    }
+
+    static GmGuild Guild(string name) { return Play.Server.GmGuilds.Values.First(x => x.Name == name); }
+
+    static void Stored(Func<bool> stored) { for (int i = 0; i < 300 && !stored(); i++) Until("\u0000", 25); }
+
+    [Fact]
+    public void AMemberJoinsAndLeavesThenTheLeaderDismissesTheGuild()
+    {
+        string a = Unique(), b = Unique(), g = "J" + a.Substring(1, 6), dir = NewDir();
+        Leader(a, g, dir);
+        int gid = Guild(g).Id;
+        Joins(b, g);
+        Assert.Equal(gid, Account(b).GuildId);
+        Play.Do("press MainController.BackToMain", "press MainController.OpenGuild");
+        Until("Guild/Member/BtnLeaveGuild");
+        Play.Do("press MainController.LeaveGuild", "press MainController.ConfirmLeaveGuild");
+        Stored(() => Account(b).GuildId == 0);
+        Until(Grid);
+        Play.Do("click " + Grid);
+        Until("Guild/Member/Name");
+        Assert.Contains(Grid, Play.Do("click MainController/View/Guild/BtnBack", "screen"));
+        Assert.False(Guild(g).Powers.ContainsKey(Account(b).Id));
+        Play.Start("GameManager", dataPath: dir);
+        Until(Header);
+        Play.Do("press MainController.OpenGuild");
+        Until("Guild/Member/BtnEditGuild");
+        Play.Do("press MainController.EditGuild", "press MainController.DismissGuild", "press MainController.ConfirmDismissGuild");
+        Stored(() => !Play.Server.GmGuilds.ContainsKey(gid));
+        Assert.Equal(0, Account(a).GuildId);
+    }
+
+    [Fact]
+    public void TheLeaderEditsTheAnnouncementTheIconAndTheNameForTwentyDiamonds()
+    {
+        string a = Unique(), g = "E" + a.Substring(1, 6), g2 = "F" + a.Substring(1, 6);
+        Leader(a, g);
+        Play.Do("press MainController.EditGuild", "press PopupEditGuild.EnableEditAnnouncement", "press PopupEditGuild.EditAnnouncement");
+        Assert.Contains("Annoucement/Placeholder: Text \"不能修改为相同的公告\"", Play.Do("screen"));
+        Play.Do("type PopupEditGuild.Annoucement 新公告", "press PopupEditGuild.EditAnnouncement");
+        Assert.Contains("Guild/Member/Desc: Text \"新公告", Until("Guild/Member/Desc: Text \"新公告"));
+        Play.Do("press PopupEditGuild.EditIcon", "wait 0.5", "click MainController/View/PopupGuildIcon/Btns2", "press PopupGuildIcon.ConfirmGuildIcon");
+        Stored(() => Guild(g).Head == 3);
+        Until("\u0000", 500);
+        Assert.Equal(20L, Account(a).Diamond);
+        Play.Do("press PopupEditGuild.EditName", "press PopupBeforeEditGuildName.ChangeName", "type PopupEditGuild.Name " + g2, "press PopupEditGuild.ChangeName");
+        string screen = Until("View/Diamond: Text \"0\"");
+        Assert.Contains("Guild/Member/Name: Text \"" + g2, screen);
+        Assert.Equal((g2, "新公告", 0L), (Guild(g2).Name, Guild(g2).Desc, Account(a).Diamond));
+    }
+
+    [Fact]
+    public void TheLeaderPromotesDemotesGivesVigorOnceKicksAndHandsOverTheLead()
+    {
+        string a = Unique(), b = Unique(), g = "O" + a.Substring(1, 6), dir = NewDir();
+        Leader(a, g, dir);
+        GmGuild guild = Guild(g);
+        int c = Member(guild.Id, "成员丙", 1);
+        Joins(b, g);
+        int ia = Account(a).Id, ib = Account(b).Id;
+        Play.Start("GameManager", dataPath: dir);
+        Until(Header);
+        Play.Do("press MainController.OpenGuild");
+        Until(Members);
+        Play.Do("press MainController.Promotion " + ib);
+        Assert.Contains(Members + "/Frame: Image FrameManager", Until("FrameManager"));
+        Play.Do("press MainController.Demotion " + ib);
+        Stored(() => guild.Powers[ib] == 1);
+        Play.Do("press MainController.DonateVigor " + ib);
+        Stored(() => Account(b).Mails.Count == 1);
+        Play.Do("press MainController.DonateVigor " + ib, "press MainController.KickMember " + c);
+        Stored(() => !guild.Powers.ContainsKey(c));
+        Assert.Single(Account(b).Mails);
+        Play.Do("press MainController.ReplaceAsLeader " + ib);
+        Stored(() => guild.Powers[ib] == 254);
+        Assert.Equal((254, 190, 0), (guild.Powers[ib], guild.Powers[ia], Play.Server.GmAccounts[c].GuildId));
     }
 }

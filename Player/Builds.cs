@@ -57,7 +57,7 @@ namespace Player
                 Engine.Prefabs["Mission/DailyMissionItem"] = new[] { typeof(DailyMissionItem) };
                 foreach (string f in new[] { "Register", "Avatar", "Tip", "PopupNetworkError" })
                     Engine.InactiveAtStart.Add("LoginView." + f);
-                foreach (string f in new[] { "Settings", "MatchListView", "MatchDetailView", "ArenaMatchMatingView", "AnnouncementView",
+                foreach (string f in new[] { "Sound", "Exit", "MatchListView", "MatchDetailView", "ArenaMatchMatingView", "AnnouncementView",
                     "Guild", "PopupBeforeEnterGuild", "PopupConfirmEnterGuild", "PopupConfirmLeaveGuild", "PopupCreateGuild",
                     "PopupGuildCode", "PopupEditGuild", "PopupGuildIcon", "PopupMemberOperation", "PopupUnOpen", "PopupExit",
                     "PopupBeforeCreateGuild", "PopupLackOfDiamond", "PopupBeforeLeaveGuild", "PopupBeforeDissmissGuild",
@@ -65,11 +65,15 @@ namespace Player
                     "WebView", "PopupItemDetailView", "PopupNoticeView", "MailView", "UserInfoView", "AreaSetting", "GradeSetting",
                     "NickNameSetting", "MissionView", "EntryCodeView", "TotalRank", "EnterMatch", "EntryMatch", "RankTitle" })
                     Engine.InactiveAtStart.Add("MainView." + f);
-                foreach (Type t in new[] { typeof(AnnouncementView), typeof(EntryCodeView), typeof(SpecialActivityButtons) })
+                foreach (Type t in new[] { typeof(AnnouncementView), typeof(EntryCodeView), typeof(SpecialActivityButtons),
+                    typeof(PopupCreateGuild), typeof(PopupGuildCode), typeof(PopupBeforeEditGuildName) })
                     Engine.Holds["MainView." + t.Name] = t;
                 Engine.ListCounts["GameView.BtnAnswers"] = 3;
                 Engine.ListCounts["GameView.BtnItems"] = 3;
                 Engine.ListCounts["Combo.Combos"] = 5;
+                Engine.ListCounts["PopupGuildIcon.Btns"] = 8;
+                foreach (string f in new[] { "LocationButtons", "GradeButtons", "SchoolButtons" })
+                    Engine.ListCounts["EducationSetting." + f] = 0;
             }
             else throw new ArgumentException("unknown program " + program + "; one of " + string.Join(", ", Programs));
         }

@@ -116,6 +116,8 @@ public class MainController : MonoBehaviour {
         Messenger.AddListener<string, string>("ShowNoticePopup", onShowPopupNoticeView);
 
         Messenger.AddListener("SelectGrade", onSelectGrade);
+        Messenger.AddListener("SelectProvince", onSelectProvince);
+        Messenger.AddListener("SelectCity", onSelectCity);
         Messenger.AddListener<string>("SetNickName",onSetNickName);
         Messenger.AddListener<bool>("SetNickNameAndHeadUrl", onSetNickNameAndHeadUrl);
 
@@ -467,6 +469,7 @@ public class MainController : MonoBehaviour {
     void onLeaveGuild(S2CLeaveGuild packet)
     {
         Debug.Log("onLeaveGuild");
+        Action = MainAction.GuildIndex;
         Model.CacheGuildID = -1;
         GuildWidget widget = View.Guild.GetComponent<GuildWidget>();
         Model.UserGuildMembers.Clear();
@@ -1311,7 +1314,7 @@ public class MainController : MonoBehaviour {
             long newtTime = GameManager.Instance.LoginTime;
             long offlineTime = newtTime - (long)GameManager.Instance.Data.UserData.LastUpdateVigorTime;
             long addVigor = offlineTime / GameManager.Instance.VigorResumeTime;
-            long passTime = offlineTime % GameManager.Instance.VigorResumeTime;
+            long passTime = GameManager.Instance.VigorResumeTime - offlineTime % GameManager.Instance.VigorResumeTime;
 
             Debug.Log("div = "+addVigor+" mod = "+passTime);
             if (vigor + addVigor >= 12)

@@ -153,6 +153,10 @@ public class SocketClient : MonoBehaviour
             // Closed() clears the socket, so any send called after a timeout finds socket null.
             Closed();
         }
+        else if (!socket.Connected)
+        {
+            Messenger.Broadcast("ConnectFailed");
+        }
         else
         {
             UnityEngine.Debug.Log("start new thread");
@@ -236,6 +240,7 @@ public class SocketClient : MonoBehaviour
     /// receive socket data routine
     public void ReceiveSocket()
     {
+        Socket socket = this.socket;    // Closed() nulls the field while this thread still reads
         while (true)
         {
             if ( !socket.Connected )

@@ -59,6 +59,7 @@ namespace Player
                     "WebView", "PopupItemDetailView", "PopupNoticeView", "MailView", "UserInfoView", "AreaSetting", "GradeSetting",
                     "NickNameSetting", "MissionView", "EntryCodeView", "TotalRank", "EnterMatch", "EntryMatch", "RankTitle" })
                     Engine.InactiveAtStart.Add("MainView." + f);
+                Engine.Holds["MainView.AnnouncementView"] = new[] { typeof(AnnouncementView) };
                 Engine.ListCounts["GameView.BtnAnswers"] = 3;
                 Engine.ListCounts["GameView.BtnItems"] = 3;
                 Engine.ListCounts["Combo.Combos"] = 5;

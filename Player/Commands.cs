@@ -58,10 +58,12 @@ namespace Player
             return "";
         }
 
+        /// <summary>The first active component of the type; "Type#n" names the n-th (cards made from one prefab).</summary>
         static Component Find(string typeName)
         {
+            string[] p = typeName.Split('#');
             return Engine.AllObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponentsInChildren<Component>().Where(c => c.gameObject == g))
-                .FirstOrDefault(c => c.GetType().Name == typeName)
+                .Where(c => c.GetType().Name == p[0]).Skip(p.Length > 1 ? int.Parse(p[1]) - 1 : 0).FirstOrDefault()
                 ?? throw new Exception("no active " + typeName);
         }
 

@@ -16,7 +16,7 @@ public class GetRewardManager
 
 	private List<int> RewardedActivityIdList;
 	private List<MatchConfigData> RewardMatchConfigs = new List<MatchConfigData> ();
-	private MatchConfigData CurGetRewardMatchConfig;
+	public MatchConfigData CurGetRewardMatchConfig;
 
 	public GetRewardManager ()
 	{
@@ -140,6 +140,7 @@ public class GetRewardManager
 			}
 		} else {
 			Debug.Log ("what's the type?" + CurGetRewardMatchConfig.Type);	
+			onGetOfflineRewardFailed ();
 		}
 	}
 

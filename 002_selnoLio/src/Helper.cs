@@ -128,7 +128,7 @@ public static class Helper
 		if (title == RankTitle.Bronze) {
 			path = "Medal_bronze_title_grphs";
 		} else if (title == RankTitle.Silver) {
-			path = "Medal_platinum_title_grphs";
+			path = "Medal_silver_title_grphs";
 		} else if (title == RankTitle.Gold) {
 			path = "Medal_gold_title_grphs";
 		} else if (title == RankTitle.Platinum) {

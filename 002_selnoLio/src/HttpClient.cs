@@ -726,7 +726,7 @@ public class HttpClient : MonoBehaviour {
 			{
 				Messenger.Broadcast<JsonData>("GetRandomMatchUserSuccess", data["user"]);
 			}else if(ret != 0){
-				Messenger.Broadcast("GetRandomMatchUserFail");
+				Messenger.Broadcast<JsonData>("GetRandomMatchUserFailed", data);
 			}
 		}else{
 			Debug.Log ("WWW ERROR: " + www.error);
@@ -1240,17 +1240,17 @@ public class HttpClient : MonoBehaviour {
 		string url = HttpGameServerAddress + "/match/onerank/myself?id=" + matchID + "&uid=" + userID;
 
 		Debug.Log ("GetIndivTournamentSelfRank url = " + url);
-		StartCoroutine(onGetIndivTournamentSelfRank(new WWW(url)));
+		StartCoroutine(onGetIndivTournamentSelfRank(new WWW(url),matchID));
 	}
 
-	private IEnumerator onGetIndivTournamentSelfRank(WWW www)
+	private IEnumerator onGetIndivTournamentSelfRank(WWW www,int matchId)
 	{
 		yield return www;
 		if (www.error == null) {
 			Result = www.text;
 			Debug.Log ("onGetIndivTournamentSelfRank Result = " + Result);
 			JsonData data = JsonMapper.ToObject (Result);
-			GameManager.Instance.OnlineGame.DeserializeIndivTournamentSelfRank (data);
+			GameManager.Instance.OnlineGame.DeserializeIndivTournamentSelfRank (data,matchId);
 		} else {
 			Debug.Log ("WWW ERROR: " + www.error);
 		}

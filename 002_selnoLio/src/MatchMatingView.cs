@@ -108,8 +108,8 @@ public class MatchMatingView : MonoBehaviour {
 			
 			CountDownBg.gameObject.SetActive(true);
 			StartCoroutine(countdownRoutine());
+			return;
 		}
-		// The tween chain keeps running after the opponent appears, only the icon is hidden.
 		SearchingIcon.transform.DOMoveY(SearchingOriPos.y + 100, 1f).OnComplete(moveDown);
 	}
 	

@@ -455,7 +455,10 @@ public class OnlineGameManager  {
 
     }
 
-    public void DeserializeIndivTournamentSelfRank(JsonData data) {       
+    public void DeserializeIndivTournamentSelfRank(JsonData data,int matchId) {       
+        if (!this.IndivTournamentRankList.ContainsKey(matchId)) {
+            this.IndivTournamentRankList[matchId] = new MatchRankListData();
+        }
         if ((int)data["status"] == 0)
         {
             MatchRankData rankData = new MatchRankData();
@@ -463,11 +466,13 @@ public class OnlineGameManager  {
             rankData.MatchID = (int)data["match"]["index"];
             rankData.Score = (int)data["match"]["count"];
             rankData.Success = (int)data["match"]["success"];
+            this.IndivTournamentRankList[matchId].UserRank = rankData;
         }
         else
         {
             Debug.Log("获得个人排位赛自己的分数失败");
         }
+        GameManager.Instance.RewardManager.onUpdateUserRankNubmer(matchId);
     }
 
     /// <summary>
@@ -510,10 +515,12 @@ public class OnlineGameManager  {
     }
 
     /// <summary>
-    /// An empty rankInfos broadcasts -1 in place of an id, whatever the type.
+    /// An empty rankInfos broadcasts -1 in place of an id, whatever the type; the reward manager's own
+    /// ask skips the match instead.
     /// </summary>
     public void DeserializeGuildRegularRankList(Packet.S2CGuildBossRank packet) {
         if (packet.rankInfos.Count == 0) {
+            if (GameManager.Instance.RewardManager.IsGettingGuildRank && GameManager.Instance.RewardManager.CurGetRewardMatchConfig.MatchId == packet.warID) GameManager.Instance.RewardManager.onUserNotInGuild(); else
             Messenger.Broadcast  ("GetRankList", -1);
         } else {
             int id = packet.warID;
@@ -530,7 +537,7 @@ public class OnlineGameManager  {
                 }
                 Debug.Log("Start Deserialize guilds");
                 GuildRegularRankList[id].Deserialize(ref packet.rankInfos);
-                Messenger.Broadcast("GetRankList", id);
+                if (!(GameManager.Instance.RewardManager.IsGettingGuildRank && GameManager.Instance.RewardManager.CurGetRewardMatchConfig.MatchId == id)) Messenger.Broadcast("GetRankList", id);   // not for the reward manager's own ask
 
                 // Only told when the reward manager is waiting for the guild rank.
                 if (GameManager.Instance.RewardManager.IsGettingGuildRank) {

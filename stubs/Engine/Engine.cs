@@ -40,6 +40,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, int> ListCounts = new Dictionary<string, int>();
         /// <summary>Fields whose object the scene holds inactive until the code shows it: "Type.field".</summary>
         public static readonly HashSet<string> InactiveAtStart = new HashSet<string>();
+        /// <summary>Scene objects in GameObject fields that hold components of their own: "Type.field" → the components.</summary>
+        public static readonly Dictionary<string, Type[]> Holds = new Dictionary<string, Type[]>();
         public static readonly List<string> OpenedUrls = new List<string>();
         public static int ActiveScene = -1;
         public static bool QuitRequested;
@@ -52,7 +54,7 @@ namespace UnityEngine
             {
                 foreach (GameObject go in roots.ToArray()) DestroyObject(go);
                 roots.Clear(); coroutines.Clear(); invokes.Clear(); tickers.Clear(); posted.Clear();
-                Scenes.Clear(); Prefabs.Clear(); ListCounts.Clear(); InactiveAtStart.Clear(); OpenedUrls.Clear();
+                Scenes.Clear(); Prefabs.Clear(); ListCounts.Clear(); InactiveAtStart.Clear(); Holds.Clear(); OpenedUrls.Clear();
             }
             ActiveScene = pendingScene = -1; QuitRequested = false; time = 0; frameCount = 0;
             Time.timeScale = 1;
@@ -85,7 +87,7 @@ namespace UnityEngine
             return AllObjects().SelectMany(ComponentsOf).FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
         }
 
-        /// <summary>An existing object by its path from the roots; nothing is made.</summary>
+        /// <summary>An existing object by its path from the roots ("name#2": the second child of that name); nothing is made.</summary>
         public static GameObject Lookup(string path)
         {
             string[] parts = path.Trim('/').Split('/');
@@ -93,7 +95,8 @@ namespace UnityEngine
             foreach (string part in parts.Skip(1))
             {
                 if (go == null) return null;
-                lock (gate) go = go.transform.children.Select(t => t.gameObject).FirstOrDefault(g => g.name == part);
+                string[] p = part.Split('#');
+                lock (gate) go = go.transform.children.Select(t => t.gameObject).Where(g => g.name == p[0]).Skip(p.Length > 1 ? int.Parse(p[1]) - 1 : 0).FirstOrDefault();
             }
             return go;
         }
@@ -200,7 +203,8 @@ namespace UnityEngine
         }
 
         /// <summary>Fills what a scene's author would have set in the Inspector: an unassigned engine
-        /// object gets a new child; a project component, the one in the scene, or a new child.</summary>
+        /// object gets a new child; a project component, the one on a scene's root (a controller), or a
+        /// new child (a widget such as an OnlinePicture is each field's own).</summary>
         static void Wire(Component c, HashSet<Type> chain)
         {
             if (c.GetType().Assembly == typeof(Engine).Assembly) return;
@@ -212,11 +216,16 @@ namespace UnityEngine
                 Type ft = f.FieldType;
                 object made = null;
                 bool inactive = InactiveAtStart.Contains(c.GetType().Name + "." + f.Name);
-                if (ft == typeof(GameObject)) made = Child(c, f.Name, inactive).gameObject;
+                if (ft == typeof(GameObject))
+                {
+                    made = Child(c, f.Name, inactive).gameObject;
+                    if (Holds.TryGetValue(c.GetType().Name + "." + f.Name, out Type[] held))
+                        foreach (Type h in held) ((GameObject)made).AddComponent(h);
+                }
                 else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
                 {
                     bool project = ft.Assembly != typeof(Engine).Assembly;
-                    if (project) made = FindObjectOfType(ft);
+                    if (project) made = Roots().SelectMany(ComponentsOf).FirstOrDefault(r => ft.IsInstanceOfType(r) && !r.destroyed);
                     if (made == null && !chain.Contains(ft))
                     {
                         Transform child = Child(c, f.Name, inactive);

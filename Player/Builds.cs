@@ -67,7 +67,7 @@ namespace Player
                     Engine.InactiveAtStart.Add("MainView." + f);
                 foreach (Type t in new[] { typeof(AnnouncementView), typeof(EntryCodeView), typeof(SpecialActivityButtons),
                     typeof(PopupCreateGuild), typeof(PopupGuildCode), typeof(PopupBeforeEditGuildName) })
-                    Engine.Holds["MainView." + t.Name] = t;
+                    Engine.Holds["MainView." + t.Name] = new[] { t };
                 Engine.ListCounts["GameView.BtnAnswers"] = 3;
                 Engine.ListCounts["GameView.BtnItems"] = 3;
                 Engine.ListCounts["Combo.Combos"] = 5;

@@ -40,8 +40,8 @@ namespace UnityEngine
         public static readonly Dictionary<string, int> ListCounts = new Dictionary<string, int>();
         /// <summary>Fields whose object the scene holds inactive until the code shows it: "Type.field".</summary>
         public static readonly HashSet<string> InactiveAtStart = new HashSet<string>();
-        /// <summary>A scene's GameObject fields whose object holds a component of the project: "Type.field" → its type.</summary>
-        public static readonly Dictionary<string, Type> Holds = new Dictionary<string, Type>();
+        /// <summary>Scene objects in GameObject fields that hold components of their own: "Type.field" → the components.</summary>
+        public static readonly Dictionary<string, Type[]> Holds = new Dictionary<string, Type[]>();
         public static readonly List<string> OpenedUrls = new List<string>();
         public static int ActiveScene = -1;
         public static bool QuitRequested;
@@ -87,7 +87,7 @@ namespace UnityEngine
             return AllObjects().SelectMany(ComponentsOf).FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
         }
 
-        /// <summary>An existing object by its path from the roots; nothing is made.</summary>
+        /// <summary>An existing object by its path from the roots ("name#2": the second child of that name); nothing is made.</summary>
         public static GameObject Lookup(string path)
         {
             string[] parts = path.Trim('/').Split('/');
@@ -95,7 +95,8 @@ namespace UnityEngine
             foreach (string part in parts.Skip(1))
             {
                 if (go == null) return null;
-                lock (gate) go = go.transform.children.Select(t => t.gameObject).FirstOrDefault(g => g.name == part);
+                string[] p = part.Split('#');
+                lock (gate) go = go.transform.children.Select(t => t.gameObject).Where(g => g.name == p[0]).Skip(p.Length > 1 ? int.Parse(p[1]) - 1 : 0).FirstOrDefault();
             }
             return go;
         }
@@ -202,8 +203,8 @@ namespace UnityEngine
         }
 
         /// <summary>Fills what a scene's author would have set in the Inspector: an unassigned engine
-        /// object gets a new child; a project component, the one a scene's root object holds (its
-        /// controllers and managers), or a new child: a view's own parts are its own.</summary>
+        /// object gets a new child; a project component, the one on a scene's root (a controller), or a
+        /// new child (a widget such as an OnlinePicture is each field's own).</summary>
         static void Wire(Component c, HashSet<Type> chain)
         {
             if (c.GetType().Assembly == typeof(Engine).Assembly) return;
@@ -218,12 +219,13 @@ namespace UnityEngine
                 if (ft == typeof(GameObject))
                 {
                     made = Child(c, f.Name, inactive).gameObject;
-                    if (Holds.TryGetValue(c.GetType().Name + "." + f.Name, out Type held)) ((GameObject)made).AddComponent(held);
+                    if (Holds.TryGetValue(c.GetType().Name + "." + f.Name, out Type[] held))
+                        foreach (Type h in held) ((GameObject)made).AddComponent(h);
                 }
                 else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
                 {
                     bool project = ft.Assembly != typeof(Engine).Assembly;
-                    if (project) made = Roots().SelectMany(ComponentsOf).FirstOrDefault(x => ft.IsInstanceOfType(x) && !x.destroyed);
+                    if (project) made = Roots().SelectMany(ComponentsOf).FirstOrDefault(r => ft.IsInstanceOfType(r) && !r.destroyed);
                     if (made == null && !chain.Contains(ft))
                     {
                         Transform child = Child(c, f.Name, inactive);

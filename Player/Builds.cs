@@ -41,12 +41,39 @@ namespace Player
                 Engine.Scenes.Add(("MainScene", () => Root<MainController>("MainController")));
                 Engine.Scenes.Add(("GameScene", () =>
                 {
-                    Root<GameModel>("GameModel");
-                    Root<GameController>("GameController");
+                    GameModel model = Root<GameModel>("GameModel");
+                    GameController game = Root<GameController>("GameController");
+                    // The scene's GameController holds its view and model (fields the Inspector hides),
+                    // and the item buttons their use counts (bomb 5, hint 3, HP jar 3).
+                    game.Model = model;
+                    game.View = Root<GameView>("GameView");
+                    game.View.BtnItems = new List<UnityEngine.UI.Button>();
+                    foreach (int uses in new[] { 5, 3, 3 })
+                    {
+                        var button = new GameObject("BtnItems" + game.View.BtnItems.Count).AddComponent<UnityEngine.UI.Button>();
+                        button.transform.SetParent(game.View.transform, false);
+                        button.gameObject.AddComponent<BtnItem>().UseCount = uses;
+                        game.View.BtnItems.Add(button);
+                    }
                 }));
                 Engine.Scenes.Add(("LoadingScene", () => Root<LoadingController>("LoadingController")));
                 Engine.Prefabs["Character/Berserker/Berserker"] = new[] { typeof(Berserker) };
                 Engine.Prefabs["Character/Slime/Slime"] = new[] { typeof(Slime) };
+                Engine.Prefabs["Thunder"] = new[] { typeof(Thunder), typeof(Animator) };
+                // Animation events the art holds: the thunder clip's, and each skeleton's (event, seconds into the animation).
+                Animator.Events["Thunder"] = new[] { ("OnStrike", 0.3f), ("OnFinish", 0.8f) };
+                Spine.Unity.SkeletonAnimation.Data["Berserker"] = new Dictionary<string, (string, float)[]>
+                {
+                    ["BASIC_ATTACK"] = new[] { ("FRAME_BASIC_START", 0.4333f), ("FRAME_BASIC_END", 0.8f) },
+                    ["ADVANCE_ATTACK"] = new[] { ("FRAME_ADVANCE_START", 0.7333f), ("FRAME_ADVANCE_END", 1.2f) },
+                    ["HURT"] = new[] { ("FRAME_HURT_END", 0.4f) },
+                    ["DEAD"] = new[] { ("FRAME_DEAD_END", 1f) },
+                };
+                Spine.Unity.SkeletonAnimation.Data["Slime"] = new Dictionary<string, (string, float)[]>
+                {
+                    ["BASIC_ATTACK"] = new[] { ("FRAME_BASIC_START", 0.3f), ("FRAME_BASIC_END", 0.6f) },
+                    ["HURT"] = new[] { ("FRAME_HURT_END", 0.4f) },
+                };
                 Engine.Prefabs["Mission/RewardItemInMissionList"] = new[] { typeof(RewardItemInMissionList) };
                 Engine.Prefabs["Mission/DailyMissionItem"] = new[] { typeof(DailyMissionItem) };
                 foreach (string f in new[] { "Register", "Avatar", "Tip", "PopupNetworkError" })
@@ -59,7 +86,10 @@ namespace Player
                     "WebView", "PopupItemDetailView", "PopupNoticeView", "MailView", "UserInfoView", "AreaSetting", "GradeSetting",
                     "NickNameSetting", "MissionView", "EntryCodeView", "TotalRank", "EnterMatch", "EntryMatch", "RankTitle" })
                     Engine.InactiveAtStart.Add("MainView." + f);
+                foreach (string f in new[] { "Win", "Lose", "Hint", "Ready", "Go", "TextEffect", "PopupNetworkError" })
+                    Engine.InactiveAtStart.Add("GameView." + f);
                 Engine.Holds["MainView.AnnouncementView"] = new[] { typeof(AnnouncementView) };
+                Engine.Holds["GameView.HeroCombo"] = Engine.Holds["GameView.MonsterCombo"] = new[] { typeof(Combo) };
                 Engine.ListCounts["GameView.BtnAnswers"] = 3;
                 Engine.ListCounts["GameView.BtnItems"] = 3;
                 Engine.ListCounts["Combo.Combos"] = 5;

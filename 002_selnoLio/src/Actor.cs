@@ -272,11 +272,10 @@ public class Actor : StateMachine
 		// ATK is fixed at 10 whatever the character data holds.
 		ATK = 10; 
 
-		// The check is on Weapon but the lookup reads Accessory, so the accessory id must also be
-		// a key or the indexer throws.
+		// The critical rate comes from the weapon.
 		if (GameManager.Instance.Data.Equipments.ContainsKey(Data.Weapon))  
 		{  
-			CRI = GameManager.Instance.Data.Equipments[Data.Accessory].CRI;
+			CRI = GameManager.Instance.Data.Equipments[Data.Weapon].CRI;
 		}
 		else    
 		{  

@@ -545,7 +545,7 @@ public class GameController : StateMachine
 		questInterval = 15;
 		View.Timer.text = questInterval.ToString();
 		Debug.Log("StartTimer = " + questInterval);
-		StartCoroutine(Counter);
+		StartCoroutine(Counter = timerRoutine());
 	}
 
 	public void StopTimer(){
@@ -554,9 +554,9 @@ public class GameController : StateMachine
 	}
 
 	/// <summary>
-	/// One enumerator is built in Start and reused. StopCoroutine pauses it, and StartCoroutine on
-	/// the same instance resumes it, so StartTimer resets questInterval to 15 first. Once it
-	/// reaches 0, TimesUp is broadcast on each further tick until onTimesUp stops the timer.
+	/// StartTimer builds a fresh enumerator for each question, so every question gets its first
+	/// full second. Once it reaches 0, TimesUp is broadcast on each further tick until onTimesUp
+	/// stops the timer.
 	/// </summary>
 	IEnumerator timerRoutine(){
 		while(true){
@@ -1043,8 +1043,9 @@ public class GameController : StateMachine
 								View.BtnItems[0].GetComponent<BtnItem>().UseCount -= 1;
 								// The next price is read from how many uses are left. If UseCount
 								// drops to 4, the index is 5 - 4 = 1, so the button shows 400. The
-								// next purchase parses that text back as the cost.
-								View.BtnItems[0].GetComponent<BtnItem>().Content.text = ITEM_PRICE[5 - View.BtnItems[0].GetComponent<BtnItem>().UseCount].ToString();
+								// next purchase parses that text back as the cost; after the last use
+								// the top price stays.
+								View.BtnItems[0].GetComponent<BtnItem>().Content.text = ITEM_PRICE[Math.Min(5 - View.BtnItems[0].GetComponent<BtnItem>().UseCount, ITEM_PRICE.Length - 1)].ToString();
 							}else{
 								Debug.Log("short of money");
 								View.BtnItems[0].GetComponent<BtnItem>().InUse = false;

@@ -76,7 +76,7 @@ public class MainController : MonoBehaviour {
 
         initUserAttr();
         Debug.Log("MainAction = " + Action);
-        if (GameManager.Instance.Action == GameAction.Normal)
+        if (GameManager.Instance.Action == GameAction.Match)
         {
             onEnterMatchList();
             onEnterMatchDetail(GameManager.Instance.OnlineGame.getCurMatchConfig());

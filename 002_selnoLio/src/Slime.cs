@@ -200,9 +200,10 @@ public class Slime : Actor
 	public override void Dead()
 	{
 		AudioManager.Instance.PlaySfx(AudioManager.Instance.SlimeDeadSfx);
-		// The fade takes about 1 s, so GameWin is raised once the slime has mostly faded.
-		StartCoroutine(FadeOut(SkeletonAnimation));
+		// The fade takes about 1 s, so GameWin is raised once the slime has mostly faded; its routine
+		// starts first, as the fade's end hides the slime and stops both in the same frame.
 		StartCoroutine(deadRoutine());
+		StartCoroutine(FadeOut(SkeletonAnimation));
 	}
 
 	private IEnumerator deadRoutine()

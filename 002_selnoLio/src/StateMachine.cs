@@ -4,8 +4,8 @@ using System.Reflection;
 using UnityEngine;
 
 /// <summary>
-/// Base of Actor and GameController. A state change calls the subclass's Exit&lt;Old&gt;(next) and then
-/// Enter&lt;New&gt;(previous), found by name. Once transitions are listed for a state, a checked change
+/// Base of Actor and GameController. The initial state is entered (Enter&lt;State&gt;(null)); a state change
+/// calls the subclass's Exit&lt;Old&gt;(next) and then Enter&lt;New&gt;(previous), found by name. Once transitions are listed for a state, a checked change
 /// to a state not listed for the current one is rejected.
 /// </summary>
 public class StateMachine : MonoBehaviour
@@ -23,6 +23,7 @@ public class StateMachine : MonoBehaviour
 		this.logActions = logActions;
 		transitions.Clear();
 		currentState = (Enum)(object)initialState;
+		CallStateMethod("Enter" + currentState, null);
 	}
 
 	protected void AddTransitionToState(Enum state, params Enum[] nextStates)

@@ -168,6 +168,21 @@ namespace UnityEngine
 
     public class Animator : Behaviour
     {
+        /// <summary>The default clip's animation events by the object's name: (method, seconds), sent as
+        /// messages once the object wakes (the clips are art that is not here).</summary>
+        public static readonly System.Collections.Generic.Dictionary<string, (string method, float at)[]> Events = new System.Collections.Generic.Dictionary<string, (string, float)[]>();
+        void Awake()
+        {
+            if (!Events.TryGetValue(name.Replace("(Clone)", ""), out var events)) return;
+            float start = Time.time;
+            int next = 0;
+            Engine.EveryFrame(() =>
+            {
+                while (!destroyed && next < events.Length && Time.time - start >= events[next].at) gameObject.SendMessage(events[next++].method);
+                return !destroyed && next < events.Length;
+            });
+        }
+
         readonly System.Collections.Generic.Dictionary<string, bool> bools = new System.Collections.Generic.Dictionary<string, bool>();
         public void SetBool(string name, bool value) { bools[name] = value; }
         public bool GetBool(string name) { return bools.TryGetValue(name, out bool v) && v; }

@@ -60,6 +60,7 @@ namespace UnityEngine
             Time.timeScale = 1;
             mainThread = Thread.CurrentThread;
             Resources.cache.Clear();
+            Spine.Unity.SkeletonAnimation.Data.Clear(); Animator.Events.Clear();
             AndroidJavaObject.Reset();
         }
 

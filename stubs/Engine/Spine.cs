@@ -1,6 +1,9 @@
 // Stand-in for the Spine runtime (Spine, Spine.Unity): skeletons keep the values they are given;
-// no skeleton data or rendering is here.
+// no skeleton data or rendering is here. The events an animation's data holds come from a table
+// the start gives (SkeletonAnimation.Data) and are raised on the simulated clock once the
+// animation is set, until another animation replaces it.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Spine
@@ -30,10 +33,21 @@ namespace Spine
         public event EventDelegate Event;
         public TrackEntry Current { get; private set; }
 
+        /// <summary>The skeleton data's events: animation → (event, seconds into the animation), in order.</summary>
+        internal Dictionary<string, (string name, float at)[]> data;
+
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
-            Current = new TrackEntry { Animation = animationName, Loop = loop };
-            return Current;
+            TrackEntry entry = Current = new TrackEntry { Animation = animationName, Loop = loop };
+            if (data == null || !data.TryGetValue(animationName, out var events)) return entry;
+            float start = Time.time;
+            int next = 0;
+            Engine.EveryFrame(() =>
+            {
+                while (Current == entry && next < events.Length && Time.time - start >= events[next].at) Fire(trackIndex, events[next++].name);
+                return Current == entry && next < events.Length;
+            });
+            return entry;
         }
 
         /// <summary>Raises an animation event, as the skeleton's data would at its frame.</summary>
@@ -60,9 +74,18 @@ namespace Spine.Unity
 
     public class SkeletonAnimation : SkeletonRenderer
     {
+        /// <summary>Skeleton data by the name of the object that holds the skeleton (or an ancestor): animation → its events.</summary>
+        public static readonly Dictionary<string, Dictionary<string, (string name, float at)[]>> Data = new Dictionary<string, Dictionary<string, (string, float)[]>>();
         readonly Spine.AnimationState m_state = new Spine.AnimationState();
-        public Spine.AnimationState state { get { return m_state; } }
-        public Spine.AnimationState AnimationState { get { return m_state; } }
+        public Spine.AnimationState state { get { return State(); } }
+        public Spine.AnimationState AnimationState { get { return State(); } }
+
+        Spine.AnimationState State()
+        {
+            for (Transform t = transform; m_state.data == null && t != null; t = t.parent)
+                Data.TryGetValue(t.name.Replace("(Clone)", ""), out m_state.data);
+            return m_state;
+        }
     }
 
     public static class SkeletonExtensions

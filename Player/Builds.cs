@@ -91,7 +91,6 @@ namespace Player
                 Engine.Holds["MainView.AnnouncementView"] = new[] { typeof(AnnouncementView) };
                 Engine.Holds["GameView.HeroCombo"] = Engine.Holds["GameView.MonsterCombo"] = new[] { typeof(Combo) };
                 Engine.ListCounts["GameView.BtnAnswers"] = 3;
-                Engine.ListCounts["GameView.BtnItems"] = 3;
                 Engine.ListCounts["Combo.Combos"] = 5;
             }
             else throw new ArgumentException("unknown program " + program + "; one of " + string.Join(", ", Programs));

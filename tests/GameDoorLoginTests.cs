@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>[GameDoor-login]: start, version check, every way to log in, main screen.</summary>
 public class GameDoorLoginTests
@@ -12,7 +13,6 @@ public class GameDoorLoginTests
     const string Third = "UICanvas/dlgloginthird/bg/";
     const string Main = "UICanvas/dlguimain/bg2/";
 
-    static string Id(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 8); }
 
     static string BoxText(string screen)
     {

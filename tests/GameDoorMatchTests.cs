@@ -8,6 +8,7 @@ using System.Threading;
 using StandIn;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>[GameDoor-matches]: practice and formal matches.</summary>
 public class GameDoorMatchTests
@@ -18,9 +19,6 @@ public class GameDoorMatchTests
     const string Lxs = "UICanvas/dlglianxisai/bg/";
     const string Zss = "UICanvas/dlgzhengshisai/bg/";
 
-    static string Id(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 8); }
-    static string Screen() { return Player.Commands.Screen(); }
-    static bool Shown(string path) { GameObject go = Engine.Lookup(path); return go != null && Player.Commands.Shown(go); }
 
     /// <summary>The answer button holding the right answer of the question on the screen.</summary>
     static string RightAnswer(string dialog)

@@ -6,6 +6,7 @@ using System.Threading;
 using StandIn;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>[GameDoor-shop]: lottery, prize bag, purchases, video upload, resume.</summary>
 public class GameDoorShopTests
@@ -16,9 +17,6 @@ public class GameDoorShopTests
     const string Bag = "UICanvas/dlgjiangpingbao/frame/";
     const string Addr = "UICanvas/dlgyoujixinxi/";
 
-    static string Id(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 8); }
-    static string Screen() { return Player.Commands.Screen(); }
-    static bool Shown(string path) { GameObject go = Engine.Lookup(path); return go != null && Player.Commands.Shown(go); }
 
     /// <summary>Draws always the same number, so the weighted wheel lands where the test says.</summary>
     class Fixed : System.Random { public int Value; public override int Next(int maxValue) { return Value; } }

@@ -1,6 +1,7 @@
 using Player;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>GameManager battles against the stand-in server's robot: start, answers, items, win and lose.</summary>
 public class GameManagerBattleTests
@@ -48,7 +49,6 @@ public class GameManagerBattleTests
 
     static int Removed(string screen) { return System.Text.RegularExpressions.Regex.Matches(screen, "BtnAnswers[0-2]: Button \\(not interactable\\)").Count; }
 
-    static bool Shown(string path) { return Commands.Shown(Engine.Lookup(path)); }
 
     [Fact]
     public void TheBattleStartsWithTheMatchsQuestionsFightersAndNames()

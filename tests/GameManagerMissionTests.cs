@@ -12,11 +12,8 @@ public class GameManagerMissionTests
     /// <summary>A new account on the main scene; returns its name.</summary>
     static string Main(string dataPath = null)
     {
-        string name = "m" + Guid.NewGuid().ToString("N").Substring(0, 10);
-        Play.Start("GameManager", dataPath: dataPath);
-        Play.Do("wait 3", "press LoginWidget.OnShowRegister", "type RegisterWidget.Username " + name, "type RegisterWidget.Password secret01",
-            "press RegisterWidget.OnRegister", "wait 5", "press AvatarWidget.OnSetNickNameAndAvatar", "wait 5");
-        Assert.Contains("MelmeLinID", Play.WaitFor("MelmeLinID", 300));   // the socket login answers in real time
+        string name = GameManagerLoginTests.Unique();
+        Assert.Contains("MelmeLinID", GameManagerLoginTests.NewPlayer(name, dataPath));
         return name;
     }
 

@@ -82,6 +82,14 @@ public static class Play
         return new System.Net.Http.HttpClient().Send(req).Content.ReadAsStringAsync().Result;
     }
 
+    /// <summary>A name no other test uses.</summary>
+    public static string Id(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 8); }
+
+    public static string Screen() { return Commands.Screen(); }
+
+    /// <summary>The object at the path is on the screen (active and not moved off it).</summary>
+    public static bool Shown(string path) { GameObject go = Engine.Lookup(path); return go != null && Commands.Shown(go); }
+
     /// <summary>Runs each command as the Player would and returns what they printed.</summary>
     public static string Do(params string[] commands)
     {

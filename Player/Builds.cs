@@ -27,6 +27,9 @@ namespace Player
                     row.gameObject.AddComponent<UnityEngine.UI.Button>();
                     row.Find("icon").gameObject.AddComponent<UnityEngine.UI.Image>();
                     row.Find("Text").gameObject.AddComponent<UnityEngine.UI.Text>();
+                    // The sign-up page's sex toggles, there from the page's start.
+                    foreach (string sex in new[] { "Boy", "Girl" })
+                        canvas.Find("dlgloginthird/bg/UIGroup_Input/Sex/" + sex).gameObject.AddComponent<UnityEngine.UI.Toggle>();
                     Root<SoundManager>("SoundManager");
                 }));
             }
@@ -39,6 +42,8 @@ namespace Player
                     Root<AudioManager>("AudioManager");
                     Root<PreLoadingController>("PreLoadingController");
                 }));
+                Engine.InactiveAtStart.Add("PreLoadingView.UpdatePanel");
+                Engine.Under["PreLoadingView.UpdateTipText"] = "UpdatePanel";
                 Engine.Scenes.Add(("LoginScene", () =>
                 {
                     Root<LoginController>("LoginController");
@@ -101,6 +106,10 @@ namespace Player
                 Engine.ListCounts["GameView.BtnAnswers"] = 3;
                 Engine.ListCounts["Combo.Combos"] = 5;
                 Engine.ListCounts["PopupGuildIcon.Btns"] = 8;
+                Engine.Under["VigorBar.TimeText"] = "Time";
+                // The member menu's button template: a Button with its label as child 0.
+                Engine.Holds["PopupMemberOperation.MemberOpBtn"] = new[] { typeof(UnityEngine.UI.Button) };
+                Engine.Holds["PopupMemberOperation.MemberOpBtn/Text"] = new[] { typeof(UnityEngine.UI.Text) };
                 foreach (string f in new[] { "LocationButtons", "GradeButtons", "SchoolButtons" })
                     Engine.ListCounts["EducationSetting." + f] = 0;
             }

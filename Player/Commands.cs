@@ -115,11 +115,16 @@ namespace Player
 
         public static string Screen()
         {
+            return string.Concat(Engine.Roots().Select(Describe));
+        }
+
+        /// <summary>What the object and its children show. A shown part with nothing to tell of (an
+        /// overlay, a picture the stand-in holds no art for) is named by its path, the topmost only.</summary>
+        static string Describe(GameObject go)
+        {
             var sb = new StringBuilder();
-            foreach (GameObject go in Engine.AllObjects())
-            {
-                if (!Shown(go)) continue;
-                string path = Engine.PathOf(go);
+            string path = Engine.PathOf(go);
+            if (Shown(go))
                 foreach (Component c in go.GetComponentsInChildren<Component>().Where(c => c.gameObject == go))
                 {
                     switch (c)
@@ -129,10 +134,19 @@ namespace Player
                         case UnityEngine.UI.Toggle t: sb.AppendLine(path + ": Toggle " + (t.isOn ? "on" : "off")); break;
                         case Slider s: sb.AppendLine(path + ": Slider " + s.value); break;
                         case Button b: sb.AppendLine(path + ": Button" + (b.interactable ? "" : " (not interactable)")); break;
-                        case Image i when (i.overrideSprite ?? i.sprite) != null: sb.AppendLine(path + ": Image " + (i.overrideSprite ?? i.sprite).name); break;
+                        case Image i:
+                            Sprite sprite = i.overrideSprite ?? i.sprite;
+                            sb.AppendLine(path + ": Image" + (sprite != null ? " " + sprite.name : "")
+                                + (i.fillAmount < 1 ? " fill " + i.fillAmount.ToString("0.###", System.Globalization.CultureInfo.InvariantCulture) : ""));
+                            break;
                     }
                 }
-            }
+            var kids = Enumerable.Range(0, go.transform.childCount).Select(i => go.transform.GetChild(i).gameObject).Select(k => (k, Describe(k))).ToList();
+            if (sb.Length == 0 && kids.All(k => k.Item2 == "")) return "";
+            foreach (var (kid, text) in kids)
+                sb.Append(text == "" && Shown(kid)
+                    ? Engine.PathOf(kid) + ": " + (kid.GetComponentsInChildren<Component>().FirstOrDefault(c => c.gameObject == kid && !(c is Transform))?.GetType().Name ?? "GameObject") + "\n"
+                    : text);
             return sb.ToString();
         }
     }

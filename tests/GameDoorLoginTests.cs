@@ -44,7 +44,7 @@ public class GameDoorLoginTests
             Assert.Equal(new[] { "http://www.galvimex.example/help.html", "http://www.galvimex.example/download/torrario.apk" }, Engine.OpenedUrls);
             Assert.True(Engine.QuitRequested);
         }
-        finally { Play.Server.GameDoorVersion = "1.0.27"; }
+        finally { Play.Server.GameDoorVersion = null; }
     }
 
     [Fact]
@@ -168,7 +168,7 @@ public class GameDoorLoginTests
             Play.Do("click " + Box + "ButtonOK");
             Assert.Contains("UICanvas/dlgloginthird/bg/Button_SignUp", Commands());
         }
-        finally { Play.Server.GameDoorWeixin = 1; Engine.SignInId = "tester"; }
+        finally { Play.Server.GameDoorWeixin = null; Engine.SignInId = "tester"; }
     }
 
     [Theory]
@@ -225,6 +225,6 @@ public class GameDoorLoginTests
             Play.Do("click UICanvas/dlguimain/bg/Group_Middle/lianxisai");
             Assert.Contains("UICanvas/dlgsaishilibiao/text_2: Text \"3\"", Play.WaitFor("dlgsaishilibiao/text_2"));
         }
-        finally { Play.Server.GameDoorZhengshiceping = 1; }
+        finally { Play.Server.GameDoorZhengshiceping = null; }
     }
 }

@@ -49,7 +49,7 @@ public class GameDoorMatchTests
         Assert.DoesNotContain(List + "item2/jiesuo", screen);
         Assert.Contains(List + "item3/jiesuo: Button", screen);
         Assert.Contains(List + "item6/suo", screen);
-        Assert.DoesNotContain(List + "item7/suo", screen);
+        Assert.Contains(List + "item10/suo", screen);
         Play.Do("click " + List + "item3/jiesuo");
         Assert.Contains(shown, Screen());
         Play.Do("click " + (role == 1 ? "UICanvas/dlgjiesuo/bg/close" : Box + "ButtonSure"), "click " + List + "btn_fanhui");

@@ -46,11 +46,11 @@ public class GameManagerLoginTests
             Play.Start("GameManager");
             string screen = Until("发现新版本");
             Play.Do("press PreLoadingController.gotoUpdate", "wait 2");
-            Assert.Contains("View/UpdateTipText: Text \"发现新版本", screen);
+            Assert.Contains("View/UpdatePanel/UpdateTipText: Text \"发现新版本", screen);
             Assert.Contains("http://www.quizgame.example/download/quizgame.apk", Engine.OpenedUrls);
             Assert.Equal("PreLoadingScene", Scene());
         }
-        finally { Play.Server.GameManagerVersion = "1.0.6"; }
+        finally { Play.Server.GameManagerVersion = null; }
     }
 
     [Fact]

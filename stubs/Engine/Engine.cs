@@ -40,8 +40,11 @@ namespace UnityEngine
         public static readonly Dictionary<string, int> ListCounts = new Dictionary<string, int>();
         /// <summary>Fields whose object the scene holds inactive until the code shows it: "Type.field".</summary>
         public static readonly HashSet<string> InactiveAtStart = new HashSet<string>();
-        /// <summary>Scene objects in GameObject fields that hold components of their own: "Type.field" → the components.</summary>
+        /// <summary>Scene objects in GameObject fields that hold components of their own: "Type.field" → the components;
+        /// "Type.field/child" → those of a child it holds.</summary>
         public static readonly Dictionary<string, Type[]> Holds = new Dictionary<string, Type[]>();
+        /// <summary>Objects a component's field names that stand below another of its parts: "Type.field" → that part's path.</summary>
+        public static readonly Dictionary<string, string> Under = new Dictionary<string, string>();
         public static readonly List<string> OpenedUrls = new List<string>();
         public static int ActiveScene = -1;
         public static bool QuitRequested;
@@ -54,7 +57,7 @@ namespace UnityEngine
             {
                 foreach (GameObject go in roots.ToArray()) DestroyObject(go);
                 roots.Clear(); coroutines.Clear(); invokes.Clear(); tickers.Clear(); posted.Clear();
-                Scenes.Clear(); Prefabs.Clear(); ListCounts.Clear(); InactiveAtStart.Clear(); Holds.Clear(); OpenedUrls.Clear();
+                Scenes.Clear(); Prefabs.Clear(); ListCounts.Clear(); InactiveAtStart.Clear(); Holds.Clear(); Under.Clear(); OpenedUrls.Clear();
             }
             ActiveScene = pendingScene = -1; QuitRequested = false; time = 0; frameCount = 0;
             Time.timeScale = 1;
@@ -213,15 +216,18 @@ namespace UnityEngine
             foreach (FieldInfo f in SerializedFields(c.GetType()))
             {
                 object value = f.GetValue(c);
-                if (value is Object o ? (bool)o : value != null) continue;
+                if (value is Object o ? (bool)o : value != null && !(value is ICollection { Count: 0 })) continue;
                 Type ft = f.FieldType;
                 object made = null;
                 bool inactive = InactiveAtStart.Contains(c.GetType().Name + "." + f.Name);
                 if (ft == typeof(GameObject))
                 {
                     made = Child(c, f.Name, inactive).gameObject;
-                    if (Holds.TryGetValue(c.GetType().Name + "." + f.Name, out Type[] held))
+                    string key = c.GetType().Name + "." + f.Name;
+                    if (Holds.TryGetValue(key, out Type[] held))
                         foreach (Type h in held) ((GameObject)made).AddComponent(h);
+                    foreach (var part in Holds.Where(h => h.Key.StartsWith(key + "/")).ToList())
+                        foreach (Type h in part.Value) ((GameObject)made).transform.Find(part.Key.Substring(key.Length + 1)).gameObject.AddComponent(h);
                 }
                 else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract)
                 {
@@ -329,7 +335,7 @@ namespace UnityEngine
         {
             var go = new GameObject(name);
             go.activeSelfValue = !inactive;
-            go.transform.SetParent(c.transform, false);
+            go.transform.SetParent(Under.TryGetValue(c.GetType().Name + "." + name, out string under) ? c.transform.Find(under) : c.transform, false);
             return go.transform;
         }
 

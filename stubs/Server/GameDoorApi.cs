@@ -126,10 +126,10 @@ namespace StandIn
         string GdVersion(HttpContext c, IFormCollection f)
         {
             var v = gdConfig["version"].DeepClone().AsObject();
-            v["version"] = GameDoorVersion;
-            v["zhengshiceping"] = GameDoorZhengshiceping;
-            v["shipinopen"] = GameDoorShipinopen;
-            v["weixin"] = GameDoorWeixin;
+            v["version"] = GameDoorVersion ?? (string)v["version"];
+            v["zhengshiceping"] = GameDoorZhengshiceping ?? (int)v["zhengshiceping"];
+            v["shipinopen"] = GameDoorShipinopen ?? (int)v["shipinopen"];
+            v["weixin"] = GameDoorWeixin ?? (int)v["weixin"];
             return GdJson(v);
         }
 

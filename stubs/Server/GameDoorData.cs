@@ -56,12 +56,12 @@ namespace StandIn
 
     public partial class StandInServer
     {
-        /// <summary>The "version" the version JSON announces; newer than 1.0.27 makes GameDoor demand an update.</summary>
-        public string GameDoorVersion { get; set; } = "1.0.27";
-        /// <summary>Switches of the version JSON.</summary>
-        public int GameDoorWeixin { get; set; } = 1;
-        public int GameDoorZhengshiceping { get; set; } = 1;
-        public int GameDoorShipinopen { get; set; } = 1;
+        /// <summary>A test's override of the "version" the version JSON announces (Data/gamedoor-config.json holds it); newer than 1.0.27 makes GameDoor demand an update.</summary>
+        public string GameDoorVersion { get; set; }
+        /// <summary>A test's overrides of the version JSON's switches.</summary>
+        public int? GameDoorWeixin { get; set; }
+        public int? GameDoorZhengshiceping { get; set; }
+        public int? GameDoorShipinopen { get; set; }
         /// <summary>Drives the lottery; a test may set a seeded one.</summary>
         public Random GameDoorRandom { get; set; } = new Random();
         /// <summary>The order made last by POST pay.galvimex.example/wx/pay (also sent as data.prepayid).</summary>

@@ -15,7 +15,7 @@ namespace StandIn
             GmMap(GmStaticHost, "/nupdateVersionForAD.json", (c, f) =>
             {
                 var v = gmVersion.DeepClone();
-                v["update"]["melmelin"]["version"] = GameManagerVersion;
+                v["update"]["melmelin"]["version"] = GameManagerVersion ?? (string)v["update"]["melmelin"]["version"];
                 if (!GameManagerShop) { v["config"]["2"].AsObject().Remove("shopIconUrl"); v["config"]["2"].AsObject().Remove("shopJumpUrl"); }
                 return GmOut(v);
             });

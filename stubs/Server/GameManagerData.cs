@@ -55,8 +55,8 @@ namespace StandIn
         public const string GmRecordHost = "record.quizgame.example";
         public const string GmImageHost = "img.quizgame.example";
 
-        /// <summary>Version the static version file announces; newer than 1.0.6 makes the client ask for an update.</summary>
-        public string GameManagerVersion { get; set; } = "1.0.6";
+        /// <summary>A test's override of the version the static version file announces (Data/gamemanager-version.json holds it); newer than 1.0.6 makes the client ask for an update.</summary>
+        public string GameManagerVersion { get; set; }
         /// <summary>False: the server config names no shop (no shopIconUrl / shopJumpUrl).</summary>
         public bool GameManagerShop { get; set; } = true;
         /// <summary>Chance the battle robot answers a question right.</summary>

@@ -280,9 +280,10 @@ namespace StandIn
             long logout = a.LastLogout;
             a.LastLogin = GmNow();
 
-            GmSend(s, P_LOGINRESULT, w => { w.Write((ushort)1); w.Write(a.Id); });
+            // The attributes and money first, so they are there when the login result starts the main scene.
             GmSendAttrs(s, a);
             GmSendMoney(s, a);
+            GmSend(s, P_LOGINRESULT, w => { w.Write((ushort)1); w.Write(a.Id); });
             GmSend(s, P_SYNC_TIME, w => { w.Write((byte)0x0C); w.Write(a.LastLogin); w.Write(logout); });   // bits 2 login, 3 logout
             var mails = a.Mails.Skip(Math.Max(0, a.Mails.Count - 20)).ToList();
             GmSend(s, P_SYNC_MAIL, w => { w.Write(mails.Count); foreach (var m in mails) GmMailBody(w, m); });

@@ -239,5 +239,6 @@ public class GameDoorMatchTests
         screen = Play.WaitFor("再提高");
         Assert.Contains(Zss + "text_chengji: Text \"25\"", screen);
         Assert.Contains(Zss + "text_tishi: Text \"再提高15分升入中级阶段\"", screen);
+        Assert.Contains(Main + "text_3: Text \"0\"", Play.Do("click " + Zss + "btn_fanhui", "screen"));
     }
 }

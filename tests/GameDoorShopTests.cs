@@ -53,6 +53,8 @@ public class GameDoorShopTests
             Assert.Equal("《论语》绘本电子版", (string)me.Bag.Single().Info["name"]);
             Play.Do("click " + Wheel + "btn_chouyici");
             Assert.Contains(Box + "Text: Text \"抽奖券不足，完成练习赛奖励可获得抽奖券\"", Play.WaitFor("抽奖券不足"));
+            // The main screen shows the coins the prize added once the wheel is closed.
+            Assert.Contains(Main + "text_1: Text \"60\"", Play.Do("click " + Box + "ButtonSure", "click " + Wheel + "btn_fanhui", "screen"));
         }
         finally { Play.Server.GameDoorRandom = new System.Random(); }
     }

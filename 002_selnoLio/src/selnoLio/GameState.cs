@@ -1226,7 +1226,7 @@ namespace selnoLio
                     {
                         if (reason == HttpClient.REASON.RES_USE_TICKET)
                         {
-
+                            UpdateZigeText();
                         }
                     }
                     break;
@@ -1243,6 +1243,7 @@ namespace selnoLio
                         else if (reason == HttpClient.REASON.RES_ADD_CHOUJIANG)
                         {
                             m_choujiang.ToUpdateRes();
+                            UpdateGoldText();
                         }
                     }
                     break;
@@ -1255,6 +1256,7 @@ namespace selnoLio
                         else if (reason == HttpClient.REASON.RES_ADD_CHOUJIANG)
                         {
                             m_choujiang.ToUpdateRes();
+                            UpdateHpText();
                         }
                     }
                     break;

@@ -141,7 +141,7 @@ public class GameManagerGuildTests
     {
         string a = Unique(), g = "C" + a.Substring(1, 6);
         string screen = Leader(a, g);
-        Assert.Contains("Guild/Member/Name: Text \"" + g, screen);
+        Assert.Contains("Guild/Member/Name: Text \"" + g + "\"", Until("\u0000", 1000), StringComparison.Ordinal);   // as the socket sends it, no terminator kept
         Assert.Contains(Members + "/Frame: Image FrameCEO", screen);
         var guild = Play.Server.GmGuilds[Account(a).GuildId];
         Assert.Equal((g, "欢迎加入", 254, 20L), (guild.Name, guild.Desc, guild.Powers[Account(a).Id], Account(a).Diamond));
@@ -216,10 +216,16 @@ public class GameManagerGuildTests
         Play.Start("GameManager", dataPath: dir);
         Until(Header);
         Play.Do("press MainController.OpenGuild");
-        Until("Guild/Member/BtnEditGuild");
+        Until(Members);
         Play.Do("press MainController.EditGuild", "press MainController.DismissGuild", "press MainController.ConfirmDismissGuild");
         Stored(() => !Play.Server.GmGuilds.ContainsKey(gid));
         Assert.Equal(0, Account(a).GuildId);
+        // Without a guild the guild button opens the index again, not the dismissed guild.
+        Until("\u0000", 500);
+        Play.Do("press MainController.BackToMain", "press MainController.OpenGuild");
+        string screen = Until("Guild/Index/BtnCreateGuild");
+        Assert.Contains("Guild/Index/BtnCreateGuild: Button", screen);
+        Assert.DoesNotContain("Guild/Member/", screen);
     }
 
     [Fact]
@@ -234,7 +240,8 @@ public class GameManagerGuildTests
         Play.Do("press PopupEditGuild.EditIcon", "wait 0.5", "click MainController/View/PopupGuildIcon/Btns2", "press PopupGuildIcon.ConfirmGuildIcon");
         Stored(() => Guild(g).Head == 3);
         Until("\u0000", 500);
-        Assert.Equal(20L, Account(a).Diamond);
+        Assert.Equal((3, 20L), (Guild(g).Head, Account(a).Diamond));
+        Assert.Contains("Guild/Member/Icon: Image GuildIcon/3", Play.Do("screen"));
         Play.Do("press PopupEditGuild.EditName", "press PopupBeforeEditGuildName.ChangeName", "type PopupEditGuild.Name " + g2, "press PopupEditGuild.ChangeName");
         string screen = Until("View/Diamond: Text \"0\"");
         Assert.Contains("Guild/Member/Name: Text \"" + g2, screen);
@@ -258,7 +265,9 @@ public class GameManagerGuildTests
         Assert.Contains(Members + "/Frame: Image FrameManager", Until("FrameManager"));
         Play.Do("press MainController.Demotion " + ib);
         Stored(() => guild.Powers[ib] == 1);
-        Play.Do("press MainController.DonateVigor " + ib);
+        // b's row offers give-vigor; tapping it sends b the mail.
+        var names = Until("\u0000", 500).Split('\n').Where(l => l.StartsWith(Members + "/Name")).ToList();
+        Assert.Equal("", Play.Do("click " + Members + "#" + (names.FindLastIndex(l => l.EndsWith("\"" + Account(b).Nickname + "\"")) + 1) + "/Vigor"));
         Stored(() => Account(b).Mails.Count == 1);
         Play.Do("press MainController.DonateVigor " + ib, "press MainController.KickMember " + c);
         Stored(() => !guild.Powers.ContainsKey(c));

@@ -397,14 +397,13 @@ public class Def
                     System.Collections.Generic.List<char> chars = new System.Collections.Generic.List<char>();
                     char ch;
 
-                    // Reads chars until a '\0' and keeps that '\0' inside the resulting string, so
-                    // name ends with a null char. A buffer with no terminator throws
-                    // EndOfStreamException. BinaryReader decodes chars as UTF-8 by default, so one
-                    // char can take more than one byte.
+                    // Reads chars up to a '\0', which ends the name and is not kept. A buffer with
+                    // no terminator throws EndOfStreamException. BinaryReader decodes chars as
+                    // UTF-8 by default, so one char can take more than one byte.
                     do
                     {
                         ch = reader.ReadChar();
-                        chars.Add(ch);
+                        if (ch != '\0') chars.Add(ch);
                     }
                     while (ch != '\0');
                     this.name = new string(chars.ToArray());
@@ -425,7 +424,7 @@ public class Def
                     do
                     {
 						ch2 = reader.ReadChar();
-						chars2.Add(ch2);
+						if (ch2 != '\0') chars2.Add(ch2);
                     }
                     while (ch2 != '\0');
 					this.desc = new string(chars2.ToArray());

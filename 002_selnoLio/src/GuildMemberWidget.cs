@@ -17,7 +17,7 @@ public class GuildMemberItem : MonoBehaviour {
   public Text SesonContribute;
   public Text WeekContribute;  
 
-	void Start () {
+	void Awake () {
 		Vigor.gameObject.SetActive(false);
 		Operation.gameObject.SetActive(false);
 	}	

@@ -373,6 +373,8 @@ public class MainController : MonoBehaviour {
     {
         Model.DeserializeGuilds(result, Model.CacheGuilds);
         View.Guild.gameObject.SetActive(true);
+        View.Guild.GetComponent<GuildWidget>().Member.gameObject.SetActive(false);
+        View.Guild.GetComponent<GuildWidget>().Index.gameObject.SetActive(true);
         View.Guild.GetComponent<GuildWidget>().Index.LoadData(this, Model.CacheGuilds);
     }
         

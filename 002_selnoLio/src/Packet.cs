@@ -1741,7 +1741,7 @@ public class Packet
                     do
                     {
                         value = r.ReadChar();
-                        ar1.Add(value);
+                        if (value != '\0') ar1.Add(value);
                     } while (value != '\0');
                     Desc = new string(ar1.ToArray());
                     Debug.Log("Desc = " + Desc);

@@ -102,11 +102,14 @@ namespace Player
                     Engine.Holds["MainView." + t.Name] = new[] { t };
                 foreach (string f in new[] { "Win", "Lose", "Hint", "Ready", "Go", "TextEffect", "PopupNetworkError" })
                     Engine.InactiveAtStart.Add("GameView." + f);
+                Engine.InactiveAtStart.Add("BtnAnswer.Right");
+                Engine.InactiveAtStart.Add("BtnAnswer.Wrong");
                 Engine.Holds["GameView.HeroCombo"] = Engine.Holds["GameView.MonsterCombo"] = new[] { typeof(Combo) };
                 Engine.ListCounts["GameView.BtnAnswers"] = 3;
                 Engine.ListCounts["Combo.Combos"] = 5;
                 Engine.ListCounts["PopupGuildIcon.Btns"] = 8;
                 Engine.Under["VigorBar.TimeText"] = "Time";
+                Engine.Under["AnnouncementView.EnterButtonText"] = "EnterButton";
                 // The member menu's button template: a Button with its label as child 0.
                 Engine.Holds["PopupMemberOperation.MemberOpBtn"] = new[] { typeof(UnityEngine.UI.Button) };
                 Engine.Holds["PopupMemberOperation.MemberOpBtn/Text"] = new[] { typeof(UnityEngine.UI.Text) };

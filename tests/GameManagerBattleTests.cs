@@ -88,13 +88,17 @@ public class GameManagerBattleTests
         Assert.Equal(0.8, HP(wrong, "Monster"), 3);
         Assert.Contains("GameView/Timer: Text \"15\"", wrong);
 
+        // A time-up: the robot's turn is this round's (wrong now, right the last time), and the next question can be answered.
+        Play.Server.GameManagerRobotAccuracy = 0;
         string question = Quest().Question;
         string late = Play.Do("wait 15.5", "screen");
         Assert.Contains("GameView/Timer: Text \"0\"", late);
         string next = Play.WaitFor("GameView/Timer: Text \"15\"");
         Assert.NotEqual(question, Quest().Question);
-        Assert.True(Shown("GameView/MonsterCombo/Combos1"));
-        Assert.Equal(0.7, HP(next, "Hero"), 3);
+        Assert.False(Shown("GameView/MonsterCombo/Combos0"));
+        Assert.Equal(0.8, HP(next, "Hero"), 3);
+        Assert.Equal(0.7, HP(next, "Monster"), 3);
+        Assert.Equal(0, Removed(Play.Do("wait 1", "screen")));
     }
 
     [Fact]
@@ -167,6 +171,16 @@ public class GameManagerBattleTests
         Assert.Equal("MainScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.Contains("MatchRankList/TextBack: Text \"您的积分: 9\"", back);
         Assert.Contains("MainController/View/Gold: Text \"1400\"", Play.WaitFor("Gold: Text \"1400\""));
+
+        // The seventh blow fells the monster before the robot's turn: its right answer of that round counts for
+        // nothing, and the reward is the win the popup shows.
+        Play.Server.GameManagerRobotAccuracy = 1;
+        Play.Do("press MatchDetailWidget.EnterMatch", "wait 1", "press PopupEnterMatch.ConfirmEnterMatch");
+        Play.WaitFor("GameView/Timer: Text \"15\"", 30);
+        for (int i = 0; i < 7; i++) Answer(Quest().Correct);
+        Assert.Contains("GameView/Win/GoldText: Text \"+550\"", Play.WaitFor("Win/BtnGet: Button\n"));
+        Play.Do("press PopupWin.GetReward");
+        Assert.Contains("MainController/View/Gold: Text \"1950\"", Play.WaitFor("Gold: Text \"1950\""));
     }
 
     [Fact]

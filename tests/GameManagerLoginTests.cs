@@ -97,6 +97,7 @@ public class GameManagerLoginTests
         Assert.Contains("密码长度不能小于六位", Play.Do("screen"));
         Play.Do("wait 2", "press LoginWidget.OnShowRegister", "type RegisterWidget.Password 123456", "press RegisterWidget.OnRegister");
         Assert.Contains("Tip/TipText: Text \"该账号已被注册\"", Until("该账号已被注册"));
+        Assert.Contains("LoginController/View/Register/Username", Play.Do("wait 2", "screen"));   // back on the register form
         string name = Unique();
         Play.Do("wait 2", "press LoginWidget.OnShowRegister", "type RegisterWidget.Username " + name, "press RegisterWidget.OnRegister");
         Assert.Contains("LoginController/View/Avatar/Nickname", Until("Avatar/Nickname"));
@@ -203,12 +204,18 @@ public class GameManagerLoginTests
     [Fact]
     public void TheAreaPickerGoesFromTheProvincesToTheirCities()
     {
-        NewPlayer(Unique());
+        string dir = Path.Combine(Path.GetTempPath(), "selnoLio-tests", Guid.NewGuid().ToString("N"));
+        NewPlayer(Unique(), dir);
         Play.Do("press MainController.ShowUserInfoView", "press MainController.ShowArea", "wait 0.5");
         Assert.Contains("AreaSetting/TipText: Text \"请先选择省份\"", Play.Do("screen"));
         string screen = Play.Do("press CityAndGradeButton.SelectCityAndGradeButton", "wait 0.5", "screen");
         Assert.Contains("AreaSetting/TipText: Text \"已选择：北京/请选择城市\"", screen);
         Assert.Contains("AreaSetting/ButtonList/CityAndGradeButton(Clone)/ButtonText: Text \"北京市\"", screen);
         Assert.Contains("UserInfoView/City: Text \"北京北京市\"", screen);
+        // The chosen city is kept: the next start shows it.
+        Play.Do("press CityAndGradeButton.SelectCityAndGradeButton", "wait 1");
+        Play.Start("GameManager", dataPath: dir);
+        Until(Header);
+        Assert.Contains("UserInfoView/City: Text \"北京北京市\"", Play.Do("press MainController.ShowUserInfoView", "wait 0.5", "screen"));
     }
 }

@@ -67,11 +67,11 @@ public class GameManagerMatchTests
     public void ARegularMatchDetailShowsTheRewardTableAndTheRankListWithThePlayersRow()
     {
         Score(1001, "mdet01", 30);
-        Score(1001, "mdet02", 12);
+        Score(1001, "mdet02", 25);
         ToMain("mdet02");
         string reward = Play.Do("press MainController.onEnterMatchList", "press MatchCard.onEnterMatchDetailView", "wait 1", "screen");
         Assert.Contains("MatchRankList/TextFront: Text \"您的排名: 2\"", reward);
-        Assert.Contains("MatchRankList/TextBack: Text \"您的积分: 12\"", reward);
+        Assert.Contains("MatchRankList/TextBack: Text \"您的积分: 25\"", reward);
         Assert.Contains("ListRewardCell(Clone)/RankText: Text \"第2-3名\"", reward);
         Assert.Contains("ListRewardCell(Clone)/OnlineRewardGrid/ListRewardItem(Clone)/OnlineIcon: Image Common/icon_diamond", reward);
 

@@ -85,11 +85,13 @@ public class GameManagerMissionTests
     public void AnotherServersAnnouncementLeavesItsTabEmptyAndTheImageComesBack()
     {
         Main();
-        string s = Play.Do("press MainController.onEnterAnnouncement", "wait 1", "press AnnouncementView.ChangeToGameAnnounce", "wait 1", "screen");
+        string s = Play.Do("press MainController.onEnterAnnouncement", "wait 1", "press AnnouncementView.ChangeToGameAnnounce", "wait 3", "screen");
         Assert.DoesNotContain("游戏公告", s);
         Assert.DoesNotContain("AnnounceImage", s);
         s = Play.Do("press AnnouncementView.ChangeToRecentActivity", "wait 1", "screen");
         Assert.Contains("AnnouncementView/AnnounceImage: Image", s);
+        // The rotation goes on after the empty tab: the second announcement comes up.
+        Assert.Contains(Enumerable.Range(0, 5).Select(i => Play.Do("wait 1", "screen")), x => x.Contains("EnterButtonText: Text \"去看看\""));
     }
 
     [Fact]

@@ -177,6 +177,8 @@ public class AnnouncementView : MonoBehaviour {
 
 	public void SelectNextAnnounceItem()
 	{
+		// An empty tab has nothing to rotate to; the routine goes on for the next tab.
+		if (activityConfigs.Count == 0) return;
 		int idx = activityConfigs.IndexOf(CurActivityConfig);
 		if (idx == activityConfigs.Count - 1)
 		{

@@ -441,7 +441,8 @@ public class GameController : StateMachine
 
 	/// <summary>
 	/// Both sides' steps arrive here, but only the opponent's packet is kept. EnterNPCAnswerQuest
-	/// later reads its Info.Param1, where 1 means a correct answer and 0 a wrong one.
+	/// later reads its Info.Param1, where 1 means a correct answer and 0 a wrong one; after a
+	/// timeout its arrival starts the opponent's turn.
 	/// </summary>
 	void s2cPKStep(Packet.PKStepPacket packet){
 		if(packet.MySelf == 1){// 是玩家发起的
@@ -454,6 +455,8 @@ public class GameController : StateMachine
 			Debug.Log("机器人 param1 = " + packet.Info.Param1 +" param2 = " + packet.Info.Param2 +" param3 = " + packet.Info.Param3);
 			Debug.Log("玩家 param1 = " + packet.Info1.Param1 +" param2 = " + packet.Info1.Param2 +" param3 = " + packet.Info1.Param3);
 			OpponentPKStep = packet;		
+			if(CurrentState.Equals(GameState.PlayerTimesUp))
+				ChangeCurrentState(GameState.NPCShowQuest);
 		}
 	}
 
@@ -769,9 +772,9 @@ public class GameController : StateMachine
 			View.Hint.transform.localScale = new Vector3(0.2f,0.2f,0.2f);
 			View.Hint.gameObject.SetActive(false);
 		}
-		// A timeout is reported as a wrong answer with 0 seconds left.
+		// A timeout is reported as a wrong answer with 0 seconds left. The opponent's turn starts
+		// when its step for this round arrives (s2cPKStep).
 		GameManager.Instance.Socket.SendPKAnswer(0,0,(int)Heros[0].CurHP);
-		ChangeCurrentState(GameState.NPCShowQuest);
 	}
 
 	public void ExitPlayerTimesUp(Enum next){

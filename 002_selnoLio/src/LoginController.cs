@@ -70,7 +70,7 @@ public class LoginController : MonoBehaviour {
 				StartCoroutine(onBackToLogin(delayTime));
 				break;
 			case LoginStep.Register:
-				StartCoroutine(onBackToLogin(delayTime));
+				StartCoroutine(onBackToRegister(delayTime));
 				break;
 			case LoginStep.Avatar:
 				StartCoroutine(onBackToAvatar(delayTime));

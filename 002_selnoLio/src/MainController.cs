@@ -1435,6 +1435,7 @@ public class MainController : MonoBehaviour {
 
     public void onSelectCity()
     {
+        GameManager.Instance.Http.ModifyUserInfo();
         View.UserInfoView.InitUserInfo();
     }
 

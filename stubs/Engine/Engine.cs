@@ -430,7 +430,9 @@ namespace UnityEngine
         {
             switch (co.waitingOn)
             {
-                case WaitForSeconds _: return time >= co.resumeAt;
+                // A wait ends on the first frame at or after its time; the float sum of the frame
+                // times may fall a hair short of it (ten 0.1 s waits would end before one 1 s wait).
+                case WaitForSeconds _: return time >= co.resumeAt - FrameTime * 0.01f;
                 case WWW w: return w.isDone;
                 case AsyncOperation a: return a.isDone;
                 case Coroutine c: return c.done;

@@ -38,6 +38,9 @@ namespace StandIn
             public string Name, Head;
             public int Steps, PlayerRight, RobotRight, PlayerTime, RobotTime, Hp = 100;
             public bool LastPlayerRight, LastRobotRight;
+            /// <summary>The battle as the client plays it: the monster's HP, both combos, and who won once a side fell.</summary>
+            public int MonsterHp = 100, HeroCombo, RobotCombo;
+            public bool? Won;
             public int RobotHp { get { return Math.Max(0, 100 - 10 * PlayerRight); } }
         }
 
@@ -356,7 +359,14 @@ namespace StandIn
             b.PlayerTime += left;
             b.Hp = hp;
             b.LastRobotRight = gmRandom.NextDouble() < GameManagerRobotAccuracy;
-            if (b.LastRobotRight) b.RobotRight++;
+            // The hero's blow (10, 15 from a combo of 3, 20 from 5) or, for a wrong answer that is no
+            // time-up, a thunder (10) on the hero; then the robot's turn, unless a side has fallen.
+            if (b.LastPlayerRight) b.MonsterHp -= GmComboDamage(++b.HeroCombo);
+            else if (left > 0) { b.HeroCombo = 0; hp -= 10; }
+            bool played = b.MonsterHp > 0 && hp > 0;
+            if (played && b.LastRobotRight) { b.RobotRight++; hp -= GmComboDamage(++b.RobotCombo); }
+            else if (played) { b.RobotCombo = 0; b.MonsterHp -= 10; }
+            if (b.Won == null && (b.MonsterHp <= 0 || hp <= 0)) b.Won = b.MonsterHp <= 0;
             int robotLeft = gmRandom.Next(3, 13);
             b.RobotTime += robotLeft;
             GmSend(s, P_PKSTEP, w =>
@@ -375,9 +385,11 @@ namespace StandIn
             });
         }
 
+        static int GmComboDamage(int combo) { return combo >= 5 ? 20 : combo >= 3 ? 15 : 10; }
+
         /// <summary>
-        /// Leaving the match room ends the battle. Win: the last exchange went the player's way, else more right
-        /// answers than the robot. Score, gold, exp and honour follow GameController's popups (the client
+        /// Leaving the match room ends the battle. Win: the monster fell in the battle as the client played it;
+        /// left before a side fell, the last exchange went the player's way, else more right answers than the robot. Score, gold, exp and honour follow GameController's popups (the client
         /// shows them but sends no delta).
         /// </summary>
         void GmOnOutNameBrand(GmSession s, GmAccount a)
@@ -388,7 +400,8 @@ namespace StandIn
             if (b != null && b.Steps > 0)
             {
                 bool win;
-                if (b.LastPlayerRight && !b.LastRobotRight) win = true;
+                if (b.Won != null) win = b.Won.Value;
+                else if (b.LastPlayerRight && !b.LastRobotRight) win = true;
                 else if (!b.LastPlayerRight && b.LastRobotRight) win = false;
                 else win = b.PlayerRight > b.RobotRight;
                 int c = b.PlayerRight;

@@ -219,11 +219,11 @@ namespace UnityEngine
                 if (value is Object o ? (bool)o : value != null && !(value is ICollection { Count: 0 })) continue;
                 Type ft = f.FieldType;
                 object made = null;
-                bool inactive = InactiveAtStart.Contains(c.GetType().Name + "." + f.Name);
+                string key = c.GetType().Name + "." + f.Name;
+                bool inactive = InactiveAtStart.Contains(key);
                 if (ft == typeof(GameObject))
                 {
                     made = Child(c, f.Name, inactive).gameObject;
-                    string key = c.GetType().Name + "." + f.Name;
                     if (Holds.TryGetValue(key, out Type[] held))
                         foreach (Type h in held) ((GameObject)made).AddComponent(h);
                     foreach (var part in Holds.Where(h => h.Key.StartsWith(key + "/")).ToList())
@@ -245,7 +245,7 @@ namespace UnityEngine
                     made = Activator.CreateInstance(ft, true);
                     ((Object)made).name = f.Name;
                 }
-                else if (ListCounts.TryGetValue(c.GetType().Name + "." + f.Name, out int count) && (value == null || ((ICollection)value).Count == 0))
+                else if (ListCounts.TryGetValue(key, out int count))
                     made = MakeList(c, f, count);
                 if (made != null) f.SetValue(c, made);
             }

@@ -41,7 +41,7 @@ namespace StandIn
             /// <summary>The battle as the client plays it: the monster's HP, both combos, and who won once a side fell.</summary>
             public int MonsterHp = 100, HeroCombo, RobotCombo;
             public bool? Won;
-            public int RobotHp { get { return Math.Max(0, 100 - 10 * PlayerRight); } }
+            public int RobotHp { get { return Math.Max(0, MonsterHp); } }
         }
 
         TcpListener gmListener, gmQQListener;

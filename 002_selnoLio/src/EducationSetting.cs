@@ -189,9 +189,8 @@ public class EducationSetting : MonoBehaviour {
             default:
                 break;
         }
-        // The step bar is hidden unless SetOneProperty is set.
-        if(!SetOneProperty)
-            StepBar.SetActive(false);
+        // The step bar is hidden when SetOneProperty is set.
+        StepBar.SetActive(!SetOneProperty);
     }
 
     /// <summary>

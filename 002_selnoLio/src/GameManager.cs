@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -73,7 +74,7 @@ public class GameManager : MonoBehaviour
     public string UpdateUrl { get; set; }
     #endregion
 
-    public static readonly Queue<System.Action> ExecuteOnMainThread = new Queue<System.Action>();
+    public static readonly ConcurrentQueue<System.Action> ExecuteOnMainThread = new ConcurrentQueue<System.Action>();
 
     public int BaseOreratio { get; private set; }
 
@@ -181,9 +182,10 @@ public class GameManager : MonoBehaviour
     {
         // Every queued action runs within one frame, including actions enqueued by an action that
         // is being run.
-        while (ExecuteOnMainThread.Count > 0)
+        System.Action action;
+        while (ExecuteOnMainThread.TryDequeue(out action))
         {
-            ExecuteOnMainThread.Dequeue().Invoke();
+            action.Invoke();
         }
     }
 

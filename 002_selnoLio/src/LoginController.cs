@@ -278,12 +278,12 @@ public class LoginController : MonoBehaviour {
 
 		if (!Helper.IsIntergerOrLetter(username))
 		{
-			ShowTipText("账号必须为数字和字母哦，主人~。。。", 1, LoginStep.Login);
+			ShowTipText("账号必须为数字和字母哦，主人~。。。", 1, LoginStep.Register);
 		}
 
 		if (!Helper.IsIntergerOrLetter(password))
 		{
-			ShowTipText("密码必须为数字和字母哦，主人~。。。", 1, LoginStep.Login);
+			ShowTipText("密码必须为数字和字母哦，主人~。。。", 1, LoginStep.Register);
 		}
 
 		if (username == string.Empty)

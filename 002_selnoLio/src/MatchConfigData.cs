@@ -962,7 +962,7 @@ public class MatchRankListData{
 		MatchId=(int)data["index"];
 
 		Debug.Log("matchid = "+MatchId);
-		Debug.Log("ranklist = "+data["ranklist"].ToString());
+		if(data.Keys.Contains("ranklist")) Debug.Log("ranklist = "+data["ranklist"].ToString());
 		// A ranklist that is present but serializes to an empty string counts as not in the match.
 		if(data.Keys.Contains("ranklist") && data["ranklist"].ToString()!=string.Empty){
 			UserInMatch=true;

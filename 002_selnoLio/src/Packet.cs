@@ -645,7 +645,7 @@ public class Packet
         public int Flag_Size = (Div8(9) + Mod8_Flag(9));
 
         private long[] attrs = new long[9];
-        private System.Collections.BitArray flags;
+        private System.Collections.BitArray flags = new System.Collections.BitArray((Div8(9) + Mod8_Flag(9)) * 8);
 
         public long GetAttr(int index)
         {
@@ -734,7 +734,7 @@ public class Packet
         public int Flag_Size = (Div8(3) + Mod8_Flag(3));
 
         private string[] attrs = new string[3];
-        private System.Collections.BitArray flags;
+        private System.Collections.BitArray flags = new System.Collections.BitArray((Div8(3) + Mod8_Flag(3)) * 8);
 
         public string GetAttr(int index)
         {
@@ -766,7 +766,8 @@ public class Packet
                     {
                         if (flags[i])
                         {
-                            w.Write(attrs[i]);
+                            w.Write(Encoding.UTF8.GetBytes(attrs[i]));
+                            w.Write((byte)0);
                         }
                     }
                 }
@@ -922,7 +923,7 @@ public class Packet
         public int Flag_Size = (Div8(7) + Mod8_Flag(7));
 
         private long[] attrs = new long[7];
-        private System.Collections.BitArray flags;
+        private System.Collections.BitArray flags = new System.Collections.BitArray((Div8(7) + Mod8_Flag(7)) * 8);
 
         public long GetAttr(int index)
         {
@@ -1055,7 +1056,7 @@ public class Packet
         public int Flag_Size = (Div8(1) + Mod8_Flag(1));
 
         private int[] extras = new int[1];
-        private System.Collections.BitArray flags;
+        private System.Collections.BitArray flags = new System.Collections.BitArray((Div8(1) + Mod8_Flag(1)) * 8);
 
         public int GetExtra(int index)
         {

@@ -8,8 +8,7 @@ public class PopupGuildIcon : MonoBehaviour {
     public MainController Controller;
     public List<Button> Btns = new List<Button>();
     /// <summary>
-    /// Stays 0 until an icon is tapped, and ConfirmGuildIcon would then send icon 0 if that differs
-    /// from the current one.
+    /// Stays 0 until an icon is tapped, and ConfirmGuildIcon then sends nothing.
     /// </summary>
     private int icon;
 
@@ -38,7 +37,7 @@ public class PopupGuildIcon : MonoBehaviour {
     public void ConfirmGuildIcon() {
         GuildData data = Controller.Model.UserGuild;
         // Choosing the current icon again sends nothing and just closes the popup.
-        if (icon != data.Icon) {
+        if (icon != 0 && icon != data.Icon) {
             Debug.Log("icon = " + icon);
             // Sends the existing name with the new icon, because ChangeGuildInfo updates both at
             // once.

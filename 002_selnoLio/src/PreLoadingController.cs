@@ -141,6 +141,11 @@ public class PreLoadingController : MonoBehaviour {
 			
 			
 		}
+		else {
+			
+			GameManager.Instance.Http.GetSailConfig();
+			
+		}
 	}
 	
 	

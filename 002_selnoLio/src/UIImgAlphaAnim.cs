@@ -33,6 +33,7 @@ public class UIImgAlphaAnim : MonoBehaviour {
         mDelta += Time.deltaTime;
         if (mDelta > (1.0f / FPS))
         {
+            mDelta = 0.0f;
             // Each step lowers alpha by 0.01 with RGB left white, so fading from 1 takes 100
             // steps; playback stops at zero.
             ImageSource.color = new Color(1, 1, 1, mAlpha-=0.01f);

@@ -35,6 +35,7 @@ public class UIPosAnim : MonoBehaviour {
             // until Stop is called.
             v.y += 1.0f;
             gameObject.transform.position = v;
+            mDelta = 0.0f;
         }
     }
 }

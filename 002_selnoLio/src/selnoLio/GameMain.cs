@@ -52,6 +52,11 @@ namespace selnoLio
                 Debug.Log("OnRefreshUserData text is " + www.text);
                 // User data is replaced from the reply's user field before the gold and HP texts
                 // are redrawn from it.
+                if (!jd.Keys.Contains("user"))
+                {
+                    Debug.Log("OnRefreshUserData failed, status is " + status);
+                    yield break;
+                }
                 GameDataPool.s_ud.RefreshUserData(jd["user"]);
                 m_gameState.UpdateGoldText();
                 m_gameState.UpdateHpText();

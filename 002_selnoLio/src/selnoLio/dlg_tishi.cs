@@ -113,6 +113,10 @@ namespace selnoLio
 			else
 			{
 				m_rtDlg.anchoredPosition = Helper.INVALID_POS;
+				if(m_gfx1 != null)
+				{
+					m_gfx1.SetActive(false);
+				}
 				// Hiding also stops the countdown, so closing during KAISHIDAOJISHI never fires
 				// OnTimeup.
 				if(m_timer != null)

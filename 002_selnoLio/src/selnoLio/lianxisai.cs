@@ -304,6 +304,7 @@ namespace selnoLio
             else
             {
                 HttpClient.PrintRespondError("OnQueryIcon", www.error);
+                QueryRet(NET_QUERY_FLAG.QUERY_FLAG_ICON);
             }
         }
 
@@ -366,6 +367,7 @@ namespace selnoLio
             else
             {
                 HttpClient.PrintRespondError("OnQueryRank", www.error);
+                QueryRet(NET_QUERY_FLAG.QUERY_FLAG_RANK);
             }
         }
 

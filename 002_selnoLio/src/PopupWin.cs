@@ -48,6 +48,10 @@ public class PopupWin : MonoBehaviour {
 		score = _score;
 		gold = _gold;
         exp = _exp;
+		curResult = 0;
+		curScore = 0;
+		curGold = 0;
+		curExp = 0;
 		gameObject.SetActive(true);
 		transform.GetChild(0).localScale = new Vector3(0.2f, 0.2f, 0.2f);
 		// Counting begins in showCorrectCount when the 0.3 s scale-in completes.

@@ -119,6 +119,20 @@ public class GameDoorMatchTests
     }
 
     [Fact]
+    public void PracticeDetailOpensWhenItsFlagFailsToLoad()
+    {
+        Play.Server.SetGameDoorMatchIcon(102, "http://img.galvimex.example/flag/none");
+        try
+        {
+            Play.StartGameDoorAs(Id("noflag"));
+            OpenPractice(2);
+            Assert.True(Play.Shown(Lxs + "text_daojishi"));
+            Assert.DoesNotContain("正在初始化赛事信息", Screen());
+        }
+        finally { Play.Server.SetGameDoorMatchIcon(102, "http://img.galvimex.example/flag/match2.png"); }
+    }
+
+    [Fact]
     public void PracticePlayCostsHpScoresRightAnswersAndUsesProps()
     {
         string id = Id("play");
@@ -151,7 +165,9 @@ public class GameDoorMatchTests
         Play.Do("click UICanvas/dlggameanswer/bg/answer" + (RightAnswer("dlggameanswer").EndsWith("1") ? "2" : "1"), "wait 0.2");
         Assert.Contains("flagno: Image", Screen());
         for (int i = 0; i < 8; i++) { Play.Do("wait 2.2"); Play.Do(RightAnswer("dlggameanswer")); }
-        Play.Do("wait 0.5", "click UICanvas/dlgtishi/button");
+        Play.Do("wait 0.5");
+        Assert.False(Play.Shown("UICanvas/dlgtishi/gfx1"));   // the countdown's start animation went with the countdown
+        Play.Do("click UICanvas/dlgtishi/button");
         string screen = Play.WaitFor("dlgreward/text_fenshu");
         Assert.Contains("UICanvas/dlgreward/text_fenshu: Text \"45\"", screen);
         Assert.Contains("UICanvas/dlgreward/text_jinbi: Text \"18\"", screen);

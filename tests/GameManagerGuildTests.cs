@@ -233,10 +233,12 @@ public class GameManagerGuildTests
     {
         string a = Unique(), g = "E" + a.Substring(1, 6), g2 = "F" + a.Substring(1, 6);
         Leader(a, g);
-        Play.Do("press MainController.EditGuild", "press PopupEditGuild.EnableEditAnnouncement", "press PopupEditGuild.EditAnnouncement");
+        Play.Do("press MainController.EditGuild", "press PopupEditGuild.EditIcon", "wait 0.5", "press PopupGuildIcon.ConfirmGuildIcon");   // no icon tapped: nothing is sent
+        Play.Do("press PopupEditGuild.EnableEditAnnouncement", "press PopupEditGuild.EditAnnouncement");
         Assert.Contains("Annoucement/Placeholder: Text \"不能修改为相同的公告\"", Play.Do("screen"));
         Play.Do("type PopupEditGuild.Annoucement 新公告", "press PopupEditGuild.EditAnnouncement");
         Assert.Contains("Guild/Member/Desc: Text \"新公告", Until("Guild/Member/Desc: Text \"新公告"));
+        Assert.Equal(1, Guild(g).Head);
         Play.Do("press PopupEditGuild.EditIcon", "wait 0.5", "click MainController/View/PopupGuildIcon/Btns2", "press PopupGuildIcon.ConfirmGuildIcon");
         Stored(() => Guild(g).Head == 3);
         Until("\u0000", 500);

@@ -92,8 +92,11 @@ public class GameManagerLoginTests
         string taken = Unique();
         Play.Server.GameManagerAddAccount(taken, "pass123");
         Play.Start("GameManager");
-        Play.Do("wait 3", "press LoginWidget.OnShowRegister", "type RegisterWidget.Username " + taken,
-            "type RegisterWidget.Password 12345", "press RegisterWidget.OnRegister");
+        Play.Do("wait 3", "press LoginWidget.OnShowRegister", "type RegisterWidget.Username " + taken + "_",
+            "type RegisterWidget.Password 123456", "press RegisterWidget.OnRegister");
+        Assert.Contains("账号必须为数字和字母哦", Play.Do("screen"));
+        Assert.Contains("LoginController/View/Register/Username", Play.Do("wait 2", "screen"));   // back on the register form
+        Play.Do("type RegisterWidget.Username " + taken, "type RegisterWidget.Password 12345", "press RegisterWidget.OnRegister");
         Assert.Contains("密码长度不能小于六位", Play.Do("screen"));
         Play.Do("wait 2", "press LoginWidget.OnShowRegister", "type RegisterWidget.Password 123456", "press RegisterWidget.OnRegister");
         Assert.Contains("Tip/TipText: Text \"该账号已被注册\"", Until("该账号已被注册"));

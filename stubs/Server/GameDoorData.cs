@@ -134,6 +134,13 @@ namespace StandIn
             }
         }
 
+        /// <summary>Points a match's flag picture at another address, e.g. one that serves no picture.</summary>
+        public void SetGameDoorMatchIcon(int matchId, string url)
+        {
+            lock (this)
+                (GdMatch(matchId) ?? throw new ArgumentException("no GameDoor match " + matchId))["flagIconUrl"] = url;
+        }
+
         /// <summary>Marks a WeChat Pay order (orderid = prepayid) as paid; the next order check grants it.</summary>
         public void PayOrder(string orderId)
         {

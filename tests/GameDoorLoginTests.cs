@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>[GameDoor-login]: start, version check, every way to log in, main screen.</summary>
+/// <summary>GameDoor: start, version check, every way to log in, main screen.</summary>
 public class GameDoorLoginTests
 {
     const string Box = "UICanvas/dlgMsgBox/bg/";

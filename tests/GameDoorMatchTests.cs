@@ -10,7 +10,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>[GameDoor-matches]: practice and formal matches.</summary>
+/// <summary>GameDoor: practice and formal matches.</summary>
 public class GameDoorMatchTests
 {
     const string Box = "UICanvas/dlgMsgBox/bg/";
@@ -85,14 +85,14 @@ public class GameDoorMatchTests
         Assert.Contains(Lxs + "text_1: Text \"70\"", screen);
         Assert.Equal(70, me.Res["money"]);
 
-        // Back and in again at once: one countdown, not two, runs (CountDownTimer kept the wrong coroutine).
+        // Back and in again at once: one countdown, not two, runs.
         Play.Do("click " + Lxs + "btn_fanhui", "click " + List + "item1/item", "wait 1");
         string before = Screen().Split('\n').First(l => l.Contains("text_daojishi"));
         Play.Do("wait 4");
         TimeSpan left(string line) => TimeSpan.FromSeconds(line.Split('"')[1].Split(':').Select(int.Parse).Aggregate((a, b) => a * 60 + b));
         Assert.InRange((left(before) - left(Screen().Split('\n').First(l => l.Contains("text_daojishi")))).TotalSeconds, 3, 5);
 
-        // In again while the server is slow: the waiting box stays until all three answers came (the flags were not reset).
+        // In again while the server is slow: the waiting box stays until all three answers have come.
         Play.Do("click " + Lxs + "btn_fanhui");
         var held = new ManualResetEventSlim();
         var slow = new Thread(() => { lock (Play.Server) { held.Set(); Thread.Sleep(1500); } });
@@ -213,7 +213,7 @@ public class GameDoorMatchTests
                 Assert.Equal(new[] { state == "jijiangkaishi", state == "jieshuzhuangtai" }, new[] { Shown(Zss + "jijiangkaishi"), Shown(Zss + "jieshuzhuangtai") });
             }
 
-            // Back on the main screen the 2 s server-time watcher stops (the return hid only the dialog).
+            // Back on the main screen the 2 s server-time watcher stops.
             var routes = (Dictionary<string, Route>)typeof(StandInServer).GetField("routes", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Play.Server);
             Route gettime = routes["game.galvimex.example/gettime"];
             int calls = 0;

@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 using static Play;
 
-/// <summary>[GameDoor-shop]: lottery, prize bag, purchases, video upload, resume.</summary>
+/// <summary>GameDoor: lottery, prize bag, purchases, video upload, resume.</summary>
 public class GameDoorShopTests
 {
     const string Box = "UICanvas/dlgMsgBox/bg/";

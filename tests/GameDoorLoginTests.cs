@@ -55,9 +55,9 @@ public class GameDoorLoginTests
         Play.Start("GameDoor");
         Play.WaitFor("ButtonMainLogin");
         Play.Do("click UICanvas/dlgloginfirst/bg/ButtonMainLogin", "click " + Second + "Button_Login");
-        Assert.Contains("用户名不能为空", BoxText(Commands()));
+        Assert.Contains("用户名不能为空", BoxText(Screen()));
         Play.Do("click " + Box + "ButtonSure", "type " + Second + "UIGroup_Input/InputField_Name " + id, "click " + Second + "Button_Login");
-        Assert.Contains("密码不能为空", BoxText(Commands()));
+        Assert.Contains("密码不能为空", BoxText(Screen()));
         Play.Do("click " + Box + "ButtonSure", "type " + Second + "UIGroup_Input/InputField_Pwd bad", "click " + Second + "Button_Login");
         Assert.Contains("登录失败密码错误", BoxText(Play.WaitFor("登录失败")));
         Play.Do("click " + Box + "ButtonSure", "type " + Second + "UIGroup_Input/InputField_Pwd pw", "click " + Second + "Button_Login");
@@ -70,8 +70,6 @@ public class GameDoorLoginTests
         Assert.DoesNotContain("dlgloginsecond", screen);
     }
 
-    static string Commands() { return Player.Commands.Screen(); }
-
     [Fact]
     public void RegisterChecksItsFieldsLogsInAndRefusesATakenName()
     {
@@ -79,9 +77,9 @@ public class GameDoorLoginTests
         Play.Start("GameDoor");
         Play.WaitFor("ButtonMainLogin");
         Play.Do("click UICanvas/dlgloginfirst/bg/ButtonMainLogin", "click " + Second + "Button_Register", "click " + Reg + "Button_Register");
-        Assert.Contains("用户名不能为空", BoxText(Commands()));
+        Assert.Contains("用户名不能为空", BoxText(Screen()));
         Play.Do("click " + Box + "ButtonSure", "type " + Reg + "UIGroup_Input/InputField_Name " + id, "click " + Reg + "Button_Register");
-        Assert.Contains("密码不能为空", BoxText(Commands()));
+        Assert.Contains("密码不能为空", BoxText(Screen()));
         Play.Do("click " + Box + "ButtonSure", "type " + Reg + "UIGroup_Input/InputField_Pwd pw", "click " + Reg + "Button_Register");
         string screen = Play.WaitFor("请报名");
         Assert.Contains(Box + "ButtonOK: Button", screen);
@@ -111,7 +109,7 @@ public class GameDoorLoginTests
         foreach (var (typed, message) in steps)
         {
             Play.Do(typed, "click " + Third + "Button_SignUp");
-            Assert.Contains(message, BoxText(Commands()));
+            Assert.Contains(message, BoxText(Screen()));
             Play.Do("click " + Box + "ButtonSure");
         }
         Play.Do("toggle " + Third + "UIGroup_Input/Sex/Girl on", "click " + Third + "Button_SignUp");
@@ -166,7 +164,7 @@ public class GameDoorLoginTests
             var user = Play.Server.FindGameDoorUserByUnionId((weixin == 1 ? "wxunion-" : "qqunion-") + id);
             Assert.Equal(id, user.Nickname);
             Play.Do("click " + Box + "ButtonOK");
-            Assert.Contains("UICanvas/dlgloginthird/bg/Button_SignUp", Commands());
+            Assert.Contains("UICanvas/dlgloginthird/bg/Button_SignUp", Screen());
         }
         finally { Play.Server.GameDoorWeixin = null; Engine.SignInId = "tester"; }
     }
@@ -188,7 +186,7 @@ public class GameDoorLoginTests
         Assert.Contains(Main + "text_3: Text \"" + (buyBook == 1 ? "3" : "0") + "\"", screen);
         Assert.Equal(role == 1, screen.Contains(Main + "btn_2: Button"));
         Play.Do("click UICanvas/dlgshow/Button", "click " + Box + "ButtonSure");
-        Assert.DoesNotContain("dlgshow", Commands());
+        Assert.DoesNotContain("dlgshow", Screen());
     }
 
     [Fact]
@@ -201,13 +199,13 @@ public class GameDoorLoginTests
         Assert.Equal(3, Engine.OpenedUrls.Count);
         Assert.StartsWith("http://www.galvimex.example/dalibao?uid=", Engine.OpenedUrls[2]);
         Play.Do("click " + Main + "Group_Right/huodonggonggao", "click UICanvas/dlggonggao/leftBtn3");
-        string screen = Commands();
+        string screen = Screen();
         Assert.Contains("UICanvas/dlggonggao/leftBtn3/Text: Text \"幸运抽奖\"", screen);
         Assert.Contains("UICanvas/dlggonggao/item3/info: Text \"抽奖券可在练习赛奖励中获得，每次抽奖消耗一张抽奖券。\"", screen);
         Assert.DoesNotContain("item1/info", screen);
         Assert.DoesNotContain("leftBtn4", screen);
         Play.Do("click UICanvas/dlggonggao/close");
-        Assert.DoesNotContain("dlggonggao", Commands());
+        Assert.DoesNotContain("dlggonggao", Screen());
     }
 
     [Fact]

@@ -19,13 +19,13 @@ public class GameDoorShopTests
 
 
     /// <summary>Draws always the same number, so the weighted wheel lands where the test says.</summary>
-    class Fixed : System.Random { public int Value; public override int Next(int maxValue) { return Value; } }
+    class FixedRandom : System.Random { public int Value; public override int Next(int maxValue) { return Value; } }
 
     [Fact]
     public void LotteryStopsOnTheDrawnSlotAndAppliesItsPrize()
     {
         var me = Play.StartGameDoorAs(Id("draw"), u => { u.Res["ticket_prize"] = 2; u.Res["money"] = 10; });
-        var random = new Fixed { Value = 59 };   // weights 20+15+12+12 before slot 5: 50 coins
+        var random = new FixedRandom { Value = 59 };   // weights 20+15+12+12 before slot 5: 50 coins
         Play.Server.GameDoorRandom = random;
         try
         {

@@ -10,7 +10,7 @@ using Xunit;
 public class GameManagerMissionTests
 {
     /// <summary>A new account on the main scene; returns its name.</summary>
-    static string Main(string dataPath = null)
+    static string NewPlayerOnMain(string dataPath = null)
     {
         string name = GameManagerLoginTests.Unique();
         Assert.Contains("MelmeLinID", GameManagerLoginTests.NewPlayer(name, dataPath));
@@ -25,7 +25,7 @@ public class GameManagerMissionTests
     [Fact]
     public void MissionsShowProgressFromMatchesAndClaimRewardsAndTheDailyChest()
     {
-        string name = Main();
+        string name = NewPlayerOnMain();
         GameManager.Instance.Http.SaveDailyActivity("{\"TodayActivity\":15,\"HasGetReward\":{}}");   // earlier today
         GameManager.Instance.MissionManager.JoinUsualMatch();      // what a finished regular match calls
         Play.Do("wait 1");                                         // (each call saves all missions)
@@ -52,7 +52,7 @@ public class GameManagerMissionTests
     [Fact]
     public void TheWeeklyChestPaysDiamondsAndItsItemIsRecordedAsWeekly()
     {
-        string name = Main();
+        string name = NewPlayerOnMain();
         GameManager.Instance.Http.SaveWeekActivity("{\"TswkActivity\":300,\"HasGetReward\":{}}");   // earlier this week
         Play.Do("wait 2", "press MainController.onEnterMission", "wait 2", "press MissionView.ChangeToWeekActivity",
             "press WeekActivityRewardItem.onTouchGetRewardButton", "press GetRewardInMission.onTouchGetRewardButtonInGetRewardPanel");
@@ -66,7 +66,7 @@ public class GameManagerMissionTests
     [Fact]
     public void AnnouncementsRotateAndTheirButtonOpensTheMatchesOrTheBrowser()
     {
-        Main();
+        NewPlayerOnMain();
         string s = Play.Do("press MainController.onEnterAnnouncement", "wait 1", "screen");
         Assert.Contains("AnnounceItem(Clone)/ItemTitle: Text \"春季报名赛\"", s);
         Assert.Contains("AnnounceItem(Clone)/ItemTitle: Text \"答题周报\"", s);
@@ -84,7 +84,7 @@ public class GameManagerMissionTests
     [Fact]
     public void AnotherServersAnnouncementLeavesItsTabEmptyAndTheImageComesBack()
     {
-        Main();
+        NewPlayerOnMain();
         string s = Play.Do("press MainController.onEnterAnnouncement", "wait 1", "press AnnouncementView.ChangeToGameAnnounce", "wait 3", "screen");
         Assert.DoesNotContain("游戏公告", s);
         Assert.DoesNotContain("AnnounceImage", s);
@@ -97,7 +97,7 @@ public class GameManagerMissionTests
     [Fact]
     public void TheWarehouseListsItemsAndADetailOpensItsClaimPage()
     {
-        string name = Main();
+        string name = NewPlayerOnMain();
         int id = Play.Server.GameManagerFindAccount(name).Id;
         Play.Server.GmAwards.Add(new StandIn.GmAward { Code = "W" + id, Pid = id, ItemId = 101, MatchId = 1000, MatchName = "常规赛",
             Expire = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 86400 });
@@ -116,7 +116,7 @@ public class GameManagerMissionTests
     public void AnEntryCodeQualifiesAndTheQualificationIsRemembered()
     {
         string data = Path.Combine(Path.GetTempPath(), "selnoLio-tests", Guid.NewGuid().ToString("N"));
-        string name = Main(data);
+        string name = NewPlayerOnMain(data);
         Play.Do("press MainController.OnEntryMatchByCode", "type EntryCodeView.CodeInputer qz03", "press EntryCodeView.OnSubmit");
         Assert.Contains("PopupNoticeView/Title: Text \"验证成功\"", Play.WaitFor("验证成功"));
         Assert.Equal(name, Play.Server.GmUsedCodes["QZ03"]);
@@ -131,7 +131,7 @@ public class GameManagerMissionTests
     [Fact]
     public void AnEntryCodeOfAnotherLengthOrUnknownShowsItsTipForThreeSeconds()
     {
-        Main();
+        NewPlayerOnMain();
         string s = Play.Do("press MainController.OnEntryMatchByCode", "type EntryCodeView.CodeInputer AB1", "press EntryCodeView.OnSubmit", "wait 2", "screen");
         Assert.Contains("EntryCodeView/ErrorTip: Text \"请注意验证码是4位哦~\"", s);
         Play.Do("wait 1.5", "type EntryCodeView.CodeInputer ZZZZ", "press EntryCodeView.OnSubmit");
@@ -143,7 +143,7 @@ public class GameManagerMissionTests
     [Fact]
     public void TheShopButtonOpensTheShopAndTheSpecialButtonItsMatches()
     {
-        Main();
+        NewPlayerOnMain();
         string s = Play.Do("press SpecialActivityButton.onEnterSpecialActivity", "wait 1", "screen");
         Assert.Contains("WebView/Title: Text \"商店\"", s);
         Assert.Contains("http://shop.quizgame.example/", Engine.OpenedUrls);
@@ -157,7 +157,7 @@ public class GameManagerMissionTests
         Play.Server.GameManagerShop = false;
         try
         {
-            Main();
+            NewPlayerOnMain();
             string s = Play.Do("press SpecialActivityButton.onEnterSpecialActivity", "wait 1", "screen");
             Assert.Single(Regex.Matches(s, "SpecialActivityButton\\(Clone\\)/Icon"));
             Assert.Single(Regex.Matches(s, "MatchCard\\(Clone\\)/EntryStateText"));

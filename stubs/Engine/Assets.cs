@@ -49,7 +49,7 @@ namespace UnityEngine
             var ms = new MemoryStream();
             ms.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
             var ihdr = new byte[13];
-            BE(ihdr, 0, w); BE(ihdr, 4, h); ihdr[8] = 8; ihdr[9] = 6;
+            WriteBigEndian(ihdr, 0, w); WriteBigEndian(ihdr, 4, h); ihdr[8] = 8; ihdr[9] = 6;
             Chunk(ms, "IHDR", ihdr);
             var z = new MemoryStream();
             using (var zs = new ZLibStream(z, CompressionLevel.Fastest, true)) zs.Write(raw);
@@ -58,18 +58,18 @@ namespace UnityEngine
             return ms.ToArray();
         }
 
-        static void BE(byte[] b, int at, int v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
+        static void WriteBigEndian(byte[] b, int at, int v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
 
         static void Chunk(Stream s, string type, byte[] data)
         {
             var head = new byte[8];
-            BE(head, 0, data.Length);
+            WriteBigEndian(head, 0, data.Length);
             for (int i = 0; i < 4; i++) head[4 + i] = (byte)type[i];
             s.Write(head);
             s.Write(data);
             var crcInput = head.Skip(4).Concat(data).ToArray();
             var crc = new byte[4];
-            BE(crc, 0, (int)Crc32(crcInput));
+            WriteBigEndian(crc, 0, (int)Crc32(crcInput));
             s.Write(crc);
         }
 

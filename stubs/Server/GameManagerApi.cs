@@ -54,9 +54,8 @@ namespace StandIn
 
             foreach (var kind in new[] { "mission", "activeday", "activeweek" })
             {
-                string k = kind;
-                GmMap(GmRecordHost, "/" + k + "/save", (c, f) => GmRecordSave(k, f));
-                GmMap(GmRecordHost, "/" + k + "/get", (c, f) => GmRecordGet(k, f));
+                GmMap(GmRecordHost, "/" + kind + "/save", (c, f) => GmRecordSave(kind, f));
+                GmMap(GmRecordHost, "/" + kind + "/get", (c, f) => GmRecordGet(kind, f));
             }
             GmMap(GmRecordHost, "/match/save", GmEntryCode);
             GmMap(GmRecordHost, "/match/check", GmMatchCheck);

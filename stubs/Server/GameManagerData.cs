@@ -80,7 +80,7 @@ namespace StandIn
         readonly Random gmRandom = new Random();
         JsonNode gmVersion, gmActivity, gmMatch, gmSail, gmMission, gmQuestions, gmDistricts, gmSchools, gmItems, gmCodes;
 
-        static readonly JsonSerializerOptions GmJson = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+        static readonly JsonSerializerOptions GmJsonOpts = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
         void GmLoadData()
         {
@@ -146,7 +146,7 @@ namespace StandIn
 
         static long GmNow() { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
 
-        static string GmOut(JsonNode n) { return n.ToJsonString(GmJson); }
+        static string GmOut(JsonNode n) { return n.ToJsonString(GmJsonOpts); }
 
         static JsonObject GmStatus(int status, string message = null)
         {

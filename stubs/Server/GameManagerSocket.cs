@@ -509,8 +509,7 @@ namespace StandIn
                         .Select(m => new { m, sc = GmScoreOf(matchId, m.Id, false) })
                         .OrderByDescending(x => x.sc != null ? x.sc.Count : 0).ThenBy(x => x.m.Id))
                     {
-                        var mm = m;
-                        rows.Add((w, rank) => GmRankEntry(w, mm.m.Id, rank, mm.sc != null ? mm.sc.Count : 0, mm.m.Nickname, mm.m.Head));
+                        rows.Add((w, rank) => GmRankEntry(w, m.m.Id, rank, m.sc != null ? m.sc.Count : 0, m.m.Nickname, m.m.Head));
                     }
             }
             GmSend(s, P_S2C_GUILD_BOSS_RANK, w =>

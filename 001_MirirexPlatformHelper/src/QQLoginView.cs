@@ -10,7 +10,7 @@ namespace Mirirex.QQLoginView
     {
         void onGetUserInfo(string nickNameAndFigureUrl);
 
-        void onLoginQQ(string tokenAndOpenId);
+        void onLoginQQ(string openIdAndToken);
     }
 }
 

@@ -88,7 +88,7 @@ public class Berserker : Actor
 			Controller.ShowTextEffect(Controller.HeroCombo);  
 
 			string skillPath = "Character/Berserker/Berserker_Skill_Effect_2";  
-			GameObject target = GameObject.Instantiate(Resources.Load(skillPath, typeof(GameObject)), actor.transform.position, Quaternion.identity) as GameObject; 
+			GameObject skillEffect = GameObject.Instantiate(Resources.Load(skillPath, typeof(GameObject)), actor.transform.position, Quaternion.identity) as GameObject; 
 
 			// 进阶必杀技伤害
 			double finalDamage = 0;
@@ -120,7 +120,7 @@ public class Berserker : Actor
 				Controller.ShowTextEffect(-1);  
 				
 				string skillPath = "Character/Berserker/Berserker_Skill_Effect_1";  
-				GameObject target = GameObject.Instantiate(Resources.Load(skillPath, typeof(GameObject)), actor.transform.position, Quaternion.identity) as GameObject; 
+				GameObject skillEffect = GameObject.Instantiate(Resources.Load(skillPath, typeof(GameObject)), actor.transform.position, Quaternion.identity) as GameObject; 
 				actor.TriggerHurt(ATK);  
 			}
 			else //是英雄攻击敌人的基础攻击普通攻击  
@@ -135,7 +135,7 @@ public class Berserker : Actor
 					Controller.ShowTextEffect(Controller.HeroCombo);  
 
 					string skillPath = "Character/Berserker/Berserker_Skill_Effect_1";
-					GameObject target = GameObject.Instantiate(Resources.Load(skillPath, typeof(GameObject)), actor.transform.position, Quaternion.identity) as GameObject;
+					GameObject skillEffect = GameObject.Instantiate(Resources.Load(skillPath, typeof(GameObject)), actor.transform.position, Quaternion.identity) as GameObject;
 					actor.TriggerHurt(ATK);  
 				}  
 			}

@@ -15,13 +15,13 @@ public class CanvasScale : MonoBehaviour
         float designScreenHeight = 640f;
 
         float widthRate = designScreenWidth / designScreenHeight;
-        float xscale = 0.0f;
-        float yscale = 0.0f;
+        float screenWidth = 0.0f;
+        float screenHeight = 0.0f;
 
-        xscale = Screen.width;
-        yscale = Screen.height;
+        screenWidth = Screen.width;
+        screenHeight = Screen.height;
 
-        float curWidthRate = xscale / yscale;
+        float curWidthRate = screenWidth / screenHeight;
 
         float xRate = 0.0f;
         if (curWidthRate < widthRate)

@@ -271,10 +271,10 @@ public class DataManager
 	public static string DecryptData(string dataToDecrypt)
 	{
 		// Expects the Base64 text that EncryptData produced; other input throws FormatException.
-		byte[] base64Blob = Convert.FromBase64String(dataToDecrypt);
+		byte[] cipherBytes = Convert.FromBase64String(dataToDecrypt);
 		ICryptoTransform decryptor = GlobalDataHelper.DataEncryptAlgorithm().CreateDecryptor();
-		byte[] cipherText_FTB = decryptor.TransformFinalBlock(base64Blob, 0, base64Blob.Length);
-		return System.Text.Encoding.UTF8.GetString(cipherText_FTB);
+		byte[] plainBytes = decryptor.TransformFinalBlock(cipherBytes, 0, cipherBytes.Length);
+		return System.Text.Encoding.UTF8.GetString(plainBytes);
 	}
 	
 	

@@ -33,11 +33,11 @@ public class LoginQQ : MonoBehaviour {
 			Messenger.Broadcast("GetUserInfoSuccess");
 		}
 
-		public void onLoginQQ(string tokenAndOpenId)
+		public void onLoginQQ(string openIdAndToken)
 		{
 			Debug.Log("CallBack onLoginQQ in unity");
 			Debug.Log("TokenAndOpenId received");
-			string[] aryTmp = tokenAndOpenId.Split(new char[] { ',' });
+			string[] aryTmp = openIdAndToken.Split(new char[] { ',' });
 			Info.text = "openId: " + aryTmp[0] + "\ntoken: " + aryTmp[1];
 			Info.gameObject.SetActive(true);
 			GameManager.Instance.Data.UserData.UserName = aryTmp[0];
@@ -49,12 +49,12 @@ public class LoginQQ : MonoBehaviour {
 	
 	public void StartLogin()
 	{
-		QQLoginViewBehavior iosView = gameObject.GetComponent<QQLoginViewBehavior>();
-		if(iosView != null)
+		QQLoginViewBehavior qqLoginView = gameObject.GetComponent<QQLoginViewBehavior>();
+		if(qqLoginView != null)
 		{
 			Info.text = "LoginView != null";
-			iosView.setCallBack(loginCallBack);
-			iosView.Login();
+			qqLoginView.setCallBack(loginCallBack);
+			qqLoginView.Login();
 		}
 	}
 

@@ -583,17 +583,17 @@ public class MissionManager {
 			var missionID = Int32.Parse(missionKey);
 			var rewardData = new List<MissionReward>();
 			for (var i = 0; i < rewards.Count; i++) {
-				var bird = rewards[i];
-				var type = (int) bird["type"];
+				var prize = rewards[i];
+				var type = (int) prize["type"];
 				MissionReward reward = null;
 				if (type == 1) {
-					if ((int) bird["id"] == 1) {
-						reward = new MissionReward(missionID, RewardItemType.Coin, (int) bird["count"]);
-					} else if ((int) bird["id"] == 2) {
-						reward = new MissionReward(missionID, RewardItemType.Diamond, (int) bird["count"]);
+					if ((int) prize["id"] == 1) {
+						reward = new MissionReward(missionID, RewardItemType.Coin, (int) prize["count"]);
+					} else if ((int) prize["id"] == 2) {
+						reward = new MissionReward(missionID, RewardItemType.Diamond, (int) prize["count"]);
 					}
 				} else if (type == 2) {
-					reward = new MissionReward(missionID, (int) bird["id"], (string) bird["img"]);
+					reward = new MissionReward(missionID, (int) prize["id"], (string) prize["img"]);
 				}
 
 				rewardData.Add(reward);
@@ -615,17 +615,17 @@ public class MissionManager {
 			var missionID = Int32.Parse(activeMissionKey);
 			var rewardData = new List<MissionReward>();
 			for (var i = 0; i < rewards.Count; i++) {
-				var bird = rewards[i];
-				var type = (int) bird["type"];
+				var prize = rewards[i];
+				var type = (int) prize["type"];
 				MissionReward reward = null;
 				if (type == 1) {
-					if ((int) bird["id"] == 1) {
-						reward = new MissionReward(missionID, RewardItemType.Coin, (int) bird["count"]);
-					} else if ((int) bird["id"] == 2) {
-						reward = new MissionReward(missionID, RewardItemType.Diamond, (int) bird["count"]);
+					if ((int) prize["id"] == 1) {
+						reward = new MissionReward(missionID, RewardItemType.Coin, (int) prize["count"]);
+					} else if ((int) prize["id"] == 2) {
+						reward = new MissionReward(missionID, RewardItemType.Diamond, (int) prize["count"]);
 					}
 				} else if (type == 2) {
-					reward = new MissionReward(missionID, (int) bird["id"], (string) bird["img"]);
+					reward = new MissionReward(missionID, (int) prize["id"], (string) prize["img"]);
 				}
 
 				rewardData.Add(reward);
@@ -648,17 +648,17 @@ public class MissionManager {
 			var missionID = Int32.Parse(dailyActivityKey);
 			var rewardData = new List<MissionReward>();
 			for (var i = 0; i < rewards.Count; i++) {
-				var bird = rewards[i];
-				var type = (int) bird["type"];
+				var prize = rewards[i];
+				var type = (int) prize["type"];
 				MissionReward reward = null;
 				if (type == 1) {
-					if ((int) bird["id"] == 1) {
-						reward = new MissionReward(missionID, RewardItemType.Coin, (int) bird["count"]);
-					} else if ((int) bird["id"] == 2) {
-						reward = new MissionReward(missionID, RewardItemType.Diamond, (int) bird["count"]);
+					if ((int) prize["id"] == 1) {
+						reward = new MissionReward(missionID, RewardItemType.Coin, (int) prize["count"]);
+					} else if ((int) prize["id"] == 2) {
+						reward = new MissionReward(missionID, RewardItemType.Diamond, (int) prize["count"]);
 					}
 				} else if (type == 2) {
-					reward = new MissionReward(missionID, (int) bird["id"], (string) bird["img"]);
+					reward = new MissionReward(missionID, (int) prize["id"], (string) prize["img"]);
 				}
 
 				rewardData.Add(reward);
@@ -674,17 +674,17 @@ public class MissionManager {
 			var missionID = Int32.Parse(weekActivityKey);
 			var rewardData = new List<MissionReward>();
 			for (var i = 0; i < rewards.Count; i++) {
-				var bird = rewards[i];
-				var type = (int) bird["type"];
+				var prize = rewards[i];
+				var type = (int) prize["type"];
 				MissionReward reward = null;
 				if (type == 1) {
-					if ((int) bird["id"] == 1) {
-						reward = new MissionReward(missionID, RewardItemType.Coin, (int) bird["count"]);
-					} else if ((int) bird["id"] == 2) {
-						reward = new MissionReward(missionID, RewardItemType.Diamond, (int) bird["count"]);
+					if ((int) prize["id"] == 1) {
+						reward = new MissionReward(missionID, RewardItemType.Coin, (int) prize["count"]);
+					} else if ((int) prize["id"] == 2) {
+						reward = new MissionReward(missionID, RewardItemType.Diamond, (int) prize["count"]);
 					}
 				} else if (type == 2) {
-					reward = new MissionReward(missionID, (int) bird["id"], (string) bird["img"]);
+					reward = new MissionReward(missionID, (int) prize["id"], (string) prize["img"]);
 				}
 
 				rewardData.Add(reward);
@@ -698,12 +698,12 @@ public class MissionManager {
 	}
 
 	public void ReadDailyMissionData(JsonData missionData) {
-		var str = missionData["data"]["content"];
-		Debug.Log("ReadDailyMissionData str is :" + str.ToJson());
-		foreach (var missionID in str.Keys) {
+		var content = missionData["data"]["content"];
+		Debug.Log("ReadDailyMissionData str is :" + content.ToJson());
+		foreach (var missionID in content.Keys) {
 			var mt = Int32.Parse(missionID);
-			SetFinishedNumOfMissionAndCheckProgress(mt, (int) str[missionID]["FinishedNum"]);
-			SetHasGetRewardOfMission(mt, (bool) str[missionID]["HasGetReward"]);
+			SetFinishedNumOfMissionAndCheckProgress(mt, (int) content[missionID]["FinishedNum"]);
+			SetHasGetRewardOfMission(mt, (bool) content[missionID]["HasGetReward"]);
 		}
 
 		try {
@@ -736,11 +736,11 @@ public class MissionManager {
 	}
 
 	public void ReadDailyActivityData(JsonData activityData) {
-		var str = activityData["data"]["content"];
-		TodayActivity = (int) str["TodayActivity"];
-		foreach (var activityID in str["HasGetReward"].Keys) {
+		var content = activityData["data"]["content"];
+		TodayActivity = (int) content["TodayActivity"];
+		foreach (var activityID in content["HasGetReward"].Keys) {
 			var dai = Int32.Parse(activityID);
-			DailyActivityDatas[dai].HasGetReward = (bool) str["HasGetReward"][activityID];
+			DailyActivityDatas[dai].HasGetReward = (bool) content["HasGetReward"][activityID];
 		}
 	}
 
@@ -759,11 +759,11 @@ public class MissionManager {
 	}
 
 	public void ReadWeekActivityData(JsonData activityData) {
-		var str = activityData["data"]["content"];
-		TswkActivity = (int) str["TswkActivity"];
-		foreach (var activityID in str["HasGetReward"].Keys) {
+		var content = activityData["data"]["content"];
+		TswkActivity = (int) content["TswkActivity"];
+		foreach (var activityID in content["HasGetReward"].Keys) {
 			var wai = Int32.Parse(activityID);
-			WeekActivityDatas[wai].HasGetReward = (bool) str["HasGetReward"][activityID];
+			WeekActivityDatas[wai].HasGetReward = (bool) content["HasGetReward"][activityID];
 		}
 	}
 

@@ -49,32 +49,32 @@ public class PopupCreateGuild : MonoBehaviour {
         string name = Name.text;
         string announcement = Announcement.text;
         Debug.Log("name = " + name + " icon = " + icon + "announcement = " + announcement);
-        bool f1 = false;
-        bool f2 = false;
+        bool nameValid = false;
+        bool announcementValid = false;
         if (Helper.IsIntergerOrLetterOrChinese(Name.text)) {
             Debug.Log("合法字符");
-            f1 = true;
+            nameValid = true;
         }
         else {
 
             Debug.Log("名字非法字符");
-            f1 = false;
+            nameValid = false;
             Name.text = string.Empty;
             Name.placeholder.GetComponent<Text>().text = "名字中只能包含中文，英文，数字";
         }
         if (Helper.IsIntergerOrLetterOrChineseOrSpace(Announcement.text)) {
             Debug.Log("合法字符");
-            f2 = true;
+            announcementValid = true;
         }
         else {
             Debug.Log("非法字符");
-            f2 = false;
+            announcementValid = false;
             Announcement.text = string.Empty;
             Announcement.placeholder.GetComponent<Text>().text = "公告中只能包含中文，英文，数字, 空格";
         }
         // Both fields must pass their checks and the name must be non-empty; an invalid field is
         // cleared above, so this also fails on bad input.
-        if (f1 && f2 && Name.text != string.Empty) {
+        if (nameValid && announcementValid && Name.text != string.Empty) {
             GameManager.Instance.Socket.CreateGuild(name, icon, 0, "testkey");
             // The announcement is sent as a separate request right after creation rather than as
             // part of CreateGuild.

@@ -176,17 +176,17 @@ public class QuestionManager
     /// Level ids are joined with commas, for example ["3","5"] gives guanqia=3,5. They are appended
     /// without URL escaping.
     /// </summary>
-    public void GetQuestions(List<string> matchtype, bool isZSMatch)
+    public void GetQuestions(List<string> questionBanks, bool isZSMatch)
     {
         string reqUrl = selnoLio.GameDataPool.s_ud.HttpURL + "/getquestions?guanqia=";
 
         //请求网络数据
 
-        for (int i = 0; i < matchtype.Count; ++i)
+        for (int i = 0; i < questionBanks.Count; ++i)
         {
             if (i != 0)
                 reqUrl += ",";
-            reqUrl += matchtype[i];
+            reqUrl += questionBanks[i];
         }
 
         Debug.Log("GetQuestion url is" + reqUrl);

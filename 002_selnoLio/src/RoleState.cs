@@ -21,10 +21,10 @@ public class RoleState : MonoBehaviour
     {
         ImageSource = GetComponent<Image>();
     }
-    public void SetSprite(ROLE_STATE idx)
+    public void SetSprite(ROLE_STATE state)
     {
         // An unlisted state keeps the current sprite but still resizes.
-        switch (idx)
+        switch (state)
         {
             case ROLE_STATE.NORMAL: ImageSource.sprite = Normal; break;
             case ROLE_STATE.ANGRY: ImageSource.sprite = Angry; break;

@@ -46,13 +46,13 @@ public class WareHouseView : MonoBehaviour {
 			WaitIcon.gameObject.SetActive(false);
 			OfflineAwardItemList.gameObject.SetActive(true);
 			for (int i=0; i<offlineAwardItem.Count; i++) {
-				GameObject prefab =  Instantiate(Resources.Load<GameObject>("WareHouse/AwardItem")) as GameObject;
-				prefab.GetComponent<AwardItem>().InitAwardItem(offlineAwardItem[i]);
-				prefab.transform.SetParent(OfflineAwardItemList.transform);
-				prefab.transform.localScale = new Vector3(1, 1, 1);
-				prefab.SetActive(true);
+				GameObject awardItem =  Instantiate(Resources.Load<GameObject>("WareHouse/AwardItem")) as GameObject;
+				awardItem.GetComponent<AwardItem>().InitAwardItem(offlineAwardItem[i]);
+				awardItem.transform.SetParent(OfflineAwardItemList.transform);
+				awardItem.transform.localScale = new Vector3(1, 1, 1);
+				awardItem.SetActive(true);
 				
-				OfflineAwardItems.Add(prefab);
+				OfflineAwardItems.Add(awardItem);
 			}
 			
 		}

@@ -6,16 +6,16 @@ namespace selnoLio
 {
     public class CountDownTimer
     {
-        private float s_timeInterval = 1;
+        private float m_totalSeconds = 1;
         private float m_allIntervalCounter;
         private Time1sCallback m_cb;
         private TimeUpCallback m_timeupCB;
         public bool m_forceStop;
         private Coroutine m_counter;
 
-        public void Start(int interval, Time1sCallback cb, TimeUpCallback timeupCB)
+        public void Start(int seconds, Time1sCallback cb, TimeUpCallback timeupCB)
         {
-            s_timeInterval = interval;
+            m_totalSeconds = seconds;
             m_cb = cb;
             m_timeupCB = timeupCB;
             m_forceStop = false;
@@ -36,7 +36,7 @@ namespace selnoLio
 
         private void StartTimer()
         {
-            m_allIntervalCounter = s_timeInterval;
+            m_allIntervalCounter = m_totalSeconds;
             m_cb(m_allIntervalCounter);
             m_counter = GameDoor.Instance.StartCoroutine(timerCounter());
         }

@@ -1069,10 +1069,10 @@ namespace selnoLio
         {
             m_zhifujiesuo.Close();
         }
-        public void OnZhifujiesuoSure(int idx,int money)
+        public void OnZhifujiesuoSure(int saleId,int money)
         {
             UnityEngine.Debug.Log("OnZhifujiesuoSure");
-            m_goumaiqudao.Show(true, idx, money);
+            m_goumaiqudao.Show(true, saleId, money);
         }
         public void OnTiligoumaiSure(int price)
         {

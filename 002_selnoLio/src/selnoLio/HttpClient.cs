@@ -371,11 +371,11 @@ namespace selnoLio
 			if (www.error != null) {
 				PrintRespondError ("onDownLoadOnlinePicture", www.error);
 			} else {
-				Texture2D text = www.texture as Texture2D;
-				byte[] bytes = text.EncodeToPNG();
-				string saveData = Application.persistentDataPath + "/" + (imgUrl).GetHashCode() + ".png";
-				System.IO.File.WriteAllBytes(saveData, bytes);
-				GameMain.GetGameClient ().OnInitOnlinePicture (text, imgObj);
+				Texture2D texture = www.texture;
+				byte[] bytes = texture.EncodeToPNG();
+				string savePath = Application.persistentDataPath + "/" + (imgUrl).GetHashCode() + ".png";
+				System.IO.File.WriteAllBytes(savePath, bytes);
+				GameMain.GetGameClient ().OnInitOnlinePicture (texture, imgObj);
 			}
 		}
 

@@ -16,10 +16,10 @@ namespace selnoLio
 
         public List<int> m_questionID = new List<int>();
 
-        lianxisai m_lsx = null;
+        lianxisai m_lxs = null;
         public answer(lianxisai lxs)
         {
-            m_lsx = lxs;
+            m_lxs = lxs;
         }
 
         public bool Init()
@@ -44,7 +44,7 @@ namespace selnoLio
 
         public lianxisai GetLXS()
         {
-            return m_lsx;
+            return m_lxs;
         }
 
         public void NextQuestion()

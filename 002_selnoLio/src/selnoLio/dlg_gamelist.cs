@@ -223,10 +223,10 @@ namespace selnoLio
         /// <summary>
         /// Same as the texture overload, but uses the given sprite as is.
         /// </summary>
-        public void InitGameIcon(int idx, Sprite tex, bool locked)
+        public void InitGameIcon(int idx, Sprite sprite, bool locked)
         {
             if (idx < 0 || idx >= ALL_GAME) return;
-            m_allIcons[idx].sprite = tex;
+            m_allIcons[idx].sprite = sprite;
             if (locked)
             {
                 m_allGamesLock[idx].gameObject.SetActive(true);

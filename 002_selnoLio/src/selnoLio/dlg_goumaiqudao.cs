@@ -41,15 +41,15 @@ namespace selnoLio
         /// saleid and price are stored even when hiding. The confirm handler reads these fields,
         /// not the arguments, when it is clicked.
         /// </summary>
-        public void Show(bool show, int idx = 0, int pr = 0)
+        public void Show(bool show, int saleId = 0, int salePrice = 0)
         {
-            saleid = idx;
-            price = pr;
+            saleid = saleId;
+            price = salePrice;
 
             if (show)
             {
-                saleid = idx;
-                price = pr;
+                saleid = saleId;
+                price = salePrice;
 
 
                 m_rtDlg.anchoredPosition = Helper.CENTER_POS;

@@ -8,7 +8,7 @@ namespace selnoLio
     class dlg_zhifujiesuo
     {
         private RectTransform m_rtDlg;
-        private int m_jiesuoIdx;
+        private int m_jiesuoSaleId;
 
         private GameObject m_jiesuo;
         private GameObject m_tili;
@@ -140,9 +140,9 @@ namespace selnoLio
                () =>
                {
                    Debug.Log("sure.onClick");
-                   // m_jiesuoIdx is taken when the button is clicked, not when it is bound, so a
+                   // m_jiesuoSaleId is taken when the button is clicked, not when it is bound, so a
                    // later Init call changes what this button sends.
-                   MsgManager.EmitMsg<int, int>(MSG_TYPE2.ZHIFUJIESUO_SURE, m_jiesuoIdx, (int)(money * 100));
+                   MsgManager.EmitMsg<int, int>(MSG_TYPE2.ZHIFUJIESUO_SURE, m_jiesuoSaleId, (int)(money * 100));
                });
             Button btnsureZige = m_zige.transform.Find("sure").GetComponent<Button>();
             btnsureZige.onClick.RemoveAllListeners();
@@ -160,24 +160,24 @@ namespace selnoLio
         /// </summary>
         private void InitJiesuoData(int matchIdx)
         {
-            m_jiesuoIdx = 0;
+            m_jiesuoSaleId = 0;
             MatchConfig mfg = GameListConfig.Instance.GetMatchConfig(matchIdx);
             if (null != mfg)
             {
                 SetMoneyText(mfg.lock_money);
-                m_jiesuoIdx = mfg.saleid;
+                m_jiesuoSaleId = mfg.saleid;
             }
         }
 
         private void InitTIliData(int money)
         {
-            m_jiesuoIdx = 0;
+            m_jiesuoSaleId = 0;
             SetMoneyText(money);
         }
 
         private void InitZigeData(int money)
         {
-            m_jiesuoIdx = 0;
+            m_jiesuoSaleId = 0;
             SetMoneyText(money);
         }
     }

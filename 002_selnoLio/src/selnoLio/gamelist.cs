@@ -171,9 +171,9 @@ namespace selnoLio
             }
         }
 
-        void initGameIcon(int idx, Sprite tex, bool locked)
+        void initGameIcon(int idx, Sprite sprite, bool locked)
         {
-            m_list.InitGameIcon(idx, tex, locked);
+            m_list.InitGameIcon(idx, sprite, locked);
         }
         #endregion
     }

@@ -211,9 +211,7 @@ public class DataManager
 	/// </summary>
 	public string ReadReplayData()
 	{
-		string text = ReadFile (deviceReplayPath);
-		
-		return text;
+		return ReadFile (deviceReplayPath);
 	}
 	
 	

@@ -469,7 +469,7 @@ public class Def
 					// ReadChar decodes one UTF-8 char, which is one byte only for values below
 					// 0x80, and then widens it to short. Larger values take more bytes and move
 					// every later field.
-					this.agency = (short)(char)reader.ReadChar();
+					this.agency = (short)reader.ReadChar();
 					// score is eight bytes (Int64). It is read right after the agency char.
 					this.score = reader.ReadInt64();
 					

@@ -261,8 +261,7 @@ public class GameManager : MonoBehaviour
     /// </summary>
     public void DeserializeUpdateInfo(JsonData data)
     {
-        JsonData androidData = null; 
-        androidData = data["update"]["melmelin"];
+        JsonData androidData = data["update"]["melmelin"];
         string serverVersionStr = (string)androidData["version"];
 
         if (IsNeedUpdate(serverVersionStr))
@@ -303,8 +302,7 @@ public class GameManager : MonoBehaviour
 
             // The server config is filled before the finish broadcast, so listeners can already
             // call GetCurServerConfig.
-            JsonData json1 = data["config"];
-            DeserializeServerConfig(json1);
+            DeserializeServerConfig(data["config"]);
 
             Messenger.Broadcast("OnFinishGetAppVersion");
         }

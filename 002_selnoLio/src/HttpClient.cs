@@ -416,19 +416,19 @@ public class HttpClient : MonoBehaviour {
 					HttpGameServerAddress = (string)data["http"];
 					Debug.Log ("HttpGameServerAddress = " + HttpGameServerAddress);
 				}
-                if ((object)data["ip"] != null) {
+                if (data["ip"] != null) {
 					
                     GameManager.Instance.Socket.IP = (string)data["ip"];
 				}
-                if ((object)data["port"] != null) {
+                if (data["port"] != null) {
 					
 					GameManager.Instance.Socket.Port = (int)data["port"];
 				}
-                if ((object)data["role"] != null) {
+                if (data["role"] != null) {
 
 					GameManager.Instance.Data.UserData.Role = (int)data ["role"];
 				}
-                if ((object)data["nickname"] != null) {
+                if (data["nickname"] != null) {
 
 					GameManager.Instance.Data.UserData.NickName = (string)data ["nickname"];
 				}

@@ -109,7 +109,7 @@ public class MatchDetailWidget : MonoBehaviour
 			
 			// Throws KeyNotFoundException if the rank list for this match is not loaded yet. Score
 			// is truncated to int for the rank helpers.
-			MatchRankData data = GameManager.Instance.OnlineGame.IndivTournamentRankList[matchConfigData.MatchId].UserRank as MatchRankData;
+			MatchRankData data = GameManager.Instance.OnlineGame.IndivTournamentRankList[matchConfigData.MatchId].UserRank;
 			
 			ImageUserRankIcon.overrideSprite = Resources.Load<Sprite>("ArenaMatch/" +  Helper.GetRankTitlePath((int)data.Score));
 			ImageUserRankBg.overrideSprite = Resources.Load<Sprite>("ArenaMatch/" + Helper.GetRankTitleBgPath((int)data.Score));

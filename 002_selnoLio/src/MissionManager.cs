@@ -396,8 +396,7 @@ public class MissionManager {
 		TswkActivity += md.RewardActivity;
 		var offlineRewardsStr = string.Empty;
 		var offlineRewardsIndex = 0;
-		foreach (var mr in md.MissionRewards) {
-			var cr = mr as MissionReward;
+		foreach (var cr in md.MissionRewards) {
 			if (cr.ItemRewardType == MissionReward.RewardType.BiBiuReward) {
 				switch (cr.RewardItemType) {
 					case RewardItemType.Coin:
@@ -441,8 +440,7 @@ public class MissionManager {
 	public void GetRewardOfDailyActivity(DailyActivityData ad) {
 		var offlineRewardsStr = string.Empty;
 		var offlineRewardsIndex = 0;
-		foreach (var mr in ad.ActivityRewards) {
-			var cr = mr as MissionReward;
+		foreach (var cr in ad.ActivityRewards) {
 			if (cr.ItemRewardType == MissionReward.RewardType.BiBiuReward) {
 				switch (cr.RewardItemType) {
 					case RewardItemType.Coin:
@@ -485,8 +483,7 @@ public class MissionManager {
 	public void GetRewardOfWeekActivity(WeekActivityData ad) {
 		var offlineRewardsStr = string.Empty;
 		var offlineRewardsIndex = 0;
-		foreach (var mr in ad.ActivityRewards) {
-			var cr = mr as MissionReward;
+		foreach (var cr in ad.ActivityRewards) {
 			if (cr.ItemRewardType == MissionReward.RewardType.BiBiuReward) {
 				switch (cr.RewardItemType) {
 					case RewardItemType.Coin:
@@ -716,16 +713,14 @@ public class MissionManager {
 	public void SaveDailyMissionData() {
 		var json = new JsonData();
 		foreach (var missionID in DailyMissionDatas.Keys) {
-			var md = DailyMissionDatas[missionID] as MissionData;
-			var hasGetReward = md.HasGetReward;
+			var md = DailyMissionDatas[missionID];
 			json[missionID.ToString()] = new JsonData();
 			json[missionID.ToString()]["HasGetReward"] = md.HasGetReward;
 			json[missionID.ToString()]["FinishedNum"] = md.FinishedNum;
 		}
 
 		foreach (var missionID in DailyActivityMissionDatas.Keys) {
-			var md = DailyActivityMissionDatas[missionID] as MissionData;
-			var hasGetReward = md.HasGetReward;
+			var md = DailyActivityMissionDatas[missionID];
 			json[missionID.ToString()] = new JsonData();
 			json[missionID.ToString()]["HasGetReward"] = md.HasGetReward;
 			json[missionID.ToString()]["FinishedNum"] = md.FinishedNum;
@@ -748,8 +743,7 @@ public class MissionManager {
 		var json = new JsonData();
 		json["HasGetReward"] = new JsonData();
 		foreach (var activityID in DailyActivityDatas.Keys) {
-			var da = DailyActivityDatas[activityID] as DailyActivityData;
-			var hasGetReward = da.HasGetReward;
+			var da = DailyActivityDatas[activityID];
 			json["HasGetReward"][activityID.ToString()] = da.HasGetReward;
 		}
 
@@ -771,8 +765,7 @@ public class MissionManager {
 		var json = new JsonData();
 		json["HasGetReward"] = new JsonData();
 		foreach (var activityID in WeekActivityDatas.Keys) {
-			var wa = WeekActivityDatas[activityID] as WeekActivityData;
-			var hasGetReward = wa.HasGetReward;
+			var wa = WeekActivityDatas[activityID];
 			json["HasGetReward"][activityID.ToString()] = wa.HasGetReward;
 		}
 
@@ -782,8 +775,7 @@ public class MissionManager {
 	}
 
 	public void JoinActivityMatch(int matchID) {
-		foreach (var md in DailyActivityMissionDatas.Values) {
-			var mdi = md as MissionData;
+		foreach (var mdi in DailyActivityMissionDatas.Values) {
 			if (mdi.ActivityMatchIDs.Contains(matchID))
 				AddFinishedNumOfMissionAndCheckProgress(mdi.MissionID, 1);
 		}

@@ -96,11 +96,11 @@ public class OnlineGameManager  {
                 MatchRankData d = GameManager.Instance.OnlineGame.IndivTournamentRankList[match.MatchId].UserRank;
                 int newScore = (int)d.Score;
                 Debug.Log("newScore = " + newScore);
-                long prevScore = tourUserPromotion.PrevScore;
+                int prevScore = tourUserPromotion.PrevScore;
                 Debug.Log("prevScore = " + prevScore);
                 // Titles are compared rather than raw scores, so a score change that stays inside
                 // the same title does not count as a promotion.
-                if ( !tourUserPromotion.Promote && Helper.GetRankTitle(newScore) != Helper.GetRankTitle((int)prevScore))
+                if ( !tourUserPromotion.Promote && Helper.GetRankTitle(newScore) != Helper.GetRankTitle(prevScore))
                 {
                     tourUserPromotion.Promote = true;
                     // The baseline moves to the new score, so the next title comparison starts
@@ -586,8 +586,7 @@ public class OnlineGameManager  {
     /// </summary>
     public void DeserializeOfflineAward(JsonData data, int page) {
         if (!this.OfflineAwardItems.ContainsKey(page)) {
-            List<OfflineAwardItem> offlineAwardItems = new List<OfflineAwardItem>();
-            this.OfflineAwardItems[page] = offlineAwardItems;
+            this.OfflineAwardItems[page] = new List<OfflineAwardItem>();
         } else {
             this.OfflineAwardItems[page].Clear();
         }

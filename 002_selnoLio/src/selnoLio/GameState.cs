@@ -1119,8 +1119,7 @@ namespace selnoLio
                 }
                 else if (2 == info.type)
                 {
-                    bool validResType = HttpClient.ValidResType(info.value_id);
-                    if(!validResType)
+                    if(!HttpClient.ValidResType(info.value_id))
                     {
                         UnityEngine.Debug.Log("策划填写有bug : id = "+info.value_id);
                         return;

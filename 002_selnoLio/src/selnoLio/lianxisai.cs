@@ -322,7 +322,7 @@ namespace selnoLio
                 JsonData json = JsonMapper.ToObject(www.text);
                 ServerTime.Instance.Unmarshal(json);
 
-                int ctime = (int)m_config.end_time;
+                int ctime = m_config.end_time;
                 int stime = (int)ServerTime.Instance.unix_time;
                 int timeCount = ctime - stime;
                 Debug.Log(string.Format("ctime{0} stime{1} diff={2}\n", ctime, stime, timeCount));
@@ -487,7 +487,7 @@ namespace selnoLio
             dic["uid"] = GameDataPool.s_ud.id.ToString();
             dic["matchid"] = matchID.ToString();
             dic["rankid"] = rankID.ToString();
-            dic["type"] = HttpClient.RET_NAME[(int)type];
+            dic["type"] = HttpClient.RET_NAME[type];
             //接口文档第9.1
             dic["num"] = num.ToString();
 

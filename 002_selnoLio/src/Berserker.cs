@@ -94,11 +94,11 @@ public class Berserker : Actor
 			double finalDamage = 0;
 			// Combo scaling with ATK 10: combo 3–4 gives 15, 5 or more gives 20, and below 3 gives
 			// 0.
-			if (Controller.HeroCombo >= 3 && Controller.HeroCombo < 5)
+			if (Controller.HeroCombo >= GameController.THREE_COMBO_COUNT && Controller.HeroCombo < GameController.FIVE_COMBO_COUNT)
 			{
 				finalDamage = ATK * 1.5f;
 			}
-			else if (Controller.HeroCombo >= 5)
+			else if (Controller.HeroCombo >= GameController.FIVE_COMBO_COUNT)
 			{
 				finalDamage = ATK * 2.0f;
 			}

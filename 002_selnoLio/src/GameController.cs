@@ -278,11 +278,11 @@ public class GameController : StateMachine
 	/// </summary>
 	void addCombo(bool hero){
 		if(hero){
-			if(HeroCombo >= 5) HeroCombo = 5;
+			if(HeroCombo >= FIVE_COMBO_COUNT) HeroCombo = FIVE_COMBO_COUNT;
 			else HeroCombo += 1; 
 			View.HeroCombo.GetComponent<Combo>().SetCombo(HeroCombo);
 		}else{
-			if(MonsterCombo >= 5) MonsterCombo = 5;
+			if(MonsterCombo >= FIVE_COMBO_COUNT) MonsterCombo = FIVE_COMBO_COUNT;
 			else MonsterCombo += 1; 
 			View.MonsterCombo.GetComponent<Combo>().SetCombo(MonsterCombo);
 		}
@@ -410,22 +410,22 @@ public class GameController : StateMachine
 
 	//获取问答结果
 	void onS2CPKResult(Packet.BattlePKResultPacket packet){
-		if(packet.Result == 1)
+		if(packet.Result == (int)Packet.BattlePKResultPacket.RETURN_CODE.RETURN_CODE_SUCCESS)
 		{
 			Debug.Log("获取机器人成功");
-		}else if(packet.Result == 0){
+		}else if(packet.Result == (int)Packet.BattlePKResultPacket.RETURN_CODE.RETURN_CODE_ERROR){
 			Debug.Log("获取机器人失败");
-		}else if(packet.Result == 5){
+		}else if(packet.Result == (int)Packet.BattlePKResultPacket.RETURN_CODE.RETURN_CODE_DISAGRESS){
 			Debug.Log("获取机器人不同意");
-		}else if(packet.Result == 2){
+		}else if(packet.Result == (int)Packet.BattlePKResultPacket.RETURN_CODE.RETURN_CODE_ALREADY_IN_BATTLE){
 			Debug.Log("获取机器人已经在战场");
-		}else if(packet.Result == 4){
+		}else if(packet.Result == (int)Packet.BattlePKResultPacket.RETURN_CODE.RETURN_CODE_TARGET_IS_NULL){
 			Debug.Log("获取机器人目标不存在");
-		}else if(packet.Result == 6){
+		}else if(packet.Result == (int)Packet.BattlePKResultPacket.RETURN_CODE.RETURN_CODE_TARGET_IN_PERPARE){
 			Debug.Log("获取机器人目标在随机列表");
-		}else if(packet.Result == 7){
+		}else if(packet.Result == (int)Packet.BattlePKResultPacket.RETURN_CODE.RETURN_CODE_IN_PERPARE){
 			Debug.Log("获取机器人自己在随机列表");
-		}else if(packet.Result == 8){
+		}else if(packet.Result == (int)Packet.BattlePKResultPacket.RETURN_CODE.RETURN_CODE_TARGET_IS_MYSELF){
 			Debug.Log("获取机器人自己打自己");
 		}
 	}
@@ -1022,7 +1022,7 @@ public class GameController : StateMachine
 							// The attribute ids are 11 for bomb stock, 12 for hint stock, 13 for
 							// HP-jar stock and 10 for gold. The second argument is the change, and
 							// a negative value means a deduction.
-							packet.SetAttr(11,-1);
+							packet.SetAttr((int)Packet.PacketSyncPlayer.Attrs.ATTR_BOMB,-1);
 							GameManager.Instance.Socket.SendUserAttr(packet);
 
 							if(GameManager.Instance.Data.UserData.Items[0] == 0){
@@ -1040,7 +1040,7 @@ public class GameController : StateMachine
 								View.Gold.text = GameManager.Instance.Data.UserData.Gold.ToString();
 
 								Packet.PacketSyncPlayer packet = new Packet.PacketSyncPlayer();
-								packet.SetAttr(10,-cost);
+								packet.SetAttr((int)Packet.PacketSyncPlayer.Attrs.ATTR_GOLD,-cost);
 								GameManager.Instance.Socket.SendUserAttr(packet);
 
 								View.BtnItems[0].GetComponent<BtnItem>().UseCount -= 1;
@@ -1140,7 +1140,7 @@ public class GameController : StateMachine
 							View.BtnItems[2].GetComponent<BtnItem>().Content.text = GameManager.Instance.Data.UserData.Items[2].ToString();
 
 							Packet.PacketSyncPlayer packet = new Packet.PacketSyncPlayer();
-							packet.SetAttr(13,-1);
+							packet.SetAttr((int)Packet.PacketSyncPlayer.Attrs.ATTR_HPJAR,-1);
 							GameManager.Instance.Socket.SendUserAttr(packet);
 
 							if(GameManager.Instance.Data.UserData.Items[2] == 0){
@@ -1155,7 +1155,7 @@ public class GameController : StateMachine
 								View.Gold.text = GameManager.Instance.Data.UserData.Gold.ToString();
 								
 								Packet.PacketSyncPlayer packet = new Packet.PacketSyncPlayer();
-								packet.SetAttr(10,-cost);
+								packet.SetAttr((int)Packet.PacketSyncPlayer.Attrs.ATTR_GOLD,-cost);
 								GameManager.Instance.Socket.SendUserAttr(packet);
 								
 								View.BtnItems[2].GetComponent<BtnItem>().UseCount -= 1;
@@ -1211,7 +1211,7 @@ public class GameController : StateMachine
 							View.BtnItems[1].GetComponent<BtnItem>().Content.text = GameManager.Instance.Data.UserData.Items[1].ToString();
 							
 							Packet.PacketSyncPlayer packet = new Packet.PacketSyncPlayer();
-							packet.SetAttr(12,-1);
+							packet.SetAttr((int)Packet.PacketSyncPlayer.Attrs.ATTR_HINT,-1);
 							GameManager.Instance.Socket.SendUserAttr(packet);
 							
 							if(GameManager.Instance.Data.UserData.Items[1] == 0){
@@ -1226,7 +1226,7 @@ public class GameController : StateMachine
 								View.Gold.text = GameManager.Instance.Data.UserData.Gold.ToString();
 								
 								Packet.PacketSyncPlayer packet = new Packet.PacketSyncPlayer();
-								packet.SetAttr(10,-cost);
+								packet.SetAttr((int)Packet.PacketSyncPlayer.Attrs.ATTR_GOLD,-cost);
 								GameManager.Instance.Socket.SendUserAttr(packet);
 								
 								View.BtnItems[1].GetComponent<BtnItem>().UseCount -= 1;

@@ -164,7 +164,7 @@ public class GameManager : MonoBehaviour
             if (VigorInterval <= 0)
             {
                 PacketSyncPlayer vigor = new PacketSyncPlayer();
-                vigor.SetAttr(7, 1);
+                vigor.SetAttr((int)Packet.PacketSyncPlayer.Attrs.ATTR_VIGOR, 1);
                 Instance.Socket.SendUserAttr(vigor);
                 //执行加1的操作
 

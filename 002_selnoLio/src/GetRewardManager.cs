@@ -236,12 +236,12 @@ public class GetRewardManager
 						break;
 					case RewardItemType.Coin:
 						PacketSyncPlayer packet = new PacketSyncPlayer ();
-						packet.SetAttr (10, onlineReward.ItemValue);
+						packet.SetAttr ((int)Packet.PacketSyncPlayer.Attrs.ATTR_GOLD, onlineReward.ItemValue);
 						GameManager.Instance.Socket.SendUserAttr (packet);
 						break;
 					case RewardItemType.Diamond:
 						PacketSyncMoney packet1 = new PacketSyncMoney ();
-						packet1.SetAttr (0, onlineReward.ItemValue);
+						packet1.SetAttr ((int)Packet.PacketSyncMoney.MoneyType.MoneyType_Diamond, onlineReward.ItemValue);
 						GameManager.Instance.Socket.SendMoneyAttr (packet1);
 						break;
 					case RewardItemType.Help:

@@ -62,16 +62,16 @@ public class HttpClient : MonoBehaviour {
 		long mod = gap % GameManager.Instance.VigorResumeTime;
 		Debug.Log ("div = " + div + " mod = " + mod);
 		int nowVigor = GameManager.Instance.Data.UserData.Vigor;
-		if (nowVigor < 12) 
+		if (nowVigor < Def.MAX_VIGOR) 
 		{
-			if (nowVigor + div >= 12)
+			if (nowVigor + div >= Def.MAX_VIGOR)
 			{
 				Debug.Log ("enterFrontTime >");
 				GameManager.Instance.StopVigorTimer ();
-				if (12 - nowVigor > 0)
+				if (Def.MAX_VIGOR - nowVigor > 0)
 				{
 					Packet.PacketSyncPlayer packet = new Packet.PacketSyncPlayer ();
-					packet.SetAttr (7, 12 - nowVigor);
+					packet.SetAttr ((int)Packet.PacketSyncPlayer.Attrs.ATTR_VIGOR, Def.MAX_VIGOR - nowVigor);
 					GameManager.Instance.Socket.SendUserAttr (packet);
 				}
 			}
@@ -80,7 +80,7 @@ public class HttpClient : MonoBehaviour {
 				Debug.Log ("enterFrontTime <");
 				if (div > 0) {
 					Packet.PacketSyncPlayer packet = new Packet.PacketSyncPlayer ();
-					packet.SetAttr (7, (int)div);
+					packet.SetAttr ((int)Packet.PacketSyncPlayer.Attrs.ATTR_VIGOR, (int)div);
 					GameManager.Instance.Socket.SendUserAttr (packet);
 				}
 				if (SceneManager.GetActiveScene ().name == "MainScene") 

@@ -25,7 +25,7 @@ public class MailItem : MonoBehaviour
     /// </summary>
     public void onGetVigor()
     {
-        if(GameManager.Instance.Data.UserData.Vigor < 12){
+        if(GameManager.Instance.Data.UserData.Vigor < Def.MAX_VIGOR){
         DestoryItem();
         }
         else{

@@ -574,14 +574,14 @@ public class MainController : MonoBehaviour {
 
     void onCreateGuild(SuccessPacket packet)
     {
-        if(packet.Code == 5)
+        if(packet.Code == (int)Def.SUCCESS_CODE.SUCCESS_CODE_CREATE_GUILD)
         {
             Debug.Log("oncreateguild");
 
             if (Purchase == PurchaseType.Diamond)
             {
                 PacketSyncMoney sync = new PacketSyncMoney();
-                sync.SetAttr(0, -30);
+                sync.SetAttr((int)Packet.PacketSyncMoney.MoneyType.MoneyType_Diamond, -30);
                 GameManager.Instance.Socket.SendMoneyAttr(sync);
             }
 
@@ -625,7 +625,7 @@ public class MainController : MonoBehaviour {
 
     void onChangeGuildInfo(SuccessPacket packet)
     {
-        if (packet.Code == 7)
+        if (packet.Code == (int)Def.SUCCESS_CODE.SUCCESS_CODE_GUILD_CHANGE_INFO)
         {
             Debug.Log("成功修改学团信息");
         }
@@ -671,7 +671,7 @@ public class MainController : MonoBehaviour {
         {
             Model.UserGuild.Name = name;
             PacketSyncMoney sync = new PacketSyncMoney();
-            sync.SetAttr(0, -20);
+            sync.SetAttr((int)Packet.PacketSyncMoney.MoneyType.MoneyType_Diamond, -20);
             GameManager.Instance.Socket.SendMoneyAttr(sync);
         }
 
@@ -857,7 +857,7 @@ public class MainController : MonoBehaviour {
 
     public void PurchaseVigor()
     {
-        if (GameManager.Instance.Data.UserData.Vigor < 12)
+        if (GameManager.Instance.Data.UserData.Vigor < Def.MAX_VIGOR)
         {
             AudioManager.Instance.PlaySfx(AudioManager.Instance.SelectSfx);
             if (GameManager.Instance.Data.UserData.Diamond >= 5)
@@ -1275,7 +1275,7 @@ public class MainController : MonoBehaviour {
             Packet.PacketSyncPlayer sync = new Packet.PacketSyncPlayer();
             Debug.Log("vigor cost = " + GameManager.Instance.OnlineGame.getCurMatchConfig().VigorCost);
             int cost = GameManager.Instance.OnlineGame.getCurMatchConfig().VigorCost;
-            sync.SetAttr(7,-cost);
+            sync.SetAttr((int)Packet.PacketSyncPlayer.Attrs.ATTR_VIGOR,-cost);
             GameManager.Instance.Socket.SendUserAttr(sync);
         }
 
@@ -1302,7 +1302,7 @@ public class MainController : MonoBehaviour {
         View.MelmeLinID.text = GameManager.Instance.Data.UserData.ID.ToString();
         int vigor = GameManager.Instance.Data.UserData.Vigor;
 
-        if (vigor >= 12)
+        if (vigor >= Def.MAX_VIGOR)
         {
             View.Vigor.GetComponent<VigorBar>().VigorText.text = "12";
             View.Vigor.GetComponent<VigorBar>().AddImage.gameObject.SetActive(false);
@@ -1319,12 +1319,12 @@ public class MainController : MonoBehaviour {
             long passTime = GameManager.Instance.VigorResumeTime - offlineTime % GameManager.Instance.VigorResumeTime;
 
             Debug.Log("div = "+addVigor+" mod = "+passTime);
-            if (vigor + addVigor >= 12)
+            if (vigor + addVigor >= Def.MAX_VIGOR)
             {
-                if (12 - vigor > 0)
+                if (Def.MAX_VIGOR - vigor > 0)
                 {
                     Packet.PacketSyncPlayer sync = new Packet.PacketSyncPlayer();
-                    sync.SetAttr(7, 12 - vigor);
+                    sync.SetAttr((int)Packet.PacketSyncPlayer.Attrs.ATTR_VIGOR, Def.MAX_VIGOR - vigor);
                     GameManager.Instance.Socket.SendUserAttr(sync);
                 }
 
@@ -1340,7 +1340,7 @@ public class MainController : MonoBehaviour {
                     if (addVigor > 0)
                     {
                         Packet.PacketSyncPlayer sync = new Packet.PacketSyncPlayer();
-                        sync.SetAttr(7, (int)addVigor);
+                        sync.SetAttr((int)Packet.PacketSyncPlayer.Attrs.ATTR_VIGOR, (int)addVigor);
                         GameManager.Instance.Socket.SendUserAttr(sync);
                     }
 
@@ -1364,7 +1364,7 @@ public class MainController : MonoBehaviour {
         View.NickName.text = GameManager.Instance.Data.UserData.NickName.ToString();
         View.MelmeLinID.text = GameManager.Instance.Data.UserData.ID.ToString();
 
-        if (GameManager.Instance.Data.UserData.Vigor >= 12)
+        if (GameManager.Instance.Data.UserData.Vigor >= Def.MAX_VIGOR)
         {
             GameManager.Instance.StopVigorTimer();
             View.Vigor.GetComponent<VigorBar>().VigorText.text = "12";
@@ -1498,10 +1498,10 @@ public class MainController : MonoBehaviour {
 
     public void TestAddVigor()
     {
-        if (GameManager.Instance.Data.UserData.Vigor < 12)
+        if (GameManager.Instance.Data.UserData.Vigor < Def.MAX_VIGOR)
         {
             Packet.PacketSyncPlayer sync = new Packet.PacketSyncPlayer();
-            sync.SetAttr(7, 1);
+            sync.SetAttr((int)Packet.PacketSyncPlayer.Attrs.ATTR_VIGOR, 1);
             GameManager.Instance.Socket.SendUserAttr(sync);
         }
     }
@@ -1515,7 +1515,7 @@ public class MainController : MonoBehaviour {
                 GameManager.Instance.Http.GetLastUpdateVigorTime();
             }
             Packet.PacketSyncPlayer sync = new Packet.PacketSyncPlayer();
-            sync.SetAttr(7, -1);
+            sync.SetAttr((int)Packet.PacketSyncPlayer.Attrs.ATTR_VIGOR, -1);
             GameManager.Instance.Socket.SendUserAttr(sync);
         }
     }
@@ -1594,11 +1594,11 @@ public class MainController : MonoBehaviour {
     public void ConfirmPurchaseVigor()
     {
         PacketSyncPlayer sync = new PacketSyncPlayer();
-        sync.SetAttr(7, 1);
+        sync.SetAttr((int)Packet.PacketSyncPlayer.Attrs.ATTR_VIGOR, 1);
         GameManager.Instance.Socket.SendUserAttr(sync);
 
         PacketSyncMoney moneySync = new PacketSyncMoney();
-        moneySync.SetAttr(0, -5);
+        moneySync.SetAttr((int)Packet.PacketSyncMoney.MoneyType.MoneyType_Diamond, -5);
         GameManager.Instance.Socket.SendMoneyAttr(moneySync);
     }
 

@@ -111,7 +111,7 @@ public class MainModel : MonoBehaviour
         for (int i = 0; i < packet.Members.Count; ++i)
         {
             // Only the first 254 entry is taken, because of the break; a second one is skipped.
-            if (packet.Members[i].Power == 254)
+            if (packet.Members[i].Power == (int)Def.GuildPower.CEO)
             {
                 members.Add(packet.Members[i].Id, packet.Members[i]);
                 Debug.Log("ceo");
@@ -122,7 +122,7 @@ public class MainModel : MonoBehaviour
         //add manager
         for (int i = 0; i < packet.Members.Count; ++i)
         {
-            if (packet.Members[i].Power == 190)
+            if (packet.Members[i].Power == (int)Def.GuildPower.DeputyCEO)
             {
                 members.Add(packet.Members[i].Id, packet.Members[i]);
                 Debug.Log("manager");
@@ -132,7 +132,7 @@ public class MainModel : MonoBehaviour
         //add normal member
         for (int i = 0; i < packet.Members.Count; ++i)
         {
-            if (packet.Members[i].Power == 1)
+            if (packet.Members[i].Power == (int)Def.GuildPower.Member)
             {
                 // An Id already added under a higher rank throws ArgumentException here.
                 members.Add(packet.Members[i].Id, packet.Members[i]);

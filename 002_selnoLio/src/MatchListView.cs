@@ -10,7 +10,7 @@ using UnityEngine.UI;
 public class MatchListView : MonoBehaviour
 {
 	/// <summary>
-	/// The int values 0–2 are the paging bounds that the left and right buttons check against.
+	/// BeforeStart and End are the paging bounds that the left and right buttons check against.
 	/// </summary>
 	public enum MatchListState
 	{
@@ -37,7 +37,7 @@ public class MatchListView : MonoBehaviour
 		AudioManager.Instance.PlaySfx(AudioManager.Instance.SelectSfx);
 
 		// Stops at End; paging does not wrap around.
-		if ((int)CurMatchListState < 2)
+		if (CurMatchListState < MatchListState.End)
 		{
 			
 			ChangeMatchStateList(CurMatchListState + 1);
@@ -49,7 +49,7 @@ public class MatchListView : MonoBehaviour
 	{
 		AudioManager.Instance.PlaySfx(AudioManager.Instance.SelectSfx);
 
-		if ((int)CurMatchListState > 0)
+		if (CurMatchListState > MatchListState.BeforeStart)
 		{
 			ChangeMatchStateList(CurMatchListState - 1);
 		}

@@ -401,12 +401,12 @@ public class MissionManager {
 				switch (cr.RewardItemType) {
 					case RewardItemType.Coin:
 						var ps = new Packet.PacketSyncPlayer();
-						ps.SetAttr(10, cr.RewardCount);
+						ps.SetAttr((int)Packet.PacketSyncPlayer.Attrs.ATTR_GOLD, cr.RewardCount);
 						GameManager.Instance.Socket.SendUserAttr(ps);
 						break;
 					case RewardItemType.Diamond:
 						var psm = new Packet.PacketSyncMoney();
-						psm.SetAttr(0, cr.RewardCount);
+						psm.SetAttr((int)Packet.PacketSyncMoney.MoneyType.MoneyType_Diamond, cr.RewardCount);
 						GameManager.Instance.Socket.SendMoneyAttr(psm);
 						break;
 				}
@@ -445,12 +445,12 @@ public class MissionManager {
 				switch (cr.RewardItemType) {
 					case RewardItemType.Coin:
 						var ps = new Packet.PacketSyncPlayer();
-						ps.SetAttr(10, cr.RewardCount);
+						ps.SetAttr((int)Packet.PacketSyncPlayer.Attrs.ATTR_GOLD, cr.RewardCount);
 						GameManager.Instance.Socket.SendUserAttr(ps);
 						break;
 					case RewardItemType.Diamond:
 						var psm = new Packet.PacketSyncMoney();
-						psm.SetAttr(0, cr.RewardCount);
+						psm.SetAttr((int)Packet.PacketSyncMoney.MoneyType.MoneyType_Diamond, cr.RewardCount);
 						GameManager.Instance.Socket.SendMoneyAttr(psm);
 						break;
 				}
@@ -488,12 +488,12 @@ public class MissionManager {
 				switch (cr.RewardItemType) {
 					case RewardItemType.Coin:
 						var ps = new Packet.PacketSyncPlayer();
-						ps.SetAttr(10, cr.RewardCount);
+						ps.SetAttr((int)Packet.PacketSyncPlayer.Attrs.ATTR_GOLD, cr.RewardCount);
 						GameManager.Instance.Socket.SendUserAttr(ps);
 						break;
 					case RewardItemType.Diamond:
 						var psm = new Packet.PacketSyncMoney();
-						psm.SetAttr(0, cr.RewardCount);
+						psm.SetAttr((int)Packet.PacketSyncMoney.MoneyType.MoneyType_Diamond, cr.RewardCount);
 						GameManager.Instance.Socket.SendMoneyAttr(psm);
 						break;
 				}

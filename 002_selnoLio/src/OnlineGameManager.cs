@@ -383,7 +383,7 @@ public class OnlineGameManager  {
          bool result = false;
         List<MatchConfigData> list = GetMatchConfigsOfOneActivity(  activityId);
         foreach (MatchConfigData item in list) {
-            if (item.NeedEntry && item.GetMatchState() == 0 &&!item.GetIsEntryEnd()) {
+            if (item.NeedEntry && item.GetMatchState() == MatchConfigData.MatchState.Before &&!item.GetIsEntryEnd()) {
                 return true;
             }
         }

@@ -100,27 +100,27 @@ public class PacketHandler {
         Packet.ErrorPacket packet = new Packet.ErrorPacket();
         packet.Deserialize(ref data, 0);
         Debug.Log("code = " + packet.errorCode);
-        if (packet.errorCode == 19)
+        if (packet.errorCode == (int)Def.ERROE_CODE.ERROR_CODE_GUILD_POWER_LIMIT)
         {
             Debug.Log("权限不足");
         }
-        else if (packet.errorCode == 29)
+        else if (packet.errorCode == (int)Def.ERROE_CODE.ERROR_CODE_ASK_VIGOR_ALREADY)
         {
             Debug.Log("已经索要过体力");
         }
-        else if (packet.errorCode == 39)
+        else if (packet.errorCode == (int)Def.ERROE_CODE.ERROR_GUILDWAR_CREATE_BATTLE_ERROR)
         {
             Debug.Log("创建学团战失败");
         }
-        else if (packet.errorCode == 40)
+        else if (packet.errorCode == (int)Def.ERROE_CODE.ERROR_SEND_VIGOR_MAX_PLAYERS)
         {
             Debug.Log("超过了每天最多5个");
         }
-        else if (packet.errorCode == 41)
+        else if (packet.errorCode == (int)Def.ERROE_CODE.ERROR_SEND_VIGOR_TARGET_SENDED)
         {
             Debug.Log("该玩家已经送过了");
         }
-        else if (packet.errorCode == 42)
+        else if (packet.errorCode == (int)Def.ERROE_CODE.ERROR_GET_VIGOR_MAX_COUNT)
         {
             Debug.Log("超过一天最多领取数量");
             // The MailManager call is queued to run on the main thread rather than called here.
@@ -133,7 +133,7 @@ public class PacketHandler {
         }
         // The loop logs the enum name only for codes 0 to 42. Any code of 43 or above, or a
         // negative one, gets only the raw number logged above.
-        for (int i = 0; i < 43; ++i)
+        for (int i = 0; i < (int)Def.ERROE_CODE.ERROR_CODE_COUNT; ++i)
         {
             if (i == packet.errorCode)
             {
@@ -151,34 +151,34 @@ public class PacketHandler {
 
         // The success code decides which broadcast fires. Codes 20 and 13 are only logged, and any
         // code not listed here is silently ignored.
-        if (packet.Code == 5)
+        if (packet.Code == (int)Def.SUCCESS_CODE.SUCCESS_CODE_CREATE_GUILD)
         {
             Messenger.Broadcast<Packet.SuccessPacket>("S2CCreateGuild", packet);
         }
-        else if (packet.Code == 7)
+        else if (packet.Code == (int)Def.SUCCESS_CODE.SUCCESS_CODE_GUILD_CHANGE_INFO)
         {
             Messenger.Broadcast<Packet.SuccessPacket>("S2CChangeGuildInfo", packet);
         }
-        else if(packet.Code == 8)
+        else if(packet.Code == (int)Def.SUCCESS_CODE.SUCCESS_CODE_GUILD_CHANGE_POWER)
         {
             Debug.Log("权限修改成功");
             Messenger.Broadcast<Packet.SuccessPacket>("S2CChangeGuildPower", packet);
         }
-        else if (packet.Code == 0)
+        else if (packet.Code == (int)Def.SUCCESS_CODE.SUCCESS_CODE_IN_NAMEBRAND)
         {
             Debug.Log("参加比赛成功");
             Messenger.Broadcast<Packet.SuccessPacket>("S2CInNameBrand", packet);
         }
-        else if (packet.Code == 1)
+        else if (packet.Code == (int)Def.SUCCESS_CODE.SUCCESS_CODE_OUT_NAMEBRAND)
         {
             Debug.Log("退出比赛成功");
             Messenger.Broadcast<Packet.SuccessPacket>("S2COutNameBrand", packet);
         }
-        else if (packet.Code == 20)
+        else if (packet.Code == (int)Def.SUCCESS_CODE.SUCCESS_CODE_UPDATE_VIGOR)
         {
             Debug.Log("修改体力成功");
         }
-        else if (packet.Code == 13)
+        else if (packet.Code == (int)Def.SUCCESS_CODE.SUCCESS_CODE_SYNC_DATA)
         {
             Debug.Log("修改用户数据成功");
         }
@@ -394,18 +394,18 @@ public class PacketHandler {
         long logoutTime = 0;
         Debug.Log("Sync time from server");
         // Attribute slots 2 and 3 are read as the login and logout times.
-        if (packet.isSetAttr(2))
+        if (packet.isSetAttr((int)DBdef.PLAYER_ATTR_TIME.PLAYER_ATTR_TIME_LOGIN))
         {
-            loginTime = packet.GetAttr(2);
+            loginTime = packet.GetAttr((int)DBdef.PLAYER_ATTR_TIME.PLAYER_ATTR_TIME_LOGIN);
         }
-        if (packet.isSetAttr(3))
+        if (packet.isSetAttr((int)DBdef.PLAYER_ATTR_TIME.PLAYER_ATTR_TIME_LOGOUT))
         {
-            logoutTime = packet.GetAttr(3);
+            logoutTime = packet.GetAttr((int)DBdef.PLAYER_ATTR_TIME.PLAYER_ATTR_TIME_LOGOUT);
         }
         
         // Both times are stored only when both attributes are set. If only one is present,
         // GameManager keeps its previous values for both.
-        if (packet.isSetAttr(3) && packet.isSetAttr(2))
+        if (packet.isSetAttr((int)DBdef.PLAYER_ATTR_TIME.PLAYER_ATTR_TIME_LOGOUT) && packet.isSetAttr((int)DBdef.PLAYER_ATTR_TIME.PLAYER_ATTR_TIME_LOGIN))
         {
             Debug.Log("loginTime = " + loginTime);
             Debug.Log("logoutTime = " + logoutTime);

@@ -56,7 +56,7 @@ public class PopupEditGuild : MonoBehaviour {
                 Debug.Log("power = " + power);
                 // Power 254 is the leader role, the same value PopupMemberOperation uses to offer
                 // the full set of actions.
-                if( power == 254){
+                if( power == (int)Def.GuildPower.CEO){
                     Debug.Log("CEO");
                     BtnDismissGuild.gameObject.SetActive(true);
                 }else{

@@ -29,7 +29,7 @@ public class PopupMemberOperation : MonoBehaviour {
         clear();
         Debug.Log("UserId is" + GameManager.Instance.Data.UserData.ID);
         Debug.Log("id is" + id + "role is" +role);
-        if (role == 254) {
+        if (role == (int)Def.GuildPower.CEO) {
             GameObject go = Instantiate(MemberOpBtn, Vector3.zero, Quaternion.identity) as GameObject;
             go.transform.SetParent(Groups.transform, false);
             go.transform.GetChild(0).GetComponent<Text>().text = "代替我成为团长";
@@ -67,7 +67,7 @@ public class PopupMemberOperation : MonoBehaviour {
 
             Btns.Add(go3.transform.GetComponent<Button>());
 
-        } else if (role == 190) {
+        } else if (role == (int)Def.GuildPower.DeputyCEO) {
             GameObject go2 = Instantiate(MemberOpBtn, Vector3.zero, Quaternion.identity) as GameObject;
             go2.transform.SetParent(Groups.transform, false);
             go2.transform.GetChild(0).GetComponent<Text>().text = "踢出";
@@ -89,7 +89,7 @@ public class PopupMemberOperation : MonoBehaviour {
             });
 
             Btns.Add(go4.transform.GetComponent<Button>());
-        } else if (role == 1) {
+        } else if (role == (int)Def.GuildPower.Member) {
             GameObject go2 = Instantiate(MemberOpBtn, Vector3.zero, Quaternion.identity) as GameObject;
             go2.transform.SetParent(Groups.transform, false);
             go2.transform.GetChild(0).GetComponent<Text>().text = "踢出";

@@ -80,11 +80,11 @@ public class Slime : Actor
 					{
 						finalDamage = ATK;
 					}
-					else if (Controller.MonsterCombo >= 3 && Controller.MonsterCombo < 5)
+					else if (Controller.MonsterCombo >= GameController.THREE_COMBO_COUNT && Controller.MonsterCombo < GameController.FIVE_COMBO_COUNT)
 					{
 						finalDamage = ATK * 1.5f;
 					}
-					else if (Controller.MonsterCombo >= 5)
+					else if (Controller.MonsterCombo >= GameController.FIVE_COMBO_COUNT)
 					{
 						finalDamage = ATK * 2.0f;
 					}

@@ -652,7 +652,7 @@ public class SocketClient : MonoBehaviour
     /// constructor argument: 190, 1 or 254.
     /// </summary>
     public void Promotion(int memberId){
-        Packet.C2SGuildChangeProperty packet = new Packet.C2SGuildChangeProperty( memberId, 190 );
+        Packet.C2SGuildChangeProperty packet = new Packet.C2SGuildChangeProperty( memberId, (int)Def.GuildPower.DeputyCEO );
         byte[] type = System.BitConverter.GetBytes(packet.ID);
         byte[] data = packet.Serialize();
         byte[] newByte = new byte[type.Length+data.Length];
@@ -662,7 +662,7 @@ public class SocketClient : MonoBehaviour
     }
 
     public void Demotion(int memberId){
-        Packet.C2SGuildChangeProperty packet = new Packet.C2SGuildChangeProperty( memberId, 1 );
+        Packet.C2SGuildChangeProperty packet = new Packet.C2SGuildChangeProperty( memberId, (int)Def.GuildPower.Member );
         byte[] type = System.BitConverter.GetBytes(packet.ID);
         byte[] data = packet.Serialize();
         byte[] newByte = new byte[type.Length+data.Length];
@@ -672,7 +672,7 @@ public class SocketClient : MonoBehaviour
     }
 
     public void ReplaceAsLeader(int memberId){
-        Packet.C2SGuildChangeProperty packet = new Packet.C2SGuildChangeProperty( memberId, 254);
+        Packet.C2SGuildChangeProperty packet = new Packet.C2SGuildChangeProperty( memberId, (int)Def.GuildPower.CEO);
         byte[] type = System.BitConverter.GetBytes(packet.ID);
         byte[] data = packet.Serialize();
         byte[] newByte = new byte[type.Length+data.Length];

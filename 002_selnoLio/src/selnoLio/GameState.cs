@@ -691,7 +691,7 @@ namespace selnoLio
             // field decides. Example: local 1.0.27 against online 1.1.0 needs an update, because
             // minor 1 > 0, even though patch 0 < 27. Against online 1.0.9 it needs none, because 9
             // < 27 numerically.
-            string[] localVersionArry = "1.0.27".Split('.');
+            string[] localVersionArry = GameMain.VERSION_INFO.Split('.');
             // The online string must have at least three dot-separated numeric fields. Fewer
             // fields throw IndexOutOfRangeException, and a non-numeric field makes int.Parse throw
             // FormatException. Extra fields beyond the third are ignored.

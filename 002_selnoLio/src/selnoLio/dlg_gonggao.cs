@@ -66,7 +66,7 @@ namespace selnoLio
                     MsgManager.EmitMsg(MSG_TYPE0.GONGGAO_CLICK_RETURN);
                 });
 
-                for (int i = 0; i < 5; ++i)
+                for (int i = 0; i < ITEMS_COUNT; ++i)
                 {
                     string descPath = "UICanvas/dlggonggao/item" + (i+1) + "/info";
                     m_itemInfo[i] = Helper.GetComponentType<Text>(descPath);

@@ -30,8 +30,8 @@ namespace selnoLio
         GameObject m_jieshuzhuangtai;
 
         const int ICON_COUNT = 5;
-        GameObject[] leftIcon = new GameObject[5];
-        GameObject[] rightIcon = new GameObject[5];
+        GameObject[] leftIcon = new GameObject[ICON_COUNT];
+        GameObject[] rightIcon = new GameObject[ICON_COUNT];
         zhengshisai m_zss;
 
         /// <summary>

@@ -50,8 +50,8 @@ public class GameModel : MonoBehaviour {
 		Level.ID = levelName;
 		Level.Type = (LevelData.TYPE)(int)temp[Level.ID]["type"];
 		Level.Subject = (LevelData.SUBJECT)(int)temp[Level.ID]["subject"];
-		// Each wave is a JSON array of strings; the casts on lines 44, 45 and 49 throw if the JSON
-		// types differ.
+		// Each wave is a JSON array of strings; the casts of type, subject and each wave entry throw
+		// if the JSON types differ.
 		for (int i = 0; i < temp[Level.ID]["waves"].Count; i++) {
 			List<string> strs = new List<string>();
 			for (int j = 0; j < temp[Level.ID]["waves"][i].Count; j++) {

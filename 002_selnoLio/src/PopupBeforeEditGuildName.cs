@@ -7,7 +7,7 @@ public class PopupBeforeEditGuildName : MonoBehaviour {
 	public void ChangeName()
 	{
 		AudioManager.Instance.PlaySfx(AudioManager.Instance.SelectSfx);
-		// 30 diamonds is only checked here; nothing is deducted in this class.
+		// 20 diamonds is only checked here; nothing is deducted in this class.
 		if(GameManager.Instance.Data.UserData.Diamond >= 20){
 			gameObject.SetActive(false);
 			Controller.View.PopupEditGuild.GetComponent<PopupEditGuild>().EnableEditName();

@@ -1,4 +1,4 @@
-// Part of the stand-in server: the HTTP API the GameDoor program (002_selnoLio/src/selnoLio) calls.
+// Part of the stand-in server: the HTTP API the GameDoor program (selnoLio/src/selnoLio) calls.
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json.Nodes;

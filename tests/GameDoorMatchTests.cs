@@ -43,7 +43,11 @@ public class GameDoorMatchTests
     public void PracticeListLocksBanksNotBoughtAndOffersTheUnlock(int role, string shown)
     {
         Play.StartGameDoorAs(Id("list"), u => u.Role = role);
-        Play.Do("click " + Main + "Group_Middle/lianxisai");
+        // A failed config fetch takes the waiting box away and shows the network error; the next visit asks again.
+        Play.DoWhileFailing("static.galvimex.example/torrario_matches.json", "click " + Main + "Group_Middle/lianxisai", "wait 1");
+        Assert.DoesNotContain("正在加载赛题列表", Screen());
+        Assert.Contains("网络连接错误", Screen());
+        Play.Do("click " + Box + "ButtonSure", "click " + Main + "Group_Middle/lianxisai");
         string screen = Play.WaitFor(List + "btn_fanhui");
         Assert.Contains(List + "item1/icon: Image gxp/match1", screen);
         Assert.DoesNotContain(List + "item2/jiesuo", screen);
@@ -114,18 +118,30 @@ public class GameDoorMatchTests
             OpenPractice(2);
             Assert.Contains(Lxs + "text_daojishi: Text \"00:00:00\"", Play.WaitFor("00:00:00"));
             Assert.True(Shown(Lxs + "btn_kaishibisai2"));
+
+            // A match that ends while its detail is open closes its start button too.
+            Play.Server.SetGameDoorMatchWindow(102, now - 86400, DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 30);
+            Play.StartGameDoorAs(Id("ending"));
+            OpenPractice(2);
+            Assert.False(Shown(Lxs + "btn_kaishibisai2"));
+            Play.WaitFor("00:00:00", 40);
+            Assert.True(Shown(Lxs + "btn_kaishibisai2"));
         }
         finally { Play.Server.SetGameDoorMatchWindow(102, now - 86400, now + 7 * 86400); }
     }
 
     [Fact]
-    public void PracticeDetailOpensWhenItsFlagFailsToLoad()
+    public void PracticeDetailOpensWhenItsFlagOrTheTimeFailsToLoad()
     {
         Play.Server.SetGameDoorMatchIcon(102, "http://img.galvimex.example/flag/none");
         try
         {
             Play.StartGameDoorAs(Id("noflag"));
             OpenPractice(2);
+            Assert.True(Play.Shown(Lxs + "text_daojishi"));
+            Assert.DoesNotContain("正在初始化赛事信息", Screen());
+            Play.Do("click " + Lxs + "btn_fanhui");
+            Play.DoWhileFailing("game.galvimex.example/gettime", "click " + List + "item1/item", "wait 1");
             Assert.True(Play.Shown(Lxs + "text_daojishi"));
             Assert.DoesNotContain("正在初始化赛事信息", Screen());
         }
@@ -143,7 +159,11 @@ public class GameDoorMatchTests
         lock (Play.Server) me.Res["hp"] = 2;
         Play.StartGameDoorAs(id);
         OpenPractice(2);
-        Play.Do("click " + Lxs + "btn_kaishibisai", "click " + Box + "ButtonOK");
+        // A failed question download takes the waiting box away and shows the network error.
+        Play.DoWhileFailing("game.galvimex.example/getquestions", "click " + Lxs + "btn_kaishibisai", "click " + Box + "ButtonOK", "wait 1");
+        Assert.DoesNotContain("正在加载题库", Screen());
+        Assert.Contains("网络连接错误", Screen());
+        Play.Do("click " + Box + "ButtonSure", "click " + Lxs + "btn_kaishibisai", "click " + Box + "ButtonOK");
         Assert.Contains("UICanvas/dlgguide/pageText: Text \"1/3\"", Play.WaitFor("dlgguide/pageText"));
         Play.Do("click UICanvas/dlgguide/NextButton", "click UICanvas/dlgguide/NextButton", "click UICanvas/dlgguide/FinishButton", "wait 1.5");
         Assert.Contains("UICanvas/dlgtishi/kaishidaojishi/time: Text \"2\"", Screen());
@@ -214,7 +234,7 @@ public class GameDoorMatchTests
             }
 
             // Back on the main screen the 2 s server-time watcher stops.
-            var routes = (Dictionary<string, Route>)typeof(StandInServer).GetField("routes", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Play.Server);
+            var routes = Play.Routes;
             Route gettime = routes["game.galvimex.example/gettime"];
             int calls = 0;
             Play.Do("click " + Box + "ButtonCancel", "click " + Zss + "btn_fanhui", "wait 0.5");
@@ -238,6 +258,15 @@ public class GameDoorMatchTests
         Assert.Contains("您的测评资格已不足", Screen());
         lock (Play.Server) me.Res["ticket_match"] = 1;
         Play.StartGameDoorAs(id);
+        Play.Do("click " + Main + "Group_Middle/zhengshisai");
+        Play.WaitFor(Zss + "text_tishi");
+        // The practice button leaves the formal screen; the formal start after the detour plays the formal game.
+        Play.Do("click " + Zss + "btn_canjialianxisai");
+        Play.WaitFor(List + "btn_fanhui");
+        Play.Do("click " + List + "item1/item");
+        Play.WaitFor(Lxs + "text_daojishi");
+        Play.Do("click " + Lxs + "btn_fanhui", "click " + List + "btn_fanhui");
+        Assert.DoesNotContain(Zss, Screen());
         Play.Do("click " + Main + "Group_Middle/zhengshisai");
         Play.WaitFor(Zss + "text_tishi");
         Play.Do("wait 0.5", "click " + Zss + "btn_canjiabisai", "click " + Box + "ButtonOK");

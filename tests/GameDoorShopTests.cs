@@ -24,14 +24,14 @@ public class GameDoorShopTests
     [Fact]
     public void LotteryStopsOnTheDrawnSlotAndAppliesItsPrize()
     {
-        var me = Play.StartGameDoorAs(Id("draw"), u => { u.Res["ticket_prize"] = 2; u.Res["money"] = 10; });
+        var me = Play.StartGameDoorAs(Id("draw"), u => { u.Res["ticket_prize"] = 3; u.Res["money"] = 10; u.BuyBook = 1; });
         var random = new FixedRandom { Value = 59 };   // weights 20+15+12+12 before slot 5: 50 coins
         Play.Server.GameDoorRandom = random;
         try
         {
             Play.Do("click " + Main + "Group_Right/huodongchoujiang");
             string screen = Play.WaitFor(Wheel + "btn_chouyici/Text");
-            Assert.Contains(Wheel + "btn_chouyici/Text: Text \"马上抽奖(剩余2)\"", screen);
+            Assert.Contains(Wheel + "btn_chouyici/Text: Text \"马上抽奖(剩余3)\"", screen);
             Assert.Contains(Wheel + "items/item14/Button/Text: Text \"1\"", screen);
             Assert.Contains(Wheel + "items/item5/img: Image props/coin", screen);
             Play.Do("click " + Wheel + "btn_chouyici");
@@ -40,9 +40,17 @@ public class GameDoorShopTests
             Assert.Equal(1, Enumerable.Range(1, 14).Count(i => Shown(Wheel + "items/item" + i + "/item")));
             Assert.Contains("UICanvas/dlgtishi/prop: Image props/coin", Screen());
             Play.Do("click UICanvas/dlgtishi/button");
-            screen = Play.WaitFor("剩余1");
+            screen = Play.WaitFor("剩余2");
             Assert.Contains(Wheel + "text_1: Text \"60\"", screen);
-            Assert.Equal((60, 1), (me.Res["money"], me.Res["ticket_prize"]));
+            Assert.Equal((60, 2), (me.Res["money"], me.Res["ticket_prize"]));
+
+            random.Value = 67;   // slot 6: a 测评资格, counted on the wheel and the main screen
+            Play.Do("click " + Wheel + "btn_chouyici");
+            Play.WaitFor("UICanvas/dlgtishi/button");
+            Play.Do("click UICanvas/dlgtishi/button");
+            screen = Play.WaitFor("剩余1");
+            Assert.Contains(Wheel + "text_3: Text \"2\"", screen);
+            Assert.Contains(Main + "text_3: Text \"2\"", screen);
 
             random.Value = 112;   // slot 13: the e-book, an object prize for the prize bag
             Play.Do("click " + Wheel + "btn_chouyici");

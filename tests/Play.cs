@@ -82,6 +82,20 @@ public static class Play
         return new System.Net.Http.HttpClient().Send(req).Content.ReadAsStringAsync().Result;
     }
 
+    /// <summary>The server's handlers by host and path, for a test to swap one.</summary>
+    public static Dictionary<string, Route> Routes
+    {
+        get { return (Dictionary<string, Route>)typeof(StandInServer).GetField("routes", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Server); }
+    }
+
+    /// <summary>Runs the commands while the server answers 500 on the host/path.</summary>
+    public static void DoWhileFailing(string hostPath, params string[] commands)
+    {
+        Route route = Routes[hostPath];
+        Routes[hostPath] = (c, f) => { c.Response.StatusCode = 500; return System.Threading.Tasks.Task.FromResult(""); };
+        try { Do(commands); } finally { Routes[hostPath] = route; }
+    }
+
     /// <summary>A name no other test uses.</summary>
     public static string Id(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 8); }
 

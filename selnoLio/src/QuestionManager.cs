@@ -203,6 +203,8 @@ public class QuestionManager
         if (null != www.error)
         {
             selnoLio.HttpClient.PrintRespondError("onGetQuestions", www.error);
+            selnoLio.dlg_wating.Instance.Show(false);
+            selnoLio.dlg_msgbox.Instance.ShowMsgErrorBox(false, "网络连接错误\n请点击确定后重试", www.error, selnoLio.HttpClient.OnDealWithConnectFailureDoNothing);
             yield break;
         }
 

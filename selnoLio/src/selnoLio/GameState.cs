@@ -1227,6 +1227,11 @@ namespace selnoLio
                         {
                             UpdateZigeText();
                         }
+                        else if (reason == HttpClient.REASON.RES_ADD_CHOUJIANG)
+                        {
+                            m_choujiang.ToUpdateRes();
+                            UpdateZigeText();
+                        }
                     }
                     break;
                 case HttpClient.RES_TYPE.MONEY:

@@ -89,7 +89,7 @@ namespace selnoLio
 
                 // 参加练习赛
                 m_practice = Helper.GetComponentType<Button>("UICanvas/dlgzhengshisai/bg/btn_canjialianxisai");
-                m_practice.onClick.AddListener(() => { MsgManager.EmitMsg(MSG_TYPE0.MAIN_LIANXISAI); }
+                m_practice.onClick.AddListener(() => { m_zss.Show(false); MsgManager.EmitMsg(MSG_TYPE0.MAIN_LIANXISAI); }
                     );
 
                 m_score = Helper.GetComponentType<Text>("UICanvas/dlgzhengshisai/bg/text_chengji");

@@ -84,7 +84,6 @@ namespace selnoLio
                     if (!m_configGot)
                     {
                         GetConfigs();
-                        m_configGot = true;
                     }
                     else
                     {
@@ -119,16 +118,19 @@ namespace selnoLio
         {
             yield return www;
 
-            // A failed config fetch is only logged. The list then stays empty until the next
-            // ShowAllListInfo call.
+            // A failed config fetch shows the network error; the configs are asked for again on
+            // the next visit.
             if (www.error != null)
             {
                 HttpClient.PrintRespondError("OnGetGameListConfigs", www.error);
+                dlg_wating.Instance.Show(false);
+                dlg_msgbox.Instance.ShowMsgErrorBox(false, "网络连接错误\n请点击确定后重试", www.error, HttpClient.OnDealWithConnectFailureDoNothing, 0);
             }
             else
             {
                 JsonData jo = JsonMapper.ToObject(www.text);
                 GameListConfig.Instance.Unmarshal(jo);
+                m_configGot = true;
                 ShowAllListInfo();
             }
         }

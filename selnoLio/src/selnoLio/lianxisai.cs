@@ -341,6 +341,7 @@ namespace selnoLio
             else
             {
                 HttpClient.PrintRespondError("OnGetServerTime", www.error);
+                QueryRet(NET_QUERY_FLAG.QUERY_FLAG_TIME);
             }
         }
         void QueryRank(int rangemax)
@@ -590,6 +591,7 @@ namespace selnoLio
         public void OnTimeup(float f)
         {
             this.m_timer.Stop();
+            this.m_lianxisai.SetEnableStartGame(false);
         }
 
     }

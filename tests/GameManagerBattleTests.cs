@@ -74,7 +74,10 @@ public class GameManagerBattleTests
     public void AnswersHitTheMonsterOrBringThunderAndTheRobotsStepsTakeTheirTurns()
     {
         ToBattle("banswer01", 0);
-        string right = Answer(Quest().Correct);
+        // A second answer tapped while the hero runs in changes nothing.
+        string first = Quest().Question;
+        Play.Do("press GameController.Answer " + Quest().Correct, "wait 0.3", "press GameController.Answer " + Wrong());
+        string right = Next(first);
         Assert.Equal(0.8, HP(right, "Monster"), 3);
         Assert.Equal(1, HP(right, "Hero"), 3);
         Assert.True(Shown("GameView/HeroCombo/Combos0"));
@@ -119,6 +122,7 @@ public class GameManagerBattleTests
         Assert.Equal(1, Removed(bombed));
         Assert.Equal(2, Removed(auto));
         Assert.DoesNotContain("GameView/Hint/", auto);
+        Assert.Equal(3, GameManager.Instance.MissionManager.DailyMissionDatas[(int)MissionManager.UsualDailyMissionType.UseFiveTools].FinishedNum);   // two bombs and the hint
         Assert.Equal(new[] { 1, 2, 3 }, new[] { account.Attrs[11], account.Attrs[12], account.Attrs[13] });
 
         string next = Next(question);
@@ -184,7 +188,7 @@ public class GameManagerBattleTests
     }
 
     [Fact]
-    public void ALostBattleShowsTheLossAndReturnsToTheMainScene()
+    public void ALostBattleShowsTheLossAndReturnsAndRankedGamesMoveTheirMissions()
     {
         ToBattle("blose01", 1);
         string lost = "";
@@ -198,5 +202,20 @@ public class GameManagerBattleTests
         Play.Do("press PopupLose.GetReward");
         Assert.Contains("MatchRankList/TextBack: Text \"您的积分: 1\"", Play.WaitFor("您的积分: 1"));
         Assert.Equal(1, Play.Server.GmScores[1001][Play.Server.GameManagerFindAccount("blose01").Id].Count);
+
+        // A ranked game counts for the ranked missions, lost or won.
+        foreach (bool win in new[] { false, true })
+        {
+            Play.Server.GameManagerRobotAccuracy = win ? 0 : 1;
+            Play.Do("press MainController.onOutMatchDetail", "press MatchCard#3.onEnterMatchDetailView", "wait 1",
+                "press MatchDetailWidget.EnterMatch", "wait 1", "press PopupEnterMatch.ConfirmEnterMatch");
+            Play.WaitFor("GameView/Timer: Text \"15\"", 30);
+            for (int i = 0; i < 10 && !Screen().Contains(win ? "Win/" : "Lose/"); i++) Answer(win ? Quest().Correct : Wrong());
+            Play.Do("press " + (win ? "PopupWin" : "PopupLose") + ".GetReward");
+            Play.WaitFor("MatchDetailView/BtnBack");
+        }
+        var missions = GameManager.Instance.MissionManager.DailyMissionDatas;
+        Assert.Equal((1, 3, 1), (missions[(int)MissionManager.UsualDailyMissionType.OnceRankMatch].FinishedNum,
+            missions[(int)MissionManager.UsualDailyMissionType.SixTimesMatch].FinishedNum, missions[(int)MissionManager.UsualDailyMissionType.ThreeTimesRankMatch].FinishedNum));
     }
 }

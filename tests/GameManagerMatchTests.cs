@@ -52,6 +52,10 @@ public class GameManagerMatchTests
         string coming = Play.Do("press MatchListView.onTouchLeftChangeMatchListStateButton", "press MatchListView.onTouchLeftChangeMatchListStateButton", "wait 0.5", "screen");
         Assert.Contains("MatchListStateText: Text \"即将开始\"", coming);
         Assert.DoesNotContain("MatchCard(Clone)", coming);
+
+        // Back on the main screen the gear's first tap opens Sound and Exit.
+        Play.Do("press MainController.onOutMatchList", "press MainController.ClickSettings");
+        Assert.True(Play.Shown("MainController/View/Sound") && Play.Shown("MainController/View/Exit"));
     }
 
     static int Score(int match, string user, int count, int success = 0)
@@ -68,8 +72,13 @@ public class GameManagerMatchTests
     {
         Score(1001, "mdet01", 30);
         Score(1001, "mdet02", 25);
-        ToMain("mdet02");
+        int start = System.DateTime.Now.Hour < 12 ? 1000 : 100;   // today's field is not open now
+        Play.Server.SetGameManagerMatchTime(1001, start, start + 30);
+        try { ToMain("mdet02"); }
+        finally { Play.Server.SetGameManagerMatchTime(1001, 0, 1439); }   // the config was read at the start
         string reward = Play.Do("press MainController.onEnterMatchList", "press MatchCard.onEnterMatchDetailView", "wait 1", "screen");
+        Assert.Contains("MatchDetailView/ImageEnterMatch: Image ArenaMatch/BtnMatchBefore", reward);
+        Assert.Contains("MatchDetailView/BtnEnterMatch: Button (not interactable)", reward);
         Assert.Contains("MatchRankList/TextFront: Text \"您的排名: 2\"", reward);
         Assert.Contains("MatchRankList/TextBack: Text \"您的积分: 25\"", reward);
         Assert.Contains("ListRewardCell(Clone)/RankText: Text \"第2-3名\"", reward);
@@ -78,6 +87,11 @@ public class GameManagerMatchTests
         string rank = Play.Do("press MatchRankListWidget.ChangeState", "wait 0.5", "screen");
         Assert.Contains("MatchRankList/TextTitle: Text \"竞赛排行榜\"", rank);
         Assert.Matches("ListRankCell\\(Clone\\)/UserName: Text \"昵称mdet01\"[^$]*Bg: Image OtherBg[^$]*UserName: Text \"昵称mdet02\"[^$]*Bg: Image UserBg", rank);
+
+        // A closed detail stays closed: back from a sail game is the main screen.
+        Play.Do("press MainController.onOutMatchDetail", "press MainController.onOutMatchList", "press MainController.StartSail", "wait 1", "press GameController.Exit");
+        Play.WaitFor("MelmeLinID");
+        Assert.DoesNotContain("MatchListView/", Play.Do("wait 1", "screen"));
     }
 
     [Fact]
@@ -135,9 +149,10 @@ public class GameManagerMatchTests
     public void AMatchThatNeedsEntryOpensItsSignUpPageAndShowsTheEntryOnceMade()
     {
         ToMain("mentry01");
-        string card = Play.Do("press MainController.onEnterAnnouncement", "wait 0.5", "press AnnouncementView.onEnterActivity", "wait 1", "screen");
-        Assert.Contains("MatchCard(Clone)/EntryStateText: Text \"未报名\"", card);
-        string page = Play.Do("press MatchCard.onEnterMatchDetailView", "wait 1", "press MatchDetailWidget.EnterMatch", "wait 1", "screen");
+        // The first check fails: the first tap on 报名 asks again, the second opens the page.
+        Play.DoWhileFailing("record.quizgame.example/match/check", "press MainController.onEnterAnnouncement", "wait 0.5", "press AnnouncementView.onEnterActivity", "wait 1");
+        Assert.Contains("MatchCard(Clone)/EntryStateText: Text \"未报名\"", Play.Do("screen"));
+        string page = Play.Do("press MatchCard.onEnterMatchDetailView", "wait 1", "press MatchDetailWidget.EnterMatch", "wait 1", "press MatchDetailWidget.EnterMatch", "screen");
         Assert.Contains("TextTime: Text \"", page);
         Assert.Contains("后\\n结束报名\"", page);
         Assert.Contains("WebView/Title: Text \"报名比赛\"", page);

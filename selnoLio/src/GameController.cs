@@ -301,12 +301,16 @@ public class GameController : StateMachine
 	//显示结算界面
 	void onGameWin(){
 		// Mission progress is recorded before the state change. A win and a loss record the same
-		// missions.
+		// missions, and a ranked win also counts for WinRankMatch.
 		MatchConfigData data = GameManager.Instance.OnlineGame.getCurMatchConfig();
 		if(data.Type == MatchConfigData.MatchType.GuildRegular)
 			GameManager.Instance.MissionManager.JoinGuildMatch();
 		else if(data.Type == MatchConfigData.MatchType.IndivRegular)
 			GameManager.Instance.MissionManager.JoinUsualMatch();
+		else if(data.Type == MatchConfigData.MatchType.IndivTournament){
+			GameManager.Instance.MissionManager.JoinRankMatch();
+			GameManager.Instance.MissionManager.WinRankMatch();
+		}
 		GameManager.Instance.MissionManager.JoinActivityMatch(data.MatchId);
 		GameManager.Instance.MissionManager.CorrectQuestion(CorrectCount);
 		ChangeCurrentState(GameState.Win,false);
@@ -319,6 +323,8 @@ public class GameController : StateMachine
 			GameManager.Instance.MissionManager.JoinGuildMatch();
 		else if(data.Type == MatchConfigData.MatchType.IndivRegular)
 			GameManager.Instance.MissionManager.JoinUsualMatch();
+		else if(data.Type == MatchConfigData.MatchType.IndivTournament)
+			GameManager.Instance.MissionManager.JoinRankMatch();
 		GameManager.Instance.MissionManager.JoinActivityMatch(data.MatchId);
 		GameManager.Instance.MissionManager.CorrectQuestion(CorrectCount);
 		ChangeCurrentState(GameState.Lose,false);
@@ -967,6 +973,8 @@ public class GameController : StateMachine
 	}
 
 	public void Answer(string index){
+		if(!CurrentState.Equals(GameState.PlayerShowQuest))
+			return;
 		QuestData quest = Model.GetCurrentQuest();
 		quest.Answer = int.Parse(index);
 		// An open hint is closed and its button freed before the answer is judged.
@@ -1245,6 +1253,7 @@ public class GameController : StateMachine
 							View.Hint.gameObject.SetActive(true);
 							View.Hint.GetComponent<PopupHint>().Hint.text = quest.Tips;
 							View.Hint.transform.DOScale(1,0.8f).SetEase(Ease.OutBack);
+							GameManager.Instance.MissionManager.UseTools();
 						}
 					}
 				}else{

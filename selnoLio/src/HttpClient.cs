@@ -1359,6 +1359,7 @@ public class HttpClient : MonoBehaviour {
 			JsonData data = JsonMapper.ToObject (Result);
 			GameManager.Instance.OnlineGame.onCheckHasEntry(data,matchId);
 		}else{
+			GameManager.Instance.OnlineGame.CheckingMatchEntry.Remove(matchId);
 			Messenger.Broadcast<string>("WWWError", "onCheckHasEntry: " +www.error);
 		}
 	}

@@ -309,7 +309,7 @@ public class MainController : MonoBehaviour {
     public void onOutMatchDetail()
     {
         AudioManager.Instance.PlaySfx(AudioManager.Instance.SelectSfx);
-        Action = MainAction.None;
+        GameManager.Instance.Action = GameAction.None;
         View.MatchDetailView.GetComponent<MatchDetailWidget>().MatchRankList.GetComponent<MatchRankListWidget>().ClearList();
         View.MatchDetailView.SetActive(false);
     }
@@ -741,7 +741,7 @@ public class MainController : MonoBehaviour {
 
     public void ShowSetting()
     {
-        ShowSettings = true;
+        ShowSettings = false;
         View.Settings.gameObject.SetActive(true);
     }
 

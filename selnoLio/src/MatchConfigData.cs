@@ -21,7 +21,6 @@ public class MatchConfigData {
 	{
 		Close=0,
 		Open=1,
-		Before=2,
 	}
 
 	public enum RankListSortType

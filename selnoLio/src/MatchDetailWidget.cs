@@ -247,7 +247,6 @@ public class MatchDetailWidget : MonoBehaviour
 			}
 				
 			break;
-		// Open states other than Open and Before leave the button as it was.
 		case MatchConfigData.MatchState.Start:
             if (matchConfigData.GetMatchOpenState() == MatchConfigData.MatchOpenState.Open)
             {
@@ -256,7 +255,7 @@ public class MatchDetailWidget : MonoBehaviour
                 BtnEnterMatch.interactable = true;
 				BtnEnterGuildMatch.interactable = true;
             }
-            else if (matchConfigData.GetMatchOpenState() == MatchConfigData.MatchOpenState.Before)
+            else if (matchConfigData.GetMatchOpenState() == MatchConfigData.MatchOpenState.Close)
             {
 				ImageEnterMatch.sprite = Resources.Load<Sprite>("ArenaMatch/BtnMatchBefore");
 				ImageEnterGuildMatch.sprite = Resources.Load<Sprite>("ArenaMatch/BtnMatchBefore");

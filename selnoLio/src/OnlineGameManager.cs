@@ -19,7 +19,7 @@ public class OnlineGameManager  {
     public Dictionary<int, string> MatchEntryUrl = new Dictionary<int, string>();
     /// <summary>
     /// Match ids with an entry check still waiting for a reply. onCheckHasEntry removes the id
-    /// whatever the reply status.
+    /// whatever the reply status, as does a failed request.
     /// </summary>
     public List<int> CheckingMatchEntry = new List<int>();
     public List<int> EntringMatch = new List<int>();

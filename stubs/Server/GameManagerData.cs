@@ -174,6 +174,17 @@ namespace StandIn
             return cfg;
         }
 
+        /// <summary>Moves a match's daily window (minutes of the day), e.g. to close a running match's field for now.</summary>
+        public void SetGameManagerMatchTime(int matchId, int startTime, int endTime)
+        {
+            lock (this)
+            {
+                var m = GmFindMatch(matchId) ?? throw new ArgumentException("no GameManager match " + matchId);
+                m["start_time"] = startTime;
+                m["end_time"] = endTime;
+            }
+        }
+
         JsonObject GmFindMatch(int id)
         {
             foreach (var m in gmMatch["matches"].AsArray())

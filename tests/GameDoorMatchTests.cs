@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json.Nodes;
 using System.Threading;
 using StandIn;
@@ -29,9 +28,9 @@ public class GameDoorMatchTests
         return "click UICanvas/" + dialog + "/bg/answer" + (int)found["correct"];
     }
 
-    static void OpenPractice(int slot)
+    static void OpenPractice(int slot, string button = Main + "Group_Middle/lianxisai")
     {
-        Play.Do("click " + Main + "Group_Middle/lianxisai");
+        Play.Do("click " + button);
         Play.WaitFor(List + "btn_fanhui");
         Play.Do("click " + List + "item" + slot + "/item");
         Play.WaitFor(Lxs + "text_daojishi");
@@ -261,10 +260,7 @@ public class GameDoorMatchTests
         Play.Do("click " + Main + "Group_Middle/zhengshisai");
         Play.WaitFor(Zss + "text_tishi");
         // The practice button leaves the formal screen; the formal start after the detour plays the formal game.
-        Play.Do("click " + Zss + "btn_canjialianxisai");
-        Play.WaitFor(List + "btn_fanhui");
-        Play.Do("click " + List + "item1/item");
-        Play.WaitFor(Lxs + "text_daojishi");
+        OpenPractice(1, Zss + "btn_canjialianxisai");
         Play.Do("click " + Lxs + "btn_fanhui", "click " + List + "btn_fanhui");
         Assert.DoesNotContain(Zss, Screen());
         Play.Do("click " + Main + "Group_Middle/zhengshisai");

@@ -203,7 +203,8 @@ public class GameManagerBattleTests
         Assert.Contains("MatchRankList/TextBack: Text \"您的积分: 1\"", Play.WaitFor("您的积分: 1"));
         Assert.Equal(1, Play.Server.GmScores[1001][Play.Server.GameManagerFindAccount("blose01").Id].Count);
 
-        // A ranked game counts for the ranked missions, lost or won.
+        // A ranked game counts for the ranked missions, lost or won (read as the win shows: each count goes to the
+        // server in its own save, and the main scene reads back whichever save the server took last).
         foreach (bool win in new[] { false, true })
         {
             Play.Server.GameManagerRobotAccuracy = win ? 0 : 1;
@@ -211,11 +212,12 @@ public class GameManagerBattleTests
                 "press MatchDetailWidget.EnterMatch", "wait 1", "press PopupEnterMatch.ConfirmEnterMatch");
             Play.WaitFor("GameView/Timer: Text \"15\"", 30);
             for (int i = 0; i < 10 && !Screen().Contains(win ? "Win/" : "Lose/"); i++) Answer(win ? Quest().Correct : Wrong());
+            var missions = GameManager.Instance.MissionManager.DailyMissionDatas;
+            if (win)
+                Assert.Equal((1, 3, 1), (missions[(int)MissionManager.UsualDailyMissionType.OnceRankMatch].FinishedNum,
+                    missions[(int)MissionManager.UsualDailyMissionType.SixTimesMatch].FinishedNum, missions[(int)MissionManager.UsualDailyMissionType.ThreeTimesRankMatch].FinishedNum));
             Play.Do("press " + (win ? "PopupWin" : "PopupLose") + ".GetReward");
             Play.WaitFor("MatchDetailView/BtnBack");
         }
-        var missions = GameManager.Instance.MissionManager.DailyMissionDatas;
-        Assert.Equal((1, 3, 1), (missions[(int)MissionManager.UsualDailyMissionType.OnceRankMatch].FinishedNum,
-            missions[(int)MissionManager.UsualDailyMissionType.SixTimesMatch].FinishedNum, missions[(int)MissionManager.UsualDailyMissionType.ThreeTimesRankMatch].FinishedNum));
     }
 }

@@ -190,6 +190,16 @@ public class GameManagerGuildTests
         string[] rows = screen.Split('\n').Where(l => l.StartsWith(Members + "/Name") || l.StartsWith(Members + "/Frame")).ToArray();
         Assert.Equal(new[] { "Frame: Image FrameCEO", "Name: Text \"副团长乙\"", "Frame: Image FrameManager", "Name: Text \"成员甲\"" },
             rows.Skip(1).Select(l => l.Substring(Members.Length + 1)).ToArray());
+
+        // The leader of another guild finds it from its own: that guild shows no edit or leave button.
+        Assert.Contains("Guild/Member/BtnEditGuild: Button", Leader(Unique(), "T" + g.Substring(1)));
+        Play.Do("press MainController.SMemberToSGuild", "type GuildInfoWidget.SearchField " + g, "press MainController.SearchGuild");
+        Until("的搜索结果");
+        Play.Do("click " + Grid);
+        screen = Until("Guild/Member/Name: Text \"" + g);
+        Assert.Contains("Guild/Member/Name: Text \"" + g, screen);
+        Assert.DoesNotContain("Guild/Member/BtnEditGuild", screen);
+        Assert.DoesNotContain("Guild/Member/BtnLeaveGuild", screen);
     }
 
     static GmGuild Guild(string name) { return Play.Server.GmGuilds.Values.First(x => x.Name == name); }
@@ -208,6 +218,7 @@ public class GameManagerGuildTests
         Until("Guild/Member/BtnLeaveGuild");
         Play.Do("press MainController.LeaveGuild", "press MainController.ConfirmLeaveGuild");
         Stored(() => Account(b).GuildId == 0);
+        Until("View/PopupConfirmLeaveGuild");   // the phone has taken the leave
         Until(Grid);
         Play.Do("click " + Grid);
         Until("Guild/Member/Name");

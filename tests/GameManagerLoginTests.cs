@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 using StandIn;
 using UnityEngine;
@@ -84,6 +87,72 @@ public class GameManagerLoginTests
         Assert.Contains("用户名或密码错误呢", Until("用户名或密码错误呢"));
         Play.Do("wait 2", "type LoginWidget.Password pass123", "press LoginWidget.OnLogin");
         Assert.Contains("MainController/View/NickName: Text \"小红\"", Until(Header));
+
+        // The socket server the login names does not answer: the connect times out and says so.
+        var full = new TcpListener(IPAddress.Loopback, 0);
+        full.Start(0);
+        using (var waiting = new TcpClient())
+        {
+            waiting.Connect((IPEndPoint)full.LocalEndpoint);   // the backlog is full: the next connect is not answered
+            HandingSocket("127.0.0.1", ((IPEndPoint)full.LocalEndpoint).Port, () =>
+            {
+                Play.Start("GameManager");
+                Play.Do("wait 3", "type LoginWidget.Username " + name, "type LoginWidget.Password pass123", "press LoginWidget.OnLogin");
+                Assert.Contains("PopupNetworkError/Content: Text \"连接超时\"", Until("连接超时", 15000));
+            });
+        }
+        full.Stop();
+        // An IPv6 address, and frames that arrive in pieces.
+        HandingSocket("::1", Relay(IPAddress.IPv6Loopback), () =>
+        {
+            Play.Start("GameManager");
+            Play.Do("wait 3", "type LoginWidget.Username " + name, "type LoginWidget.Password pass123", "press LoginWidget.OnLogin");
+            Assert.Contains("MainController/View/NickName: Text \"小红\"", Until(Header, 15000));
+        });
+    }
+
+    /// <summary>Runs the steps while the account login hands the socket's address as ip and port.</summary>
+    static void HandingSocket(string ip, int port, Action steps)
+    {
+        string key = StandInServer.GmAccountHost + "/login";
+        Route route = Play.Routes[key];
+        Play.Routes[key] = async (c, f) => (await route(c, f)).Replace("\"ip\":\"127.0.0.1\"", "\"ip\":\"" + ip + "\"")
+            .Replace("\"port\":" + Play.Server.TcpPort + ",", "\"port\":" + port + ",");
+        try { steps(); } finally { Play.Routes[key] = route; }
+    }
+
+    /// <summary>A relay at the address to the server's socket that hands on each of the server's sends as its first byte, a pause, then the rest.</summary>
+    static int Relay(IPAddress at)
+    {
+        var listener = new TcpListener(at, 0);
+        listener.Start();
+        new Thread(() =>
+        {
+            Socket client = listener.AcceptSocket(), server = new Socket(SocketType.Stream, ProtocolType.Tcp);
+            listener.Stop();
+            client.NoDelay = true;
+            server.Connect(IPAddress.Loopback, Play.Server.TcpPort);
+            new Thread(() => Pipe(client, server, false)) { IsBackground = true }.Start();
+            Pipe(server, client, true);
+        }) { IsBackground = true }.Start();
+        return ((IPEndPoint)listener.LocalEndpoint).Port;
+    }
+
+    static void Pipe(Socket from, Socket to, bool inPieces)
+    {
+        var buffer = new byte[65536];
+        int got;
+        try
+        {
+            while ((got = from.Receive(buffer)) > 0)
+            {
+                int first = inPieces ? 1 : got;
+                to.Send(buffer, 0, first, SocketFlags.None);
+                Thread.Sleep(inPieces ? 50 : 0);
+                to.Send(buffer, first, got - first, SocketFlags.None);
+            }
+        }
+        catch (Exception) { }
     }
 
     [Fact]

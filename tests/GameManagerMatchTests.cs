@@ -196,7 +196,7 @@ public class GameManagerMatchTests
         Restart();
         Play.Do("press MainController.onEnterMatchList", "press MatchCard.onEnterMatchDetailView", "wait 1",
             "press MatchDetailWidget.EnterMatch", "wait 1", "press PopupEnterMatch.ConfirmEnterMatch");
-        int online = Play.Server.GameManagerOnlineCount;
+        int user = Play.Server.GameManagerFindAccount("mmate01").Id, online = Play.Server.GameManagerOnlineCountOf(user);
         string found = Play.WaitFor("ArenaMatchMatingView/CountDown: Image ArenaMatch/Number_2");
         Assert.Matches("ArenaMatchMatingView/OpponentName: Text \"[^\"]+\"", found);
         Assert.Contains("ArenaMatchMatingView/PlayerName: Text \"昵称mmate01\"", found);
@@ -204,7 +204,7 @@ public class GameManagerMatchTests
 
         Play.Do("wait 4");
         Assert.Equal("GameScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-        Assert.Equal(online, Play.Server.GameManagerOnlineCount);
+        Assert.Equal(online, Play.Server.GameManagerOnlineCountOf(user));
     }
 
     [Fact]

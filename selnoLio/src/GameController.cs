@@ -352,10 +352,10 @@ public class GameController : StateMachine
 			Heros[0].Normal();
 			Messenger.Broadcast("NPCShowQuest");
 		}
-		else if(!Monsters[0].IsDead && turn ==1){
+		else if(!Monsters[MonsterIndex].IsDead && turn ==1){
 			Debug.Log("PlayerShowQuest");
-			Monsters[0].IsThunder = false;
-			Monsters[0].Normal();
+			Monsters[MonsterIndex].IsThunder = false;
+			Monsters[MonsterIndex].Normal();
 			AudioManager.Instance.PlaySfx(AudioManager.Instance.NextQuestSfx);
 			Messenger.Broadcast("PlayerShowQuest");
 		}
@@ -369,9 +369,9 @@ public class GameController : StateMachine
 			Heros[0].Thundered();
 			Heros[0].TriggerHurt(10);
 		}else if(turn ==1){
-			Monsters[0].IsThunder = true;
-			Monsters[0].Thundered();
-			Monsters[0].TriggerHurt(10);
+			Monsters[MonsterIndex].IsThunder = true;
+			Monsters[MonsterIndex].Thundered();
+			Monsters[MonsterIndex].TriggerHurt(10);
 		}
 	}
 
@@ -590,7 +590,7 @@ public class GameController : StateMachine
 		}else if(previous.Equals(GameState.NPCAnswerQuest)){
 			Debug.Log("Opponent");
 			AudioManager.Instance.PlaySfx(AudioManager.Instance.ThunderSfx);
-			GameObject thunder = (GameObject)GameObject.Instantiate(Resources.Load("Thunder",typeof(GameObject)),Monsters[0].transform.position,Quaternion.identity);
+			GameObject thunder = (GameObject)GameObject.Instantiate(Resources.Load("Thunder",typeof(GameObject)),Monsters[MonsterIndex].transform.position,Quaternion.identity);
 		}
 	}
 

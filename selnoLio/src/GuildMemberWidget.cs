@@ -87,8 +87,8 @@ public class GuildMemberWidget : MonoBehaviour {
     	int userID = GameManager.Instance.Data.UserData.ID;
     	int guild = GameManager.Instance.Data.UserData.GuildID;
     	Debug.Log("guild = " + guild);
-    	// A GuildID above zero means the player is in some guild; leave and edit buttons are only
-    	// set when it is the guild being viewed.
+    	// A GuildID above zero means the player is in some guild; leave and edit buttons show
+    	// only when it is the guild being viewed.
     	if (guild > 0) {
     		EnterGuild.gameObject.SetActive(false);
     		Tournament.gameObject.SetActive(true);
@@ -113,6 +113,9 @@ public class GuildMemberWidget : MonoBehaviour {
 	    			BtnEditGuild.gameObject.SetActive(true);
 	    			BtnLeaveGuild.gameObject.SetActive(false);
 	    		}
+    		} else {
+    			BtnLeaveGuild.gameObject.SetActive(false);
+    			BtnEditGuild.gameObject.SetActive(false);
     		}
     	} else {
     		BtnLeaveGuild.gameObject.SetActive(false);

@@ -135,7 +135,7 @@ public class SocketClient : MonoBehaviour
         }
 
         //2.create network info 
-        AddressFamily mIPType = AddressFamily.InterNetwork;
+        AddressFamily mIPType = ipAddress.AddressFamily;
         IPEndPoint remoteEP = new IPEndPoint(ipAddress, port);
 
         //3.start socket connect
@@ -150,8 +150,10 @@ public class SocketClient : MonoBehaviour
         {
             //5.failed
             UnityEngine.Debug.Log("socket connect time out");
-            // Closed() clears the socket, so any send called after a timeout finds socket null.
-            Closed();
+            // Closing ends the pending connect; a send called after a timeout finds the socket
+            // not connected.
+            socket.Close();
+            Messenger.Broadcast("ConnectTimeout");
         }
         else if (!socket.Connected)
         {
@@ -241,6 +243,8 @@ public class SocketClient : MonoBehaviour
     public void ReceiveSocket()
     {
         Socket socket = this.socket;    // Closed() nulls the field while this thread still reads
+        byte[] bytes = new byte[MAX_MSG_LEN];
+        int kept = 0;    // bytes of a frame not yet whole, at the buffer's start
         while (true)
         {
             if ( !socket.Connected )
@@ -253,10 +257,9 @@ public class SocketClient : MonoBehaviour
             try
             {
                 //1.receive socket data
-                byte[] bytes = new byte[MAX_MSG_LEN];
-                // A TCP read can return part of a frame or several frames. msgRead, not
-                // bytes.Length, marks where the valid data ends.
-                int msgRead = socket.Receive(bytes);
+                // A TCP read can return part of a frame or several frames. The part of a frame a
+                // read leaves is kept at the buffer's start, and the next read goes on after it.
+                int msgRead = socket.Receive(bytes, kept, bytes.Length - kept, SocketFlags.None);
                 if ( msgRead <= 0 )
                 {
                     socket.Close();
@@ -264,7 +267,9 @@ public class SocketClient : MonoBehaviour
                 }
                 if( bytes.Length >= headerSize ){
                     // Packets are handled on this receive thread, not on the Unity main thread.
-                    SplitPackage( bytes, 0, msgRead );
+                    int used = SplitPackage( bytes, 0, kept + msgRead );
+                    kept = kept + msgRead - used;
+                    Array.Copy( bytes, used, bytes, 0, kept );
                 }
                 else
                 {
@@ -284,8 +289,8 @@ public class SocketClient : MonoBehaviour
     }
 
 
-    //split socket package
-    public void SplitPackage( byte[] bytes, int index, int msgRead ){
+    //split socket package; returns where the first frame not yet whole begins
+    public int SplitPackage( byte[] bytes, int index, int msgRead ){
         while( true )
         {
             if ( index < 0 || msgRead > bytes.Length || msgRead - index < headerSize )
@@ -323,6 +328,7 @@ public class SocketClient : MonoBehaviour
                 break;
             }
         }
+        return index;
     }
 
 

@@ -71,8 +71,8 @@ namespace StandIn
             }
         }
 
-        /// <summary>Online sessions (tests may look).</summary>
-        public int GameManagerOnlineCount { get { lock (this) return gmSessions.Count(s => s.UserId != 0); } }
+        /// <summary>A user's online sessions (tests may look).</summary>
+        public int GameManagerOnlineCountOf(int userId) { lock (this) return gmSessions.Count(s => s.UserId == userId); }
 
         void GmAccept(TcpListener listener)
         {

@@ -212,10 +212,12 @@ public class GameManagerBattleTests
                 "press MatchDetailWidget.EnterMatch", "wait 1", "press PopupEnterMatch.ConfirmEnterMatch");
             Play.WaitFor("GameView/Timer: Text \"15\"", 30);
             for (int i = 0; i < 10 && !Screen().Contains(win ? "Win/" : "Lose/"); i++) Answer(win ? Quest().Correct : Wrong());
-            var missions = GameManager.Instance.MissionManager.DailyMissionDatas;
             if (win)
+            {
+                var missions = GameManager.Instance.MissionManager.DailyMissionDatas;
                 Assert.Equal((1, 3, 1), (missions[(int)MissionManager.UsualDailyMissionType.OnceRankMatch].FinishedNum,
                     missions[(int)MissionManager.UsualDailyMissionType.SixTimesMatch].FinishedNum, missions[(int)MissionManager.UsualDailyMissionType.ThreeTimesRankMatch].FinishedNum));
+            }
             Play.Do("press " + (win ? "PopupWin" : "PopupLose") + ".GetReward");
             Play.WaitFor("MatchDetailView/BtnBack");
         }

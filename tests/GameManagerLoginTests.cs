@@ -89,6 +89,7 @@ public class GameManagerLoginTests
         Assert.Contains("MainController/View/NickName: Text \"小红\"", Until(Header));
 
         // The socket server the login names does not answer: the connect times out and says so.
+        string[] login = { "wait 3", "type LoginWidget.Username " + name, "type LoginWidget.Password pass123", "press LoginWidget.OnLogin" };
         var full = new TcpListener(IPAddress.Loopback, 0);
         full.Start(0);
         using (var waiting = new TcpClient())
@@ -97,7 +98,7 @@ public class GameManagerLoginTests
             HandingSocket("127.0.0.1", ((IPEndPoint)full.LocalEndpoint).Port, () =>
             {
                 Play.Start("GameManager");
-                Play.Do("wait 3", "type LoginWidget.Username " + name, "type LoginWidget.Password pass123", "press LoginWidget.OnLogin");
+                Play.Do(login);
                 Assert.Contains("PopupNetworkError/Content: Text \"连接超时\"", Until("连接超时", 15000));
             });
         }
@@ -106,7 +107,7 @@ public class GameManagerLoginTests
         HandingSocket("::1", Relay(IPAddress.IPv6Loopback), () =>
         {
             Play.Start("GameManager");
-            Play.Do("wait 3", "type LoginWidget.Username " + name, "type LoginWidget.Password pass123", "press LoginWidget.OnLogin");
+            Play.Do(login);
             Assert.Contains("MainController/View/NickName: Text \"小红\"", Until(Header, 15000));
         });
     }
@@ -114,11 +115,8 @@ public class GameManagerLoginTests
     /// <summary>Runs the steps while the account login hands the socket's address as ip and port.</summary>
     static void HandingSocket(string ip, int port, Action steps)
     {
-        string key = StandInServer.GmAccountHost + "/login";
-        Route route = Play.Routes[key];
-        Play.Routes[key] = async (c, f) => (await route(c, f)).Replace("\"ip\":\"127.0.0.1\"", "\"ip\":\"" + ip + "\"")
-            .Replace("\"port\":" + Play.Server.TcpPort + ",", "\"port\":" + port + ",");
-        try { steps(); } finally { Play.Routes[key] = route; }
+        Play.WhileRoute(StandInServer.GmAccountHost + "/login", route => async (c, f) => (await route(c, f))
+            .Replace("\"ip\":\"127.0.0.1\"", "\"ip\":\"" + ip + "\"").Replace("\"port\":" + Play.Server.TcpPort + ",", "\"port\":" + port + ","), steps);
     }
 
     /// <summary>A relay at the address to the server's socket that hands on each of the server's sends as its first byte, a pause, then the rest.</summary>

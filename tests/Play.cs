@@ -88,12 +88,18 @@ public static class Play
         get { return (Dictionary<string, Route>)typeof(StandInServer).GetField("routes", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Server); }
     }
 
+    /// <summary>Runs the steps while the host/path is served by the change of its handler, then puts the handler back.</summary>
+    public static void WhileRoute(string hostPath, Func<Route, Route> change, Action steps)
+    {
+        Route route = Routes[hostPath];
+        Routes[hostPath] = change(route);
+        try { steps(); } finally { Routes[hostPath] = route; }
+    }
+
     /// <summary>Runs the commands while the server answers 500 on the host/path.</summary>
     public static void DoWhileFailing(string hostPath, params string[] commands)
     {
-        Route route = Routes[hostPath];
-        Routes[hostPath] = (c, f) => { c.Response.StatusCode = 500; return System.Threading.Tasks.Task.FromResult(""); };
-        try { Do(commands); } finally { Routes[hostPath] = route; }
+        WhileRoute(hostPath, _ => (c, f) => { c.Response.StatusCode = 500; return System.Threading.Tasks.Task.FromResult(""); }, () => Do(commands));
     }
 
     /// <summary>A name no other test uses.</summary>
